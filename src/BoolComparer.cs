@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+public class BoolComparer : IComparer<bool>
+{
+    public int Compare(bool x, bool y)
+    {
+        if (x != y)
+        {
+            return 1;
+        }
+        return 0;
+    }
+}

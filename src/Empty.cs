@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Element with no reaction, since it implements no reaction interface.
+/// </summary>
+public class Empty : ElementBase
+{
+    
+}

@@ -1,0 +1,26 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+
+public class ResourceLoader : MonoBehaviour
+{
+    private void Awake()
+    {
+        StartCoroutine(FirstLoad());
+    }
+
+    private IEnumerator FirstLoad()
+    {
+        // Assets are cached in this order before the UI is initialised, so every view preloaded
+        // below can find its data, config text and sprites already in the cache.
+        yield return StartCoroutine(TSingleton<AssetsManager>.Instance.LoadAssetToCacheCoroutine<ScriptableObject>(new() { "Data" }, Addressables.MergeMode.Union));
+        yield return StartCoroutine(TSingleton<AssetsManager>.Instance.LoadAssetToCacheCoroutine<TextAsset>(new() { "CfgData" }, Addressables.MergeMode.Union));
+        yield return StartCoroutine(TSingleton<AssetsManager>.Instance.LoadAssetToCacheCoroutine<Object>(new() { "Gaming_SpriteAtlas", "TerrainSign", "CreateBox", "AttackArea", "Gaming", "Trap", "Audio" }, Addressables.MergeMode.Union));
+        TMonoSingleton<UIManager>.Instance.Init();
+        yield return StartCoroutine(TMonoSingleton<UIManager>.Instance.Preload());
+        // The editor menu opens before TileManager.Init runs, so the tile manager is set up only
+        // after the first view exists.
+        TMonoSingleton<UIManager>.Instance.OpenView(UIViewName.EditorMainMenu);
+        TSingleton<TileManager>.Instance.Init();
+    }
+}

@@ -1,0 +1,101 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UncompletedBridge.BridgeNetSetting;
+
+public class TileManager : TSingleton<TileManager>
+{
+    private TileInfoTable tileInfoTable;
+    private Dictionary<int, GameObject> tilePrefabs = new Dictionary<int, GameObject>();
+    private Dictionary<int, Sprite> tileThumbnails = new Dictionary<int, Sprite>();
+    private Dictionary<TileType, List<TileInfo>> tileInfos = new Dictionary<TileType, List<TileInfo>>();
+
+    private TileManager() { }
+
+    /// <summary>
+    /// 初始化读取并存储数据信息
+    /// </summary>
+    public void Init()
+    {
+        // Must run once before any lookup; a second call throws on the duplicate dictionary keys
+        // because nothing is cleared first.
+        tileInfoTable = CfgManager.Instance.GetTable<TileInfoTable>();
+        foreach (TileInfo tileInfo in tileInfoTable)
+        {
+            // A duplicate ID in the table throws here. A missing resource path stores null rather
+            // than failing.
+            tilePrefabs.Add(tileInfo.ID, Resources.Load<GameObject>(tileInfo.Res));
+            tileThumbnails.Add(tileInfo.ID, Resources.Load<Sprite>(tileInfo.Thumbnail));
+
+            // Groups records by type in table order, so GetTileInfos returns them in that order.
+            if (!tileInfos.ContainsKey(tileInfo.Type))
+            {
+                tileInfos.Add(tileInfo.Type, new List<TileInfo>());
+            }
+            tileInfos[tileInfo.Type].Add(tileInfo);
+        }
+    }
+
+    /// <summary>
+    /// 读取网格类型
+    /// </summary>
+    public TileType GetTileType(int ID)
+    {
+        TileInfo tileInfo = GetTileInfo(ID);
+        if(tileInfo == null)
+        {
+            return TileType.Null;
+        }
+        return tileInfo.Type;
+    }
+
+    /// <summary>
+    /// 读取网格信息
+    /// </summary>
+    public TileInfo GetTileInfo(int ID)
+    {
+        // Goes straight to the table, so it works for IDs whose prefab failed to load, and it
+        // needs Init to have run first.
+        return tileInfoTable.GetRecord(ID);
+    }
+
+    /// <summary>
+    /// 读取某种类型的网格信息
+    /// </summary>
+    public TileInfo[] GetTileInfos(TileType tileType)
+    {
+        if (tileInfos.ContainsKey(tileType))
+        {
+            return tileInfos[tileType].ToArray();
+        }
+        // An unknown type gives null, not an empty array, so callers must null-check.
+        return null;
+    }
+
+    /// <summary>
+    /// 读取网格缩略图
+    /// </summary>
+    public Sprite GetTileThumbnail(int tileID)
+    {
+        if (tileThumbnails.ContainsKey(tileID))
+        {
+            return tileThumbnails[tileID];
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// 读取网格实体对象
+    /// </summary>
+    public Tile GetTile(int tileID)
+    {
+        if (tilePrefabs.ContainsKey(tileID))
+        {
+            // Each call creates a new instance with a fresh Tile component; the caller owns it and
+            // must destroy it.
+            Tile tile = GameObject.Instantiate(tilePrefabs[tileID]).AddComponent<Tile>();
+            tile.ID = tileID;
+            return tile;
+        }
+        return null;
+    }
+}

@@ -1,0 +1,22 @@
+using TMPro;
+
+/// <summary>
+/// Sits under a MulityChoiceItem and relays font changes to the nearest one found among its
+/// parents.
+/// </summary>
+public class TransportItem : UIView
+{
+    private MulityChoiceItem parentItem;
+
+    protected override void InitOnce()
+    {
+        // Looked up once; if the view is reparented later, changes still go to the old parent.
+        parentItem = transform.GetComponentInParent<MulityChoiceItem>();
+        base.InitOnce();
+    }
+
+    public void InTransportChange((string, TMP_FontAsset) newValue)
+    {
+        parentItem.InTransportChange(newValue);
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+
+/// <summary>
+/// 存档组件 唯一的静态组件 
+/// 请设定Database/Main中现有的存档类 进行存档读取
+/// 否则会导致文件存在但解码错误 只能重建的问题
+/// </summary>
+public class _DataArchive : TSingleton<_DataArchive>
+{
+    private _DataArchive()
+    {
+    }
+
+    public void Save(ASaveableData data)
+    {
+        if (data == null) return;
+        FileStream stream = new FileStream(data.DataPath, FileMode.Create);
+        BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Serialize(stream, data);
+        stream.Close();
+    }
+
+    /// <summary>
+    /// 这要求我们必须有一个与文件对应的类 且继承ASaveableData类
+    /// </summary>
+    /// <typeparam name="T"></typeparam>
+    /// <param name="path"></param>
+    /// <returns></returns>
+    public T Load<T>(string path) where T : ASaveableData, new()
+    {
+        T data = null;
+        try
+        {
+            using (FileStream stream = new FileStream(path, FileMode.Open))
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                data = (T)formatter.Deserialize(stream);
+            }
+            if (data.Status == ArchiveStatus.Update)
+            {
+                Debug.LogFormat("Update {0} data file version.", typeof(T));
+                Save(data);
+            }
+            else if (data.Status == ArchiveStatus.Rebuild)
+            {
+                throw new SerializationException("rebuild");
+            }
+        }
+        catch (Exception e)
+        {
+            Debug.Log(e);
+            data = new T();
+            data.DataPath = path;
+            Save(data);
+        }
+        return data;
+    }
+}

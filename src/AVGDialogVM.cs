@@ -5,7 +5,7 @@ using System.Collections;
 using System;
 using ACTDialog;
 using TMPro;
-using ACT.Serialization;
+using RealScene.Level;
 
 /// <summary>
 /// Drives a dialogue scene, filling the name, portrait and left or right text in the language at

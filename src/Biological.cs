@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// Living material: can burn, freeze, conduct, be poisoned and change temperature, with each effect

@@ -1,4 +1,3 @@
-using TinyTeam.DataConfig;
 using UnityEngine;
 using EasyTweener;
 

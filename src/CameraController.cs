@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using RealScene.Level;
 
 /// <summary>
 /// Owns the camera modes and switches between them by type.

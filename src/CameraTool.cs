@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene.Level;
 
 public class CameraTool : ATool
 {

@@ -1,4 +1,3 @@
-using AlleTra;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -7,8 +7,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.Events;
 
-using CfgInfo;
-
 /// <summary>
 /// Process-wide holder of the save data and the bindable player settings; every read and write of
 /// progress goes through the single m_dataStorage instance.

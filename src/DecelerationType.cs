@@ -2,6 +2,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
+/// Kinds of slowdown layer that DecelerationControl stacks; each kind is one layer at a time.
+/// </summary>
+public enum DecelerationType
+{
+    FearDeceleration,
+    PoisionDeceleration
+}
+
+/// <summary>
 /// Records one slowdown layer: the rate factor that was applied and the speed that resulted.
 /// </summary>
 internal struct DecelerationData

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using RealScene.Level;
 
 /// <summary>
 /// Orbit, zoom and pan camera for the terrain editor; it stays disabled until Init has run.

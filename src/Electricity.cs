@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// Electricity only acts on targets that can conduct it.

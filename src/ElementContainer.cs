@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// 元素的容器，挂载在任意带有碰撞体的游戏物体上使其成为一个化学元素

@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// Element with no reaction, since it implements no reaction interface.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LY;
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// 敌人相关材料容器

@@ -1,13 +1,8 @@
-using Cfg;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Assertions;
 using BT;
-using static EnumTool;
-using static Direction;
-using ToolBox.Serialize;
-using ToolBox.Extension;
 using Enemy.Behaviors;
 
 [RequireComponent(typeof(EnemyAnimator))]

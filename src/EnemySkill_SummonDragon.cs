@@ -1,8 +1,5 @@
-using PQ.Protocol;
 using System.Collections.Generic;
-using TinyTeam.DataConfig;
 using UnityEngine;
-using LorbebexUtility;
 
 /// <summary>
 /// Summons enemies of Config.EnemyID onto road tiles around this enemy, up to Config.Count times

@@ -1,6 +1,4 @@
 using LY;
-using PQ.Protocol;
-using TinyTeam.DataConfig;
 using UnityEngine;
 using static EnemyGenerator;
 using Random = UnityEngine.Random;

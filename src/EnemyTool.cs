@@ -84,7 +84,7 @@ public class EnemyTool : ATool
         {
             // Drops the selection if the start point was removed from the map since the last
             // frame.
-            if (!(bool)DispatchEvent(ToolEvent.MapTool_CheckGridContainType, currStartPointIndex, TileType.StartPoint))
+            if (!(bool)DispatchEvent(ToolEvent.MapTool_CheckGridContainType, currStartPointIndex, _TileType.StartPoint))
             {
                 currStartPointIndex = Vector2IntExt.Null;
             }
@@ -116,7 +116,7 @@ public class EnemyTool : ATool
             {
                 Debug.Log("起点错误");
             }
-            else if ((bool)DispatchEvent(ToolEvent.MapTool_CheckGridContainType, (Vector2Int)idx, TileType.GoalPoint))//如果选中了终点
+            else if ((bool)DispatchEvent(ToolEvent.MapTool_CheckGridContainType, (Vector2Int)idx, _TileType.GoalPoint))//如果选中了终点
             {
                 UIManager.Instance.OpenView(UIViewName.WarningTips, $"设置终点{idx}");
                 // Writes the target into the current round only.
@@ -130,7 +130,7 @@ public class EnemyTool : ATool
         }
         else
         {
-            if (!(bool)DispatchEvent(ToolEvent.MapTool_CheckGridContainType, (Vector2Int)idx, TileType.StartPoint))
+            if (!(bool)DispatchEvent(ToolEvent.MapTool_CheckGridContainType, (Vector2Int)idx, _TileType.StartPoint))
             {
                 currStartPointIndex = Vector2IntExt.Null;
             }

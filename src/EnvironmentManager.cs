@@ -1,5 +1,3 @@
-using PQ.Protocol;
-using TinyTeam.DataConfig;
 using UnityEngine;
 
 public class EnvironmentManager : TSceneSingleton<EnvironmentManager>

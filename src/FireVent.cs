@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// Fire vent: burning element active while in the forward state; wind entering it spawns a single

@@ -198,7 +198,7 @@ public class FortBullet : ProjectileBase
     }
 
 
-    protected override void OnMove(PlayerInputModule.TriggerState triggerState, Wind wind)
+    protected override void OnMove(TriggerState triggerState, Wind wind)
     {
 
     }

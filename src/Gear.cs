@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// Spinning saw gear: continuous damage scaled by time, pushes targets round the centre, and speeds

@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 public class Ice : ElementBase, IReact
 {

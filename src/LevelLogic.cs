@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
+using RealScene.Level;
 
 /// <summary>
 /// Owns the state of one level: coins, health, score, rounds, combos, kills, live enemy counts and

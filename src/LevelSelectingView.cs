@@ -1,4 +1,5 @@
 using UnityEngine.UI;
+using RealScene.Level;
 
 /// <summary>
 /// Level picker view; opened with a Package whose cameraPresets and levelIDs are indexed by the

@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// 物质容器

@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// Metal conducts heat and electricity but never burns.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 public class Poison : ElementBase, IReact,IMovable
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// Saw that spins and moves by itself; wind along its Dir axis speeds it up or slows it down, and

@@ -1,4 +1,3 @@
-using MusicGame.LevelEditor.TerrainEditor;
 using UnityEngine;
 using UnityEngine.EventSystems;
 public class SelectTool : EditToolBase

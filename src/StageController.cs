@@ -1,5 +1,6 @@
 using EasyTweener;
 using UnityEngine;
+using RealScene.Level;
 
 public class StageController : MonoBehaviour
 {

@@ -1,13 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UncompletedBridge.BridgeNetSetting;
 
 public class TileManager : TSingleton<TileManager>
 {
-    private TileInfoTable tileInfoTable;
+    private _TileInfoTable tileInfoTable;
     private Dictionary<int, GameObject> tilePrefabs = new Dictionary<int, GameObject>();
     private Dictionary<int, Sprite> tileThumbnails = new Dictionary<int, Sprite>();
-    private Dictionary<TileType, List<TileInfo>> tileInfos = new Dictionary<TileType, List<TileInfo>>();
+    private Dictionary<_TileType, List<_TileInfo>> tileInfos = new Dictionary<_TileType, List<_TileInfo>>();
 
     private TileManager() { }
 
@@ -18,8 +17,8 @@ public class TileManager : TSingleton<TileManager>
     {
         // Must run once before any lookup; a second call throws on the duplicate dictionary keys
         // because nothing is cleared first.
-        tileInfoTable = CfgManager.Instance.GetTable<TileInfoTable>();
-        foreach (TileInfo tileInfo in tileInfoTable)
+        tileInfoTable = CfgManager.Instance.GetTable<_TileInfoTable>();
+        foreach (_TileInfo tileInfo in tileInfoTable)
         {
             // A duplicate ID in the table throws here. A missing resource path stores null rather
             // than failing.
@@ -29,7 +28,7 @@ public class TileManager : TSingleton<TileManager>
             // Groups records by type in table order, so GetTileInfos returns them in that order.
             if (!tileInfos.ContainsKey(tileInfo.Type))
             {
-                tileInfos.Add(tileInfo.Type, new List<TileInfo>());
+                tileInfos.Add(tileInfo.Type, new List<_TileInfo>());
             }
             tileInfos[tileInfo.Type].Add(tileInfo);
         }
@@ -38,12 +37,12 @@ public class TileManager : TSingleton<TileManager>
     /// <summary>
     /// 读取网格类型
     /// </summary>
-    public TileType GetTileType(int ID)
+    public _TileType GetTileType(int ID)
     {
-        TileInfo tileInfo = GetTileInfo(ID);
+        _TileInfo tileInfo = GetTileInfo(ID);
         if(tileInfo == null)
         {
-            return TileType.Null;
+            return _TileType.Null;
         }
         return tileInfo.Type;
     }
@@ -51,7 +50,7 @@ public class TileManager : TSingleton<TileManager>
     /// <summary>
     /// 读取网格信息
     /// </summary>
-    public TileInfo GetTileInfo(int ID)
+    public _TileInfo GetTileInfo(int ID)
     {
         // Goes straight to the table, so it works for IDs whose prefab failed to load, and it
         // needs Init to have run first.
@@ -61,7 +60,7 @@ public class TileManager : TSingleton<TileManager>
     /// <summary>
     /// 读取某种类型的网格信息
     /// </summary>
-    public TileInfo[] GetTileInfos(TileType tileType)
+    public _TileInfo[] GetTileInfos(_TileType tileType)
     {
         if (tileInfos.ContainsKey(tileType))
         {
@@ -86,13 +85,13 @@ public class TileManager : TSingleton<TileManager>
     /// <summary>
     /// 读取网格实体对象
     /// </summary>
-    public Tile GetTile(int tileID)
+    public _Tile GetTile(int tileID)
     {
         if (tilePrefabs.ContainsKey(tileID))
         {
             // Each call creates a new instance with a fresh Tile component; the caller owns it and
             // must destroy it.
-            Tile tile = GameObject.Instantiate(tilePrefabs[tileID]).AddComponent<Tile>();
+            _Tile tile = GameObject.Instantiate(tilePrefabs[tileID]).AddComponent<_Tile>();
             tile.ID = tileID;
             return tile;
         }

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using LY;
-using EX;
-using Character.Decorator;
 
 //Tool工具栏视图
 public class ToolBarView : TSceneSingleton<ToolBarView>

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using RealScene;
 
 /// <summary>
 /// Base for every trap: a FixedUpdate cycle of wait, wind-up delay, attack and back, driven by

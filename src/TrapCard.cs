@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Game;
 
 /// <summary>
 /// 陷阱卡片视图（获取界面上的卡片对象（蓝图陷阱）后，填充信息，提供鼠标点击拖拽事件）

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using EasyTweener;
-using Game;
 
 /// <summary>
 /// Confirm/cancel panel that tracks the trap being placed or moved. If the trap is still held when

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Game;
 
 /// <summary>
 /// Hover popup for a trap config. Datapacket must be a TrapinfoConfigBase.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Game;
 
 /// <summary>
 /// Next-level panel opened by the operation panel. Datapacket must be a TrapinfoConfigBase.

@@ -3,7 +3,6 @@ using BT;
 using EasyTweener;
 using Enemy.Behaviors;
 using Enemy.TreeMan.Behaviors;
-using PathFinding;
 using UnityEngine;
 using UnityEngine.Playables;
 

@@ -1,4 +1,3 @@
-using GameTable;
 using LY;
 using System.Collections;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// 元素类型：风

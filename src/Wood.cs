@@ -1,4 +1,5 @@
 using UnityEngine;
+using RealScene;
 
 /// <summary>
 /// Wood only burns; its temperature jumps to the range maximum on ignition and returns to 0 when

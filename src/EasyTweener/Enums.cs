@@ -67,7 +67,8 @@ public enum UIViewType
     PopupWnd,
     Mask,
     ComboView,
-    UIViewPool
+    UIViewPool,
+    Normal
 }
 
 /// <summary>

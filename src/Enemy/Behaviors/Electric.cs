@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BT;
 using UnityEngine;
+using RealScene;
 
 namespace Enemy.Behaviors
 {

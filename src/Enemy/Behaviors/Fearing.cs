@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BT;
-using PlayerBase;
 using UnityEngine;
 
 namespace Enemy.Behaviors

@@ -1,6 +1,7 @@
 using BT;
 using UnityEngine;
 using Pathfinding;
+using RealScene;
 
 namespace Enemy.Behaviors
 {

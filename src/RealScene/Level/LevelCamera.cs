@@ -1,10 +1,7 @@
 using EasyTweener;
-using RealScene.Global;
-using RealScene.Grids;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
-using static RealScene.Level.LevelController;
 
 namespace RealScene.Level
 {
@@ -134,7 +131,7 @@ namespace RealScene.Level
             }
 
             // A fresh pivot replaces any earlier one, so each init leaves one Center object.
-            if (center != null) Destroy(center.gameObject);
+            if (center != null) Object.Destroy(center.gameObject);
             var centerGo = new GameObject("Center");
             translateRange = b;
             center = centerGo.transform;

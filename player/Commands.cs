@@ -1,0 +1,239 @@
+// The player's typed commands: each feeds the stand-in's input or event system, then runs the loop.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Player
+{
+    public class Commands
+    {
+        private GameObject hovered;
+
+        /// <summary>Lets the scene's start run: a second of frames.</summary>
+        public void Settle()
+        {
+            Engine.Run(1f);
+        }
+
+        /// <summary>Runs one command line; false when the run should stop.</summary>
+        public bool Run(string line)
+        {
+            string[] parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#"))
+            {
+                return true;
+            }
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            Console.Out.WriteLine("> " + line.Trim());
+            try
+            {
+                switch (parts[0])
+                {
+                    case "quit":
+                        Application.Quit();
+                        return false;
+                    case "wait":
+                        Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                        return true;
+                    case "tree":
+                        Console.Out.Write(Tree(arg.Length == 0 ? null : FindObject(arg)));
+                        return true;
+                    case "mouse":
+                        string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        InputState.SetMousePosition(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+                        break;
+                    case "key":
+                        KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+                        InputState.Press(key);
+                        Engine.Step();
+                        InputState.Release(key);
+                        break;
+                    case "press":
+                        InputState.Press(MouseButton(arg));
+                        break;
+                    case "release":
+                        InputState.Release(MouseButton(arg));
+                        break;
+                    case "scroll":
+                        InputState.SetAxisForFrame("Mouse ScrollWheel", float.Parse(arg, CultureInfo.InvariantCulture));
+                        break;
+                    case "hover":
+                        Hover(FindObject(arg));
+                        break;
+                    case "click":
+                        Click(FindObject(arg));
+                        break;
+                    case "type":
+                        string[] target = arg.Split(' ', 2);
+                        Type(FindObject(target[0]), target.Length > 1 ? target[1] : "");
+                        break;
+                    default:
+                        Console.Out.WriteLine("unknown command: " + parts[0]);
+                        return true;
+                }
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException)
+            {
+                Console.Out.WriteLine("error: " + e.Message);
+                return true;
+            }
+            Engine.Step();
+            return true;
+        }
+
+        private static KeyCode MouseButton(string arg)
+        {
+            switch (arg.ToLowerInvariant())
+            {
+                case "":
+                case "0":
+                case "left":
+                    return KeyCode.Mouse0;
+                case "1":
+                case "right":
+                    return KeyCode.Mouse1;
+                case "2":
+                case "middle":
+                    return KeyCode.Mouse2;
+            }
+            throw new ArgumentException("no mouse button " + arg);
+        }
+
+        /// <summary>An active object by hierarchy path, or by a name no other active object has.</summary>
+        public static GameObject FindObject(string pathOrName)
+        {
+            GameObject byPath = GameObject.Find(pathOrName.Contains('/') ? pathOrName : "/" + pathOrName);
+            if (pathOrName.Contains('/'))
+            {
+                if (byPath != null)
+                {
+                    return byPath;
+                }
+                foreach (GameObject root in Engine.Roots())
+                {
+                    Transform t = root.transform.Find(pathOrName);
+                    if (t != null && t.gameObject.activeInHierarchy)
+                    {
+                        return t.gameObject;
+                    }
+                }
+                throw new ArgumentException("no active object at " + pathOrName);
+            }
+            List<GameObject> named = Engine.Roots()
+                .SelectMany(r => r.GetComponentsInChildren<Transform>())
+                .Select(t => t.gameObject)
+                .Where(g => g.name == pathOrName)
+                .ToList();
+            if (named.Count == 0)
+            {
+                throw new ArgumentException("no active object named " + pathOrName);
+            }
+            if (named.Count > 1)
+            {
+                throw new ArgumentException(named.Count + " objects named " + pathOrName + "; give a path");
+            }
+            return named[0];
+        }
+
+        private static PointerEventData Pointer(GameObject target)
+        {
+            return new PointerEventData(EventSystem.current)
+            {
+                position = Input.mousePosition,
+                button = PointerEventData.InputButton.Left,
+                pointerEnter = target,
+                pointerPress = target,
+                eligibleForClick = true,
+                clickCount = 1
+            };
+        }
+
+        private void Hover(GameObject target)
+        {
+            if (hovered != null && hovered != target)
+            {
+                ExecuteEvents.ExecuteHierarchy(hovered, Pointer(hovered), ExecuteEvents.pointerExitHandler);
+            }
+            hovered = target;
+            ExecuteEvents.ExecuteHierarchy(target, Pointer(target), ExecuteEvents.pointerEnterHandler);
+        }
+
+        /// <summary>Pointer down, up and click on the object, each going to the nearest handler up its hierarchy.</summary>
+        private void Click(GameObject target)
+        {
+            if (hovered != target)
+            {
+                Hover(target);
+            }
+            PointerEventData data = Pointer(target);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            Engine.Step();
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        /// <summary>Types into an input field: its text changes, then editing ends.</summary>
+        private static void Type(GameObject target, string text)
+        {
+            foreach (Component c in target.GetComponents<Component>())
+            {
+                PropertyInfo textProperty = c.GetType().GetProperty("text");
+                FieldInfo endEdit = c.GetType().GetField("onEndEdit") ;
+                PropertyInfo endEditProperty = c.GetType().GetProperty("onEndEdit");
+                object evt = endEdit?.GetValue(c) ?? endEditProperty?.GetValue(c);
+                if (textProperty != null && evt != null)
+                {
+                    textProperty.SetValue(c, text);
+                    evt.GetType().GetMethod("Invoke").Invoke(evt, new object[] { text });
+                    return;
+                }
+            }
+            throw new ArgumentException(target.name + " has no input field");
+        }
+
+        /// <summary>The active hierarchy: one line an object with its components and any text it shows.</summary>
+        public static string Tree(GameObject from)
+        {
+            StringBuilder sb = new StringBuilder();
+            IEnumerable<GameObject> roots = from == null ? Engine.Roots().Where(r => r.activeInHierarchy) : new[] { from };
+            foreach (GameObject root in roots)
+            {
+                Write(sb, root.transform, 0);
+            }
+            return sb.ToString();
+        }
+
+        private static void Write(StringBuilder sb, Transform t, int depth)
+        {
+            GameObject go = t.gameObject;
+            sb.Append(' ', depth * 2).Append(go.name);
+            List<string> names = go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name).ToList();
+            if (names.Count > 0)
+            {
+                sb.Append(" [").Append(string.Join(", ", names)).Append(']');
+            }
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                PropertyInfo text = c.GetType().GetProperty("text", typeof(string));
+                if (text != null && !(c is Transform))
+                {
+                    sb.Append(" \"").Append(text.GetValue(c)).Append('"');
+                }
+            }
+            sb.Append('\n');
+            foreach (Transform child in t)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    Write(sb, child, depth + 1);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Modes of the level editor.
+/// </summary>
+public enum EditorMode
+{
+    Edit,
+    Test
+}

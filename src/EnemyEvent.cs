@@ -1,0 +1,9 @@
+/// <summary>
+/// Enemy events, dispatched through EventManager.
+/// </summary>
+public enum EnemyEvent
+{
+    EnemyDeath,
+    EnterTarget,
+    GenEnemy
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that can be addled.
+/// </summary>
+public interface IAddled
+{
+    void Addled();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something electricity passes through.
+/// </summary>
+public interface IConductive
+{
+    void Conduct(Electricity electricity);
+}

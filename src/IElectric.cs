@@ -1,0 +1,7 @@
+/// <summary>
+/// Something electricity can shock.
+/// </summary>
+public interface IElectric
+{
+    void Electric(float duration, float stunDuration, float probability);
+}

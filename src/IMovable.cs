@@ -1,0 +1,7 @@
+/// <summary>
+/// Something wind moves.
+/// </summary>
+public interface IMovable
+{
+    void Move(TriggerState triggerState, Wind wind);
+}

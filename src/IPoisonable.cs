@@ -1,0 +1,7 @@
+/// <summary>
+/// Something poison can affect.
+/// </summary>
+public interface IPoisonable
+{
+    void GetPoison(Poison poison);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that can be stunned.
+/// </summary>
+public interface IStun
+{
+    void Stun(float duration);
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Resource lists of SceneResourcesRegistry.GetList.
+/// </summary>
+public enum SceneResourcesListType
+{
+    MainScene,
+    Common,
+    LevelCommon
+}

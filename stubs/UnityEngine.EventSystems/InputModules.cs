@@ -1,0 +1,89 @@
+// Stand-in for Unity's UnityEngine.EventSystems input modules and raycaster base; written for this project, not the engine's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    [RequireComponent(typeof(EventSystem))]
+    public abstract class BaseInputModule : UIBehaviour
+    {
+        protected BaseInputModule()
+        {
+        }
+
+        protected EventSystem eventSystem
+        {
+            get { return GetComponent<EventSystem>(); }
+        }
+
+        public virtual bool IsPointerOverGameObject(int pointerId)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Keeps the last known state of each pointer. The engine fills it from the mouse every frame;
+    /// here the player program gives it the data it dispatches with SetPointerEventData, and until
+    /// it has, asking whether a pointer is over UI throws NotSupportedException.
+    /// </summary>
+    public abstract class PointerInputModule : BaseInputModule
+    {
+        public const int kMouseLeftId = -1;
+        public const int kMouseRightId = -2;
+        public const int kMouseMiddleId = -3;
+        public const int kFakeTouchesId = -4;
+
+        [NonSerialized] private Dictionary<int, PointerEventData> m_PointerData = new Dictionary<int, PointerEventData>();
+
+        private Dictionary<int, PointerEventData> PointerData
+        {
+            get { return m_PointerData ?? (m_PointerData = new Dictionary<int, PointerEventData>()); }
+        }
+
+        /// <summary>
+        /// Not in the engine's API: records the latest state of a pointer (keyed by its pointerId),
+        /// as the player program sees it. pointerEnter is the UI object under the pointer, or null.
+        /// </summary>
+        public void SetPointerEventData(PointerEventData data)
+        {
+            if (data == null)
+            {
+                throw new ArgumentNullException(nameof(data));
+            }
+            PointerData[data.pointerId] = data;
+        }
+
+        protected PointerEventData GetLastPointerEventData(int id)
+        {
+            PointerData.TryGetValue(id, out PointerEventData data);
+            return data;
+        }
+
+        internal PointerEventData LastPointerEventData(int id)
+        {
+            return GetLastPointerEventData(id);
+        }
+
+        public override bool IsPointerOverGameObject(int pointerId)
+        {
+            PointerEventData data = GetLastPointerEventData(pointerId);
+            if (data == null)
+            {
+                throw new NotSupportedException("EventSystem.IsPointerOverGameObject comes with pointer support (no data for pointer " + pointerId + " yet)");
+            }
+            return data.pointerEnter != null;
+        }
+    }
+
+    public class StandaloneInputModule : PointerInputModule
+    {
+        protected StandaloneInputModule()
+        {
+        }
+    }
+
+    public abstract class BaseRaycaster : UIBehaviour
+    {
+    }
+}

@@ -1,0 +1,46 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>E1 and C1: the editor scene as the player starts it, and the config tables it loads.</summary>
+    public class EditorStartTests
+    {
+        [Fact]
+        public void EditorStartOpensTheMainMenuUnderItsLayerRoot()
+        {
+            using TestScene scene = new TestScene("editor");
+
+            Assert.Contains("Init the UI Manager", scene.Log);
+            Assert.DoesNotContain(scene.Log, l => l.Contains("[ConfigTable]"));
+            GameObject menu = GameObject.Find("UIManager/UIGroup/CtrlPanelRoot/EditorMainMenu");
+            Assert.NotNull(menu);
+            Assert.True(menu.GetComponent<EditorMainMenu>().IsActived);
+            Assert.NotNull(menu.transform.Find("Image/Button-Create").GetComponent<Button>());
+            Assert.NotNull(menu.transform.Find("Image/Button-Load").GetComponent<Button>());
+        }
+
+        [Fact]
+        public void TablesComeFromTheirCsvAndAnUnregisteredTableLogsItsError()
+        {
+            using TestScene scene = new TestScene("editor");
+
+            LevelInfo level = CfgManager.Instance.GetTable<LevelInfoTable>().GetRecord(1);
+            Assert.Equal(3, level.TotalRound);
+            Assert.Equal(10, level.MaxHealth);
+            Assert.Equal(300, level.InitialCoin);
+            Assert.Equal("Maps/Level1.csv", level.LevelMapPath);
+            Assert.Equal(new[] { 101, 201 }, level.NewTraps);
+
+            Assert.Null(CfgManager.Instance.GetTable<UnregisteredTable>());
+            Assert.Contains(scene.Log, l => l.StartsWith("Error: [ConfigTable]") && l.Contains("UnregisteredTable"));
+        }
+
+        private class UnregisteredTable : ASubTable, ITable
+        {
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using StandIn;
+using UnityEngine;
+
+namespace Tests
+{
+    /// <summary>Starts a scene of the player on a fresh engine, with a temporary persistent data folder, and records the log.</summary>
+    public sealed class TestScene : IDisposable
+    {
+        public readonly List<string> Log = new List<string>();
+
+        public TestScene(string scene = null)
+        {
+            Engine.Reset();
+            Settings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-tests-" + Guid.NewGuid().ToString("N"));
+            Application.logMessageReceived += Record;
+            if (scene != null)
+            {
+                Xunit.Assert.True(Player.Scenes.Create(scene));
+                Engine.Run(1f);
+            }
+        }
+
+        private void Record(string condition, string stackTrace, LogType type)
+        {
+            Log.Add(type == LogType.Log ? condition : type + ": " + condition);
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Record;
+        }
+    }
+}

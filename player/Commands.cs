@@ -141,9 +141,14 @@ namespace Player
             return named[0];
         }
 
+        /// <summary>
+        /// The mouse's data for an event on the target; the input module keeps it as the mouse's
+        /// latest, so the target counts as under the pointer until the mouse moves.
+        /// </summary>
         private static PointerEventData Pointer(GameObject target)
         {
-            return new PointerEventData(EventSystem.current)
+            EventSystem system = EventSystem.current;
+            PointerEventData data = new PointerEventData(system)
             {
                 position = Input.mousePosition,
                 button = PointerEventData.InputButton.Left,
@@ -152,6 +157,11 @@ namespace Player
                 eligibleForClick = true,
                 clickCount = 1
             };
+            if (system != null && system.currentInputModule is PointerInputModule module)
+            {
+                module.SetPointerEventData(data);
+            }
+            return data;
         }
 
         private void Hover(GameObject target)

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using EasyTweener;
+using LY;
 
 /// <summary>
 /// 敌人掉落拾取物

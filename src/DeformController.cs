@@ -1,3 +1,4 @@
+using EasyTweener;
 using UnityEngine;
 
 public class DeformController

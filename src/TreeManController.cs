@@ -103,7 +103,7 @@ public class TreeManController : EnemyController
     {
         return new Selector(
             new IsReachedGoal(
-                new EnterGoal()
+                new Enemy.TreeMan.Behaviors.EnterGoal()
             ),
             new Sequence(
                 new AlwaysSuccess(new IsReachedPosition(

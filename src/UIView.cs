@@ -381,6 +381,17 @@ public abstract class UIView : MonoBehaviour
     }
 
     /// <summary>
+    /// 绑定指定路径下的按钮的点击事件到回调函数，回调参数为按钮物体上的T类型组件
+    /// </summary>
+    /// <typeparam name="T">泛型参数</typeparam>
+    /// <param name="buttonPath">相对视图界面预设根节点的路径</param>
+    /// <param name="callback">要绑定的回调函数</param>
+    protected void BindEventToButton<T>(string buttonPath, Action<T> callback)
+    {
+        BindEventToButton(buttonPath, (Button button) => { callback?.Invoke(button.GetComponent<T>()); });
+    }
+
+    /// <summary>
     /// 绑定指定按钮的点击事件到回调函数
     /// </summary>
     /// <param name="button">要绑定的按钮</param>

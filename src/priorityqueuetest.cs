@@ -29,7 +29,7 @@ public class priorityqueuetest : MonoBehaviour
         /// The order is reversed, so a larger k sorts first. value is ignored, so equal k compare
         /// as equal.
         /// </summary>
-        public int CompareTo(Object obj)
+        public int CompareTo(object obj)
         {
             Name itemToCompare = obj as Name;
             if (k < itemToCompare.k)

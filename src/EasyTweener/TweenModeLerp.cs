@@ -30,7 +30,7 @@ namespace EasyTweener
                 case TweenMode.Resilience:
                     // Overshoots: it peaks near 1.107 at t ≈ 0.763, then comes back to exactly 1
                     // at t = 1.
-                    lerp = -1.9f * lerp * lerp + 2.9f * lerp;
+                    lerp += 1.9f * lerp * (1 - lerp);
                     break;
                 case TweenMode.Constant:
                     lerp = 1;

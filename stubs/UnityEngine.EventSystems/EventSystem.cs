@@ -6,8 +6,8 @@ namespace UnityEngine.EventSystems
     /// <summary>
     /// The scene's event system: the first enabled one is current; it knows its input module and
     /// the selected object. Pointer events are sent by the player program through ExecuteEvents;
-    /// whether the pointer is over UI comes from the pointer data the player gives the input module
-    /// (see PointerInputModule.SetPointerEventData).
+    /// what the pointer is over comes from the pointer data the player gives the input module
+    /// (see PointerInputModule.SetPointerEventData) and from a hit test of the canvases' graphics.
     /// </summary>
     public class EventSystem : UIBehaviour
     {
@@ -110,11 +110,7 @@ namespace UnityEngine.EventSystems
             return IsPointerOverGameObject(PointerInputModule.kMouseLeftId);
         }
 
-        /// <summary>
-        /// Whether the given pointer was last over a UI object. Without an input module the answer
-        /// is false, as in the engine; with one that has not been given that pointer's data yet it
-        /// throws NotSupportedException.
-        /// </summary>
+        /// <summary>Whether the given pointer is over a UI object; without an input module the answer is false, as in the engine.</summary>
         public bool IsPointerOverGameObject(int pointerId)
         {
             BaseInputModule module = currentInputModule;
@@ -126,30 +122,34 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>
-        /// The UI objects under eventData's position, topmost first. There is no hit test here: a
-        /// position is answered only when it is the last position the player program gave the
-        /// current input module for that pointer, and the answer is the object it named as under
-        /// the pointer (pointerEnter, if any, and active). Any other position throws
-        /// NotSupportedException.
+        /// The UI objects under eventData's position, topmost first: the object the player program
+        /// last named as under that pointer (pointerEnter of the data it gave the input module),
+        /// while it is active and the pointer has not moved from there, then the graphics the
+        /// canvases' raycasters find at the position.
         /// </summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
             PointerInputModule module = currentInputModule as PointerInputModule;
             PointerEventData last = module == null ? null : module.LastPointerEventData(eventData.pointerId);
-            if (last == null || last.position != eventData.position)
-            {
-                throw new System.NotSupportedException("EventSystem.RaycastAll comes with pointer support (only the pointer position last given to the input module is known)");
-            }
-            GameObject hit = last.pointerEnter;
-            if (hit != null && hit.activeInHierarchy)
+            GameObject named = last != null && last.position == eventData.position ? last.pointerEnter : null;
+            if (named != null && named.activeInHierarchy)
             {
                 raycastResults.Add(new RaycastResult
                 {
-                    gameObject = hit,
-                    module = hit.GetComponentInParent<BaseRaycaster>(),
-                    screenPosition = last.position
+                    gameObject = named,
+                    module = named.GetComponentInParent<BaseRaycaster>(),
+                    screenPosition = eventData.position
                 });
+            }
+            List<RaycastResult> graphics = new List<RaycastResult>();
+            StandIn.UIRaycast.Graphics(eventData.position, graphics);
+            foreach (RaycastResult result in graphics)
+            {
+                if (result.gameObject != named)
+                {
+                    raycastResults.Add(result);
+                }
             }
         }
 

@@ -24,8 +24,7 @@ namespace UnityEngine.EventSystems
 
     /// <summary>
     /// Keeps the last known state of each pointer. The engine fills it from the mouse every frame;
-    /// here the player program gives it the data it dispatches with SetPointerEventData, and until
-    /// it has, asking whether a pointer is over UI throws NotSupportedException.
+    /// here the player program gives it the data it dispatches with SetPointerEventData.
     /// </summary>
     public abstract class PointerInputModule : BaseInputModule
     {
@@ -65,14 +64,31 @@ namespace UnityEngine.EventSystems
             return GetLastPointerEventData(id);
         }
 
+        /// <summary>
+        /// Whether a UI object is under the pointer: for the mouse (any of its button ids) at the
+        /// mouse position, for another pointer at its last known position (none if never given).
+        /// </summary>
         public override bool IsPointerOverGameObject(int pointerId)
         {
-            PointerEventData data = GetLastPointerEventData(pointerId);
-            if (data == null)
+            bool mouse = pointerId <= kMouseLeftId && pointerId > kFakeTouchesId;
+            PointerEventData last = GetLastPointerEventData(mouse ? kMouseLeftId : pointerId);
+            if (!mouse && last == null)
             {
-                throw new NotSupportedException("EventSystem.IsPointerOverGameObject comes with pointer support (no data for pointer " + pointerId + " yet)");
+                return false;
             }
-            return data.pointerEnter != null;
+            EventSystem system = eventSystem;
+            if (system == null)
+            {
+                return false;
+            }
+            PointerEventData query = new PointerEventData(system)
+            {
+                pointerId = mouse ? kMouseLeftId : pointerId,
+                position = mouse ? (Vector2)Input.mousePosition : last.position
+            };
+            List<RaycastResult> hits = new List<RaycastResult>();
+            system.RaycastAll(query, hits);
+            return hits.Count > 0;
         }
     }
 

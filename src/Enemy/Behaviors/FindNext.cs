@@ -1,6 +1,7 @@
 using Pathfinding;
 using UnityEngine;
 using BT;
+using Node = BT.Node;
 
 namespace Enemy.Behaviors
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BT;
+using Node = BT.Node;
 using UnityEngine;
 using Pathfinding;
 

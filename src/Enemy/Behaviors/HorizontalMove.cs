@@ -1,6 +1,5 @@
 using BT;
 using UnityEngine;
-using Pathfinding;
 using RealScene;
 
 namespace Enemy.Behaviors

@@ -19,6 +19,7 @@ namespace UnityEngine
         internal object waitingFor;
         internal float waitUntil;
         internal bool finished;
+        internal int advancedInFrame = -1;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -208,8 +209,9 @@ namespace StandIn
                     Finish(c);
                     continue;
                 }
-                if (IsWaiting(c))
+                if (c.advancedInFrame == Time.frameCount || IsWaiting(c))
                 {
+                    // A coroutine that yielded in this frame resumes in the next one at the earliest.
                     continue;
                 }
                 Advance(c);
@@ -238,6 +240,7 @@ namespace StandIn
         private static void Advance(Coroutine c)
         {
             c.waitingFor = null;
+            c.advancedInFrame = Time.frameCount;
             while (c.stack.Count > 0 && !c.finished)
             {
                 IEnumerator top = c.stack.Peek();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Camera: its settings kept on a 1920x1080 screen; the projection waits for camera support; written for this project, not the engine's code.
+// Stand-in for Unity's Camera: its settings kept on a 1920x1080 screen and the projection between world, viewport and screen; written for this project, not the engine's code.
 using System;
 
 namespace UnityEngine
@@ -145,29 +145,87 @@ namespace UnityEngine
             set { m_Aspect = value; }
         }
 
+        /// <summary>The camera's part of the screen (or of its target texture) in pixels.</summary>
+        public Rect pixelRect
+        {
+            get
+            {
+                bool texture = m_TargetTexture != null && m_TargetTexture.width > 0 && m_TargetTexture.height > 0;
+                float x = texture ? 0f : Screen.width * m_Rect.x;
+                float y = texture ? 0f : Screen.height * m_Rect.y;
+                return new Rect(x, y, pixelWidth, pixelHeight);
+            }
+        }
+
+        /// <summary>
+        /// The ray from the near plane through a screen point (pixels from the bottom left of the
+        /// screen; z is ignored): from the camera's position outwards in perspective, along the
+        /// camera's forward in orthographic.
+        /// </summary>
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            throw new NotSupportedException("Camera.ScreenPointToRay comes with camera support");
+            Vector3 viewport = ScreenToViewport(pos);
+            Vector3 origin = ViewportToWorldPoint(new Vector3(viewport.x, viewport.y, m_NearClipPlane));
+            if (m_Orthographic)
+            {
+                return new Ray(origin, transform.forward);
+            }
+            Vector3 far = ViewportToWorldPoint(new Vector3(viewport.x, viewport.y, m_NearClipPlane + 1f));
+            return new Ray(origin, far - origin);
         }
 
+        /// <summary>The screen point in pixels, with z the distance in front of the camera along its forward.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            throw new NotSupportedException("Camera.WorldToScreenPoint comes with camera support");
+            Vector3 viewport = WorldToViewportPoint(position);
+            Rect pixels = pixelRect;
+            return new Vector3(pixels.x + viewport.x * pixels.width, pixels.y + viewport.y * pixels.height, viewport.z);
         }
 
+        /// <summary>
+        /// The point in the camera's viewport ((0,0) bottom left, (1,1) top right), with z the
+        /// distance in front of the camera along its forward.
+        /// </summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
-            throw new NotSupportedException("Camera.WorldToViewportPoint comes with camera support");
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            Vector2 half = HalfSizeAt(local.z);
+            float x = half.x == 0f ? 0f : local.x / half.x;
+            float y = half.y == 0f ? 0f : local.y / half.y;
+            return new Vector3((x + 1f) * 0.5f, (y + 1f) * 0.5f, local.z);
         }
 
+        /// <summary>The world point at the viewport position, z in front of the camera along its forward.</summary>
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
-            throw new NotSupportedException("Camera.ViewportToWorldPoint comes with camera support");
+            Vector2 half = HalfSizeAt(position.z);
+            Vector3 local = new Vector3((position.x * 2f - 1f) * half.x, (position.y * 2f - 1f) * half.y, position.z);
+            return transform.position + transform.rotation * local;
         }
 
+        /// <summary>The world point at the screen position in pixels, z in front of the camera along its forward.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            throw new NotSupportedException("Camera.ScreenToWorldPoint comes with camera support");
+            return ViewportToWorldPoint(ScreenToViewport(position));
+        }
+
+        /// <summary>The screen position in pixels as a viewport position; z is kept.</summary>
+        private Vector3 ScreenToViewport(Vector3 position)
+        {
+            Rect pixels = pixelRect;
+            float x = pixels.width == 0f ? 0f : (position.x - pixels.x) / pixels.width;
+            float y = pixels.height == 0f ? 0f : (position.y - pixels.y) / pixels.height;
+            return new Vector3(x, y, position.z);
+        }
+
+        /// <summary>
+        /// Half the width and height of the view at the distance along the forward: fixed by the
+        /// orthographic size, else growing with the distance by the vertical field of view.
+        /// </summary>
+        private Vector2 HalfSizeAt(float distance)
+        {
+            float halfHeight = m_Orthographic ? m_OrthographicSize : distance * (float)Math.Tan(m_FieldOfView * 0.5 * Math.PI / 180.0);
+            return new Vector2(halfHeight * aspect, halfHeight);
         }
     }
 }

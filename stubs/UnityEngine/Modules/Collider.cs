@@ -1,5 +1,6 @@
-// Stand-in for Unity's 3D colliders (box, sphere, capsule) and Collider2D: shapes and world bounds, no solver; written for this project, not the engine's code.
+// Stand-in for Unity's 3D colliders (box, sphere, capsule) and 2D colliders: shapes in world space for the queries, triggers and world bounds, no solver; written for this project, not the engine's code.
 using System;
+using StandIn;
 
 namespace UnityEngine
 {
@@ -7,6 +8,12 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_Enabled = true;
         [SerializeField] private bool m_IsTrigger;
+
+        /// <summary>The first collider hooks the physics stand-in into the player loop.</summary>
+        static Collider()
+        {
+            PhysicsWorld.Hook();
+        }
 
         public bool enabled
         {
@@ -47,6 +54,13 @@ namespace UnityEngine
         {
             return new Bounds(transform.position, Vector3.zero);
         }
+
+        /// <summary>The shape in world space; false for a collider of no known shape, which nothing hits.</summary>
+        internal virtual bool TryGetShape(out ConvexShape shape)
+        {
+            shape = default(ConvexShape);
+            return false;
+        }
     }
 
     public class BoxCollider : Collider
@@ -81,6 +95,18 @@ namespace UnityEngine
             }
             return b;
         }
+
+        /// <summary>The box's half axes through the transform's rotation and scale.</summary>
+        internal override bool TryGetShape(out ConvexShape shape)
+        {
+            Transform t = transform;
+            Vector3 half = m_Size * 0.5f;
+            shape = ConvexShape.Box(t.TransformPoint(m_Center),
+                t.TransformVector(new Vector3(half.x, 0f, 0f)),
+                t.TransformVector(new Vector3(0f, half.y, 0f)),
+                t.TransformVector(new Vector3(0f, 0f, half.z)));
+            return true;
+        }
     }
 
     public class SphereCollider : Collider
@@ -106,6 +132,13 @@ namespace UnityEngine
             Vector3 s = transform.lossyScale;
             float r = Math.Abs(m_Radius) * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
             return new Bounds(transform.TransformPoint(m_Center), Vector3.one * (2f * r));
+        }
+
+        internal override bool TryGetShape(out ConvexShape shape)
+        {
+            Bounds b = WorldBounds();
+            shape = ConvexShape.Sphere(b.center, b.extents.x);
+            return true;
         }
     }
 
@@ -147,6 +180,23 @@ namespace UnityEngine
         /// </summary>
         internal override Bounds WorldBounds()
         {
+            Segment(out Vector3 end0, out Vector3 end1, out float r);
+            Bounds b = new Bounds(end0, Vector3.zero);
+            b.Encapsulate(end1);
+            b.Expand(2f * r);
+            return b;
+        }
+
+        internal override bool TryGetShape(out ConvexShape shape)
+        {
+            Segment(out Vector3 end0, out Vector3 end1, out float r);
+            shape = ConvexShape.Capsule(end0, end1, r);
+            return true;
+        }
+
+        /// <summary>The world ends of the capsule's inner segment and its world radius.</summary>
+        private void Segment(out Vector3 end0, out Vector3 end1, out float r)
+        {
             Transform t = transform;
             Vector3 s = t.lossyScale;
             int axis = m_Direction < 0 || m_Direction > 2 ? 1 : m_Direction;
@@ -154,23 +204,65 @@ namespace UnityEngine
             float across = axis == 0 ? Math.Max(Math.Abs(s.y), Math.Abs(s.z))
                 : axis == 1 ? Math.Max(Math.Abs(s.x), Math.Abs(s.z))
                 : Math.Max(Math.Abs(s.x), Math.Abs(s.y));
-            float r = Math.Abs(m_Radius) * across;
+            r = Math.Abs(m_Radius) * across;
             float halfSegment = Math.Max(Math.Abs(m_Height) * along * 0.5f - r, 0f);
             Vector3 localAxis = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
             Vector3 worldAxis = t.TransformDirection(localAxis);
             Vector3 c = t.TransformPoint(m_Center);
-            Bounds b = new Bounds(c + worldAxis * halfSegment, Vector3.zero);
-            b.Encapsulate(c - worldAxis * halfSegment);
-            b.Expand(2f * r);
-            return b;
+            end0 = c + worldAxis * halfSegment;
+            end1 = c - worldAxis * halfSegment;
         }
     }
 
     public class Collider2D : Behaviour
     {
+        /// <summary>The first 2D collider hooks the mouse messages into the player loop.</summary>
+        static Collider2D()
+        {
+            PhysicsWorld.Hook();
+        }
+
+        /// <summary>
+        /// Whether the point (its x and y; 2D physics ignores z) lies in the shape, which must be
+        /// enabled on an active object. A Collider2D of no known shape holds no point.
+        /// </summary>
         public bool OverlapPoint(Vector2 point)
         {
-            throw new NotSupportedException("Collider2D.OverlapPoint comes with physics support");
+            if (!isActiveAndEnabled)
+            {
+                return false;
+            }
+            return ContainsLocal(transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z)));
+        }
+
+        /// <summary>Whether a point in the collider's local space lies in the shape.</summary>
+        internal virtual bool ContainsLocal(Vector3 local)
+        {
+            return false;
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        [SerializeField] private Vector2 m_Offset = Vector2.zero;
+        [SerializeField] private Vector2 m_Size = Vector2.one;
+
+        public Vector2 offset
+        {
+            get { return m_Offset; }
+            set { m_Offset = value; }
+        }
+
+        public Vector2 size
+        {
+            get { return m_Size; }
+            set { m_Size = value; }
+        }
+
+        internal override bool ContainsLocal(Vector3 local)
+        {
+            return Math.Abs(local.x - m_Offset.x) <= Math.Abs(m_Size.x) * 0.5f
+                && Math.Abs(local.y - m_Offset.y) <= Math.Abs(m_Size.y) * 0.5f;
         }
     }
 }

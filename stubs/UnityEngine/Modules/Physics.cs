@@ -1,5 +1,6 @@
-// Stand-in for Unity's Physics queries, RaycastHit and Collision: the queries wait for physics support; written for this project, not the engine's code.
-using System;
+// Stand-in for Unity's Physics queries, RaycastHit and Collision: casts against the live colliders (StandIn.PhysicsWorld); written for this project, not the engine's code.
+using System.Collections.Generic;
+using StandIn;
 
 namespace UnityEngine
 {
@@ -82,39 +83,52 @@ namespace UnityEngine
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
+        /// <summary>The nearest hit of the ray, triggers included; colliders the ray starts inside are not hit.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            throw new NotSupportedException("Physics.Raycast comes with physics support");
+            List<RaycastHit> hits = PhysicsWorld.Cast(ConvexShape.Sphere(origin, 0f), direction, maxDistance, layerMask, true);
+            hitInfo = hits.Count > 0 ? hits[0] : default(RaycastHit);
+            return hits.Count > 0;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            throw new NotSupportedException("Physics.Raycast comes with physics support");
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
 
+        /// <summary>Every hit of the ray, nearest first.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            throw new NotSupportedException("Physics.RaycastAll comes with physics support");
+            return PhysicsWorld.Cast(ConvexShape.Sphere(origin, 0f), direction, maxDistance, layerMask, true).ToArray();
         }
 
+        /// <summary>The hits of the ray, nearest first, as many as results holds; returns how many.</summary>
         public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            throw new NotSupportedException("Physics.RaycastNonAlloc comes with physics support");
+            return PhysicsWorld.Fill(PhysicsWorld.Cast(ConvexShape.Sphere(origin, 0f), direction, maxDistance, layerMask, true), results);
         }
 
+        /// <summary>
+        /// The colliders a sphere meets as it moves along direction, nearest first, as many as
+        /// results holds. Those it overlaps at the start come at distance 0 with a zero point and
+        /// the normal against the direction.
+        /// </summary>
         public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            throw new NotSupportedException("Physics.SphereCastNonAlloc comes with physics support");
+            return PhysicsWorld.Fill(PhysicsWorld.Cast(ConvexShape.Sphere(origin, radius), direction, maxDistance, layerMask, false), results);
         }
 
+        /// <summary>As SphereCastNonAlloc, for a box of the given half size and orientation.</summary>
         public static int BoxCastNonAlloc(Vector3 center, Vector3 halfExtents, Vector3 direction, RaycastHit[] results, Quaternion orientation, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            throw new NotSupportedException("Physics.BoxCastNonAlloc comes with physics support");
+            ConvexShape box = ConvexShape.Box(center, orientation * new Vector3(halfExtents.x, 0f, 0f), orientation * new Vector3(0f, halfExtents.y, 0f), orientation * new Vector3(0f, 0f, halfExtents.z));
+            return PhysicsWorld.Fill(PhysicsWorld.Cast(box, direction, maxDistance, layerMask, false), results);
         }
 
+        /// <summary>As SphereCastNonAlloc, for the capsule around the segment point1-point2.</summary>
         public static int CapsuleCastNonAlloc(Vector3 point1, Vector3 point2, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            throw new NotSupportedException("Physics.CapsuleCastNonAlloc comes with physics support");
+            return PhysicsWorld.Fill(PhysicsWorld.Cast(ConvexShape.Capsule(point1, point2, radius), direction, maxDistance, layerMask, false), results);
         }
 
         /// <summary>The stand-in reads transforms directly, so there is nothing to sync.</summary>

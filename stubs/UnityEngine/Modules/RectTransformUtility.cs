@@ -1,5 +1,5 @@
-// Stand-in for Unity's RectTransformUtility: the screen conversions wait for the camera projection; written for this project, not the engine's code.
-using System;
+// Stand-in for Unity's RectTransformUtility: screen points onto a rect's plane through the camera that draws it; written for this project, not the engine's code.
+using StandIn;
 
 namespace UnityEngine
 {
@@ -9,14 +9,43 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>
+        /// The point in the rect's local space where the ray through the screen point meets the
+        /// rect's plane; cam is null for an overlay canvas, whose world space is the screen's.
+        /// </summary>
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            throw new NotSupportedException("RectTransformUtility.ScreenPointToLocalPointInRectangle comes with camera support");
+            localPoint = Vector2.zero;
+            if (!ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out Vector3 worldPoint))
+            {
+                return false;
+            }
+            localPoint = rect.InverseTransformPoint(worldPoint);
+            return true;
         }
 
+        /// <summary>
+        /// The world point where the ray through the screen point meets the rect's plane; false
+        /// when the ray runs along the plane or it lies behind the ray.
+        /// </summary>
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
-            throw new NotSupportedException("RectTransformUtility.ScreenPointToWorldPointInRectangle comes with camera support");
+            worldPoint = Vector2.zero;
+            Ray ray = cam == null
+                ? new Ray(new Vector3(screenPoint.x, screenPoint.y, rect.position.z - 1000f), Vector3.forward)
+                : cam.ScreenPointToRay(screenPoint);
+            if (!PhysicsWorld.RayMeetsPlane(ray, rect.rotation * Vector3.back, rect.position, out float distance))
+            {
+                return false;
+            }
+            worldPoint = ray.GetPoint(distance);
+            return true;
+        }
+
+        /// <summary>Whether the screen point falls inside the rect, seen through the camera (null for an overlay canvas).</summary>
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local) && rect.rect.Contains(local);
         }
     }
 }

@@ -105,46 +105,39 @@ namespace Player
             throw new ArgumentException("no mouse button " + arg);
         }
 
-        /// <summary>An active object by hierarchy path, or by a name no other active object has.</summary>
+        /// <summary>
+        /// An active object by its hierarchy path, by the end of its path, or by a name no other
+        /// active object has.
+        /// </summary>
         public static GameObject FindObject(string pathOrName)
         {
-            GameObject byPath = GameObject.Find(pathOrName.Contains('/') ? pathOrName : "/" + pathOrName);
-            if (pathOrName.Contains('/'))
-            {
-                if (byPath != null)
-                {
-                    return byPath;
-                }
-                foreach (GameObject root in Engine.Roots())
-                {
-                    Transform t = root.transform.Find(pathOrName);
-                    if (t != null && t.gameObject.activeInHierarchy)
-                    {
-                        return t.gameObject;
-                    }
-                }
-                throw new ArgumentException("no active object at " + pathOrName);
-            }
-            List<GameObject> named = Engine.Roots()
+            string wanted = pathOrName.Trim('/');
+            List<GameObject> found = Engine.Roots()
                 .SelectMany(r => r.GetComponentsInChildren<Transform>())
                 .Select(t => t.gameObject)
-                .Where(g => g.name == pathOrName)
+                .Where(g => Path(g) == wanted || Path(g).EndsWith("/" + wanted))
                 .ToList();
-            if (named.Count == 0)
+            if (found.Count == 0)
             {
-                throw new ArgumentException("no active object named " + pathOrName);
+                throw new ArgumentException("no active object at " + pathOrName);
             }
-            if (named.Count > 1)
+            if (found.Count > 1)
             {
-                throw new ArgumentException(named.Count + " objects named " + pathOrName + "; give a path");
+                throw new ArgumentException(found.Count + " objects at " + pathOrName + "; give more of the path");
             }
-            return named[0];
+            return found[0];
         }
 
-        /// <summary>
-        /// The mouse's data for an event on the target; the input module keeps it as the mouse's
-        /// latest, so the target counts as under the pointer until the mouse moves.
-        /// </summary>
+        private static string Path(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+            {
+                path = t.gameObject.name + "/" + path;
+            }
+            return path;
+        }
+
         private static PointerEventData Pointer(GameObject target)
         {
             EventSystem system = EventSystem.current;

@@ -52,7 +52,7 @@ public abstract class ASaveableData : ISerializable
         }
         //从存档中取所有字段名和类型信息
         string[] names = (string[])info.GetValue("Names", typeof(string[]));
-        Type[] types = (Type[])info.GetValue("Types", typeof(Type[]));
+        Type[] types = Array.ConvertAll((string[])info.GetValue("Types", typeof(string[])), Type.GetType);
 
         //对应的字段生成字典
         Dictionary<string, object> fields_value = new Dictionary<string, object>();
@@ -91,7 +91,7 @@ public abstract class ASaveableData : ISerializable
         string[] names = fieldsMap.Keys.ToArray();
         Type[] types = fieldsMap.Values.ToArray();
         info.AddValue("Names", names);
-        info.AddValue("Types", types);
+        info.AddValue("Types", Array.ConvertAll(types, type => type.AssemblyQualifiedName));
         foreach (string name in names)
         {
             info.AddValue(name, GetType().GetField(name,
@@ -112,7 +112,7 @@ public abstract class ASaveableData : ISerializable
         updateFieldsMethods.Add(func);
     }
 
-    protected void RegisterDefaultValues(DefaultValues func, int currVersion)
+    protected void RegisterDefaultValues(DefaultValues func, int currVersion = 0)
     {
         if (currVersion != defaultValuesList.Count)
         {

@@ -30,7 +30,7 @@ public class CameraToolUI : UIView
         {
             // The result code picks the tip shown: 0 success, 1 angle too small, 2 angle too
             // large, 3 too close; any other value shows nothing.
-            _ = EventManager.Instance.DispatchUniqueEvent(CameraEvent.LevelCamera_SetOrigin, out int resultType);
+            EventManager.Instance.DispatchUniqueEvent(CameraEvent.LevelCamera_SetOrigin, out int resultType);
             switch (resultType)
             {
                 case 0:

@@ -53,7 +53,7 @@ public static class ChemicalSystemUtility
         return Mathf.Abs(Vector3.Dot(windDir, v));
     }
 
-    public static float GetWindZoneLength(Wind wind)
+    public static float GetWindZoneLength(this Wind wind)
     {
         //计算到中线的距离
         var min = wind.collider.bounds.min;
@@ -78,7 +78,7 @@ public static class ChemicalSystemUtility
     /// Only box colliders whose wind runs mostly along local x or z are resized; other shapes and
     /// directions are left unchanged.
     /// </summary>
-    public static void SetWindZoneDistance(Wind wind, float distance, bool isNotify = true)
+    public static void SetWindZoneDistance(this Wind wind, float distance, bool isNotify = true)
     {
         if (distance < 0)
             return;
@@ -110,7 +110,7 @@ public static class ChemicalSystemUtility
             wind.OnWindZoneChanged?.Invoke();
     }
 
-    public static Vector3 GetWindZoneStartPosition(Wind wind)
+    public static Vector3 GetWindZoneStartPosition(this Wind wind)
     {
         //得到释放区域长度的一半
         var zoneLength = GetWindZoneLength(wind);

@@ -356,7 +356,7 @@ public class DataArchive : TSingleton<DataArchive>
         EnemyEffect.OnValueChanged(new UnityAction<bool, bool>((bool o, bool n) => {
             this.SettingData.EnemyEffect = EnemyEffect.Value;
             m_dataStorage.settingData.EnemyEffect = EnemyEffect.Value;
-            TSingleton<EventManager>.Instance.DispatchEvent(DataArchiveEvent.EnemyEffectEvent, o, n);
+            TSingleton<EventManager>.Instance.DispatchEvent(DataArchiveEvent.EnemyEffectEvent, n);
         }));
         EnvironmentEffect.OnValueChanged(new UnityAction<bool, bool>((bool o, bool n) => {
             this.SettingData.EnvironmentEffect = EnvironmentEffect.Value;
@@ -366,7 +366,7 @@ public class DataArchive : TSingleton<DataArchive>
         TrapEffect.OnValueChanged(new UnityAction<bool, bool>((bool o, bool n) => {
             this.SettingData.TrapEffect = TrapEffect.Value;
             m_dataStorage.settingData.TrapEffect = TrapEffect.Value;
-            TSingleton<EventManager>.Instance.DispatchEvent(DataArchiveEvent.TrapEffectEvent, o, n);
+            TSingleton<EventManager>.Instance.DispatchEvent(DataArchiveEvent.TrapEffectEvent, n);
         }));
     }
     public void InitSettingData()

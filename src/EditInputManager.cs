@@ -12,7 +12,7 @@ public class EditInputManager : TSceneSingleton<EditInputManager>
 	/// <summary>
 	/// 检测点击0,1,2
 	/// </summary>
-	public bool checkClick(int button)
+	public bool checkClick(int button = 0)
 	{
 		// Presses that start over UI are ignored, but the release check below still runs.
 		if (!EventSystem.current.IsPointerOverGameObject() &&

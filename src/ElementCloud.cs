@@ -40,7 +40,7 @@ public class ElementCloud : MonoBehaviour
         element.OnWind += OnWind;
     }
 
-    public void Init(float size, float duration, PoisonBuffData data)
+    public void Init(float size, float duration, PoisonBuffData data = null)
     {
         m_isActive = true;
         gameObject.SetActive(true);

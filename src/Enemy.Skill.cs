@@ -265,7 +265,7 @@ private void Work()
 	}
 }
 
-protected void PlayAnimation(string animationName, float Time)
+protected void PlayAnimation(string animationName, float Time = -1)
 {
 	if (animator == null)
 	{

@@ -418,7 +418,7 @@ public class EnemyController : MonoBehaviour, IDecelerate, IStun, ILockable, IDa
     }
     #endregion
     #region 可影响函数
-    public virtual bool GetDamage(float damage, TrapBase trap)
+    public virtual bool GetDamage(float damage, TrapBase trap = null)
     {
         if (TSingleton<EditInfo>.Instance.IsTrapTestMode)
         {
@@ -509,7 +509,7 @@ public class EnemyController : MonoBehaviour, IDecelerate, IStun, ILockable, IDa
     {
         behaviorTree.blackboard.Remove("grappleTransform");
     }
-    public virtual void Shifted(Vector3 direction, float offset, TrapBase trap)
+    public virtual void Shifted(Vector3 direction, float offset, TrapBase trap = null)
     {
         if (isLocked())
             return;

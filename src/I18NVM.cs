@@ -44,7 +44,7 @@ public class I18NVM : ViewModelBase
         }
     }
 
-    public TBindableProperty<(string, TMP_FontAsset)> GetText(string textID)
+    public TBindableProperty<(string text, TMP_FontAsset font)> GetText(string textID)
     {
         if (!textRegistry.ContainsKey(textID))
         {

@@ -620,6 +620,8 @@ public class LevelLogic
                 return IsStart && !IsOver;
             case LevelLogicAttribute.Settlement:
                 return settlementResult;
+            case LevelLogicAttribute.InGame:
+                return TMonoSingleton<LevelManager>.Instance.IsInGame;
         }
         Debug.LogFormat("can not find '{0}' in level logic", type);
         return null;

@@ -1,8 +1,8 @@
 /// <summary>
-/// Level values read through GlobalInfos.Get, which LevelLogicEvent.GetValue answers. LevelLogic
-/// answers the first group; the second group holds the other spellings some callers ask for
-/// (Coins, CurrentHealth, MaxHealth, MinVirtualObstacle, SettlementResult) and InGame, which are
-/// separate values for now.
+/// Level values read through GlobalInfos.Get, which LevelLogicEvent.GetValue answers. Coins,
+/// CurrentHealth, MaxHealth, MinVirtualObstacle and SettlementResult are the other spellings some
+/// callers use, with the same values, so LevelLogic answers both. InGame tells whether a level is
+/// being played.
 /// </summary>
 public enum LevelLogicAttribute
 {
@@ -20,11 +20,11 @@ public enum LevelLogicAttribute
     IsOver,
     IsMapNoInteractable,
     Settlement,
+    InGame,
 
-    Coins,
-    CurrentHealth,
-    MaxHealth,
-    MinVirtualObstacle,
-    SettlementResult,
-    InGame
+    Coins = Coin,
+    CurrentHealth = CurrentHp,
+    MaxHealth = MaxHp,
+    MinVirtualObstacle = VirtualObstacles,
+    SettlementResult = Settlement
 }

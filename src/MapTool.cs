@@ -140,8 +140,8 @@ public class MapTool : ATool
     }
 
     /// <summary>
-    /// Expects (_Tile, int rotateRec), with rotateRec in 0..3, and replaces whatever sits in the
-    /// target cell.
+    /// Expects (_Tile, int rotateRec), with rotateRec in 0..3. The tile is placed as an editor
+    /// tile, so it is refused where its layer is already taken.
     /// </summary>
     object SetTile(params object[] args)
     {
@@ -153,7 +153,7 @@ public class MapTool : ATool
 
         UnityEngine.Vector2Int index = terrain.Position2GridIndex(tile.transform.position);
 
-        return terrain.AddTileToMap(id: tile.ID, index: index, rotateRec: rotateRec, willingReplace: true);
+        return terrain.AddTileToMap(tileID: tile.ID, centerGridIndex: index, rotateRec: rotateRec, isEditor: true);
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ public class SkillClip
     /// <param name="Time"></param>
     /// <param name="AnimationName"></param>
     /// <param name="skillEvent"></param>
-    public SkillClip(Action<float> Func,float Time,string AnimationName,SkillEvent skillEvent)
+    public SkillClip(Action<float> Func,float Time,string AnimationName = null,SkillEvent skillEvent = null)
     {
         this.Func = Func;
         this.Time = Time;
@@ -79,6 +79,13 @@ public class SkillClip
         this.skillEvent = skillEvent;
         this.IsSetAnimationTime = true;
         this.AnimationTime = AnimationTime;
+    }
+
+    /// <summary>
+    /// A clip without a callback: it waits duration, optionally playing an animation and an effect.
+    /// </summary>
+    public SkillClip(float duration, string animationName = null, SkillEvent skillEvent = null) : this(null, duration, animationName, skillEvent)
+    {
     }
 
     private SkillClip() { }

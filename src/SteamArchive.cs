@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 
-public class SteamArchive : TMonoSingleton<SteamAchievement>
+public class SteamArchive : TMonoSingleton<SteamArchive>
 {
     /// <summary>
     /// Starts with a slash because it is appended straight to persistentDataPath.

@@ -46,7 +46,7 @@ public class Terrain
     /// <summary>
     /// 地图的宽长大小
     /// </summary>
-    public (int, int) MapSize { get; private set; }
+    public (int width, int length) MapSize { get; private set; }
 
     /// <summary>
     /// 网格数组

@@ -595,7 +595,7 @@ public abstract class TrapBase : MonoBehaviour
         isSilence = false;
     }
 
-    public virtual void DestroyTrap(bool isSold)
+    public virtual void DestroyTrap(bool isSold = false)
     {
         foreach (var c in m_materialContainer)
         {

@@ -17,6 +17,7 @@ public enum TrapType
     Control = 128,            // 控制
     Container = 256,          // 容器
     Replace = 512,          //替换
+    All = 1023,             // every type's bit
 }
 
 public enum TrapEvent

@@ -196,36 +196,15 @@ public class TrapTestManager : TSceneSingleton<TrapTestManager>
         base.Awake();
         // The stats start at zero and must be filled in through the properties before Test passes
         // its check. mass is 1 so that Weight reads a defined value.
-        m_enemyInfo = new EnemyInfo(id: 0,
-                                    name: string.Empty,
-                                    des: string.Empty,
-                                    res: string.Empty,
-                                    animId: -1,
-                                    mass: 1,
-                                    hp: 0f,
-                                    damage: 0f,
-                                    moveSpeed: 0f,
-                                    hpGain: 1f,
-                                    s_damageGain: 1f,
-                                    e_damageGain: 1f,
-                                    s_moveSpeedGain: 0f,
-                                    e_moveSpeedGain: 0f,
-                                    h_moveSpeedGain: 0f,
-                                    s_HPGain: 0,
-                                    e_HPGain: 0,
-                                    h_HPGain: 0,
-                                    s_massGain: 0f,
-                                    e_massGain: 0f,
-                                    h_massGain: 0f,
-                                    s_buffGain: 1f,
-                                    e_buffGain: 1f,
-                                    h_buffGain: 1f,
-                                    skill: 1,
-                                    searchRange: 1f,
-                                    res_UI: "Prefabs/TerrainEdit/Enemy/Enemy",
-                                    skills: null,
-                                    icon: new string[] { "Sprites/Enemy/EnemyIcons", "Normal01" },
-                                    attackRange: 0f);
+        m_enemyInfo = new EnemyInfo(ID: 0, Name: string.Empty, Note: string.Empty, Description: string.Empty, NextState: 0, Type: (int)EnemyType.Normal,
+                                    Damage_Easy: 0f, Damage_Normal: 0f, Damage_Hard: 0f,
+                                    AttackInterval_Easy: 1f, AttackInterval_Normal: 1f, AttackInterval_Hard: 1f,
+                                    MoveSpeed_Easy: 0f, MoveSpeed_Normal: 0f, MoveSpeed_Hard: 0f,
+                                    Reward_Easy: 0, Reward_Normal: 0, Reward_Hard: 0,
+                                    Health_Easy: 0f, Health_Normal: 0f, Health_Hard: 0f,
+                                    Mass_Easy: 1f, Mass_Normal: 1f, Mass_Hard: 1f,
+                                    Grid: 1, Scale: 1f, Res: string.Empty, SkillID: null,
+                                    Icon: new string[] { "Sprites/Enemy/EnemyIcons", "Normal01" }, Toughness: 1f);
         // The Find paths depend on the Canvas layout, and Awake throws if those nodes are missing.
         m_trapTestInfoViewRoot = GameObject.Find("Canvas").transform.Find("TrapTestEdit/TrapTestInfoViewPanel");
 
@@ -310,11 +289,11 @@ public class TrapTestManager : TSceneSingleton<TrapTestManager>
         TMonoSingleton<LevelManager>.Instance.SetVirtualLogic();
         (TMonoSingleton<LevelManager>.Instance.Logic as VirtualLevelLogic).StartGame();
         TSingleton<TrapTestEnemyGenerator>.Instance.Init();
-        EnemyGeneratorInfo enemyGeneratorInfo = new EnemyGeneratorInfo(id: 0, level: 0, levelMode: LevelMode.Easy, deley: 0f,
-                                                        list: new List<List<Vector2Int>>() { new List<Vector2Int>() { m_bornPoint } },
-                                                        targetPoint: new Vector2Int[] { m_targetPoint },
-                                                        num: new List<List<Vector2Int>>() { new List<Vector2Int>() { new Vector2Int(1, m_enemyCount) } },
-                                                        interval: m_enemyInterval, audioEvent: null, sideFormation: false);
+        EnemyGeneratorInfo enemyGeneratorInfo = new EnemyGeneratorInfo(ID: 0, Round: 1, Mode: LevelMode.Easy, Interval: 0f,
+                                                        BornPoint: new List<List<Vector2Int>>() { new List<Vector2Int>() { m_bornPoint } },
+                                                        TargetPoint: new Vector2Int[] { m_targetPoint },
+                                                        EnemyNum: new List<List<Vector2Int>>() { new List<Vector2Int>() { new Vector2Int(1, m_enemyCount) } },
+                                                        BornSpeed: m_enemyInterval, AdditionalBuff: null, IsSuperRound: false);
         TSingleton<TrapTestEnemyGenerator>.Instance.Startup(enemyGeneratorInfo, m_enemyInfo);
     }
     public void SetTrapDamage(int ID, float damage)

@@ -39,6 +39,7 @@ public class _DataArchive : TSingleton<_DataArchive>
             {
                 BinaryFormatter formatter = new BinaryFormatter();
                 data = (T)formatter.Deserialize(stream);
+                data.DataPath = path;
             }
             if (data.Status == ArchiveStatus.Update)
             {

@@ -18,7 +18,7 @@ public class _TerrainManager : TMonoSingleton<_TerrainManager>
             {
                 for (int j = 0; j < Terrain.MapSize.Item2; j++)
                 {
-                    graph.position[i, j] = Terrain.GridIndex2Position(new(i, j), isCenter: false);
+                    graph.position[i, j] = Terrain.GridIndex2Position(new(i, j), alwayValid: false);
                     // Empty cells and tiles with weight -1 give an infinite cost here.
                     graph.weight[i, j] = Terrain.Grids[i, j].MaxWeight;
                 }

@@ -32,7 +32,7 @@ namespace Tests
             Assert.Equal(3, level.TotalRound);
             Assert.Equal(10, level.MaxHealth);
             Assert.Equal(300, level.InitialCoin);
-            Assert.Equal("Maps/Level1.csv", level.LevelMapPath);
+            Assert.Equal("MapData/Level1.csv", level.LevelMapPath);
             Assert.Equal(new[] { 101, 201 }, level.NewTraps);
 
             Assert.Null(CfgManager.Instance.GetTable<UnregisteredTable>());

@@ -64,7 +64,7 @@ namespace Tests
             }
         }
 
-        [Fact(Skip = "LevelBaseInfoView is out of the build until LevelEditor compiles (LevelManager, TerrainManager)")]
+        [Fact]
         public void TheMenusCreateOpensTheLevelFormWhoseBackReturnsToTheMenu()
         {
             using TestScene scene = new TestScene("editor");
@@ -82,7 +82,7 @@ namespace Tests
             Assert.True(menu.gameObject.activeSelf);
         }
 
-        [Fact(Skip = "LevelBaseInfoView is out of the build until LevelEditor compiles (LevelManager, TerrainManager)")]
+        [Fact]
         public void AZeroWidthShowsAWarningThatFloatsAwayByItself()
         {
             using TestScene scene = new TestScene("editor");

@@ -522,7 +522,8 @@ public class LevelData : ISerializable
     public LevelData() { }
     public LevelData(SerializationInfo info, StreamingContext context)
     {
-        System.Reflection.FieldInfo[] fieldInfo = this.GetType().GetFields();
+        // Instance fields only: the static Default, written along with them, is read-only.
+        System.Reflection.FieldInfo[] fieldInfo = this.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
         foreach (var fieldInfoItem in fieldInfo)
         {
             try
@@ -569,7 +570,8 @@ public class LevelModeData : ISerializable
     public LevelModeData() { }
     public LevelModeData(SerializationInfo info, StreamingContext context)
     {
-        System.Reflection.FieldInfo[] fieldInfo = this.GetType().GetFields();
+        // Instance fields only: the static Default, written along with them, is read-only.
+        System.Reflection.FieldInfo[] fieldInfo = this.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
         foreach (var fieldInfoItem in fieldInfo)
         {
             try
@@ -619,7 +621,8 @@ public class SettingData: ISerializable
     public SettingData() { }
     public SettingData(SerializationInfo info, StreamingContext context)
     {
-        System.Reflection.FieldInfo[] fieldInfo = this.GetType().GetFields();
+        // Instance fields only: the static Default, written along with them, is read-only.
+        System.Reflection.FieldInfo[] fieldInfo = this.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
         foreach (var fieldInfoItem in fieldInfo)
         {
             try

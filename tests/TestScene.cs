@@ -14,6 +14,12 @@ namespace Tests
         public TestScene(string scene = null)
         {
             Engine.Reset();
+            // The event hub outlives scenes: drop what a level left registered in an earlier test,
+            // as LevelLogic.Clear does when a level is left.
+            foreach (Enum levelEvent in new Enum[] { EnemyEvent.EnterTarget, EnemyEvent.EnemyDeath, TrapEvent.FinishSelectingTraps, LevelLogicEvent.StartLevel, LevelLogicEvent.GetValue, LevelLogicEvent.AddEnemy, LevelLogicEvent.EndNewEnemyShow, LevelLogicEvent.InitEnemy })
+            {
+                EventManager.Instance.RemoveEvent(levelEvent);
+            }
             Settings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-tests-" + Guid.NewGuid().ToString("N"));
             Application.logMessageReceived += Record;
             if (scene != null)

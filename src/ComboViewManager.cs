@@ -17,7 +17,7 @@ public class ComboViewManager : TSingleton<ComboViewManager>
         // Digit sprites are keyed by a boxed int 0..9, which matches the int lookup in ComboView.
         for (int i = 0; i <= 9; i++)
         {
-            NumberSprites.Add(i, TSingleton<UISpriteResources>.Instance.LoadSprite("Sprites/Combo/ComboNum", "hit_" + i));
+            NumberSprites[i] = TSingleton<UISpriteResources>.Instance.LoadSprite("Sprites/Combo/ComboNum", "hit_" + i);
         }
     }
 

@@ -466,7 +466,7 @@ public class DataStorage : ISerializable
     public List<int> NewTraps = new List<int>();
     public List<int> Enemy = new List<int>();
     public List<int> AVGRecord = new List<int>();
-    public SettingData settingData = SettingData.Default;
+    public SettingData settingData = new SettingData();
 
     public List<int> EnemyRecord = new List<int>();
     public DataStorage() { }
@@ -484,8 +484,7 @@ public class DataStorage : ISerializable
             }
             catch
             {
-                // Shares the default's reference, so settingData may become the shared
-                // SettingData.Default object.
+                // Takes the reference of the fresh instance's field.
                 fieldInfoItem.SetValue(this, fieldInfoItem.GetValue(defaults));
             }
         }

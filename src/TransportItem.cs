@@ -17,6 +17,9 @@ public class TransportItem : UIView
 
     public void InTransportChange((string, TMP_FontAsset) newValue)
     {
+        // The panel sends the options from its own InitOnce, before this (hidden, so never awakened)
+        // view has run InitOnce; the parent is then looked up here.
+        parentItem = parentItem ?? transform.GetComponentInParent<MulityChoiceItem>();
         parentItem.InTransportChange(newValue);
     }
 }

@@ -33,7 +33,7 @@ namespace Tests
             Assert.Equal(10, level.MaxHealth);
             Assert.Equal(300, level.InitialCoin);
             Assert.Equal("MapData/Level1.csv", level.LevelMapPath);
-            Assert.Equal(new[] { 101, 201 }, level.NewTraps);
+            Assert.Equal(new[] { 1, 3 }, level.NewTraps);
 
             Assert.Null(CfgManager.Instance.GetTable<UnregisteredTable>());
             Assert.Contains(scene.Log, l => l.StartsWith("Error: [ConfigTable]") && l.Contains("UnregisteredTable"));

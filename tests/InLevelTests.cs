@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Player;
 using StandIn;
 using TMPro;
 using UnityEngine;
@@ -36,6 +37,50 @@ namespace Tests
         }
 
         [Fact]
+        public void SettingsSwitchesReachTheArchiveWithTheirEventsAndResetRestoresTheDefaults()
+        {
+            using TestScene scene = new TestScene("game");
+            Engine.Run(1f);
+            UIView panel = UIManager.Instance.OpenView(UIViewName.NewSettingPanel);
+            Engine.Run(1f);
+            List<bool> enemyEvents = new List<bool>();
+            List<float> masterEvents = new List<float>();
+            System.Action<bool> onEnemy = enemyEvents.Add;
+            System.Action<float, float> onMaster = (oldValue, newValue) => masterEvents.Add(newValue);
+            EventManager.Instance.AddEventListener(DataArchiveEvent.EnemyEffectEvent, onEnemy);
+            EventManager.Instance.AddEventListener(DataArchiveEvent.MasterVolumeEvent, onMaster);
+
+            // The switches' toggles in row order: enemy, environment, trap effects.
+            Toggle[] switches = panel.GetComponentsInChildren<Toggle>(true);
+            Slider[] sliders = panel.GetComponentsInChildren<Slider>(true);
+            switches[0].isOn = false;
+            switches[2].isOn = false;
+            sliders[1].value = 0.5f;
+            Engine.Run(1f);
+            SettingData data = DataArchive.Instance.SettingData;
+            Assert.False(data.EnemyEffect);
+            Assert.False(data.TrapEffect);
+            Assert.True(data.EnvironmentEffect);
+            Assert.Equal(new List<bool> { false }, enemyEvents);
+            Assert.Equal(new List<float> { 0.5f }, masterEvents);
+            Assert.Equal(0.5f, AudioManager.Instance.GlobalVolume);
+
+            panel.transform.Find("BottomPanel/Reset").GetComponent<Button>().onClick.Invoke();
+            Engine.Run(1f);
+            EventManager.Instance.RemoveEventListener(DataArchiveEvent.EnemyEffectEvent, onEnemy);
+            EventManager.Instance.RemoveEventListener(DataArchiveEvent.MasterVolumeEvent, onMaster);
+            Assert.True(data.EnemyEffect);
+            Assert.True(data.TrapEffect);
+            Assert.Equal(1f, data.Master_Volume);
+            Assert.Equal(1f, sliders[1].value);
+            Assert.True(switches[0].isOn);
+            Assert.Equal(new List<bool> { false, true }, enemyEvents);
+            Assert.Equal(new List<float> { 0.5f, 1f }, masterEvents);
+            Assert.Equal(1f, AudioManager.Instance.GlobalVolume);
+            Assert.Equal(1f, AudioManager.Instance.BgmAudioSource.volume, 3);
+        }
+
+        [Fact]
         public void PauseMenuOpensTheSettingsAndResumeClosesIt()
         {
             using TestScene scene = new TestScene("editor");
@@ -52,6 +97,63 @@ namespace Tests
             container.GetChild(0).Find("Over").GetComponent<Button>().onClick.Invoke();
             Engine.Run(0.5f);
             Assert.False(menu.IsActived);
+        }
+
+        [Fact]
+        public void PauseSpeedRestartAndBackToLevelSelectFromTheGamingPanel()
+        {
+            using TestScene scene = new TestScene("game");
+            Commands commands = new Commands();
+            Assert.True(commands.Run("click LevelSelector/Level1"));
+            Assert.True(commands.Run("click Background/Button-StartLevel"));
+            Engine.Run(2f);
+
+            // Start needs one chosen trap; the cards are renamed to their view name.
+            UIView selecting = Object.FindObjectOfType<TrapSelectingView>();
+            Assert.True(selecting.IsActived);
+            Button start = selecting.transform.Find("Button-Start").GetComponent<Button>();
+            start.onClick.Invoke();
+            Engine.Run(0.5f);
+            Assert.True(selecting.IsActived);
+            Transform content = selecting.transform.Find("Background/Scroll View/Viewport/Content");
+            content.GetChild(0).Find("Background").GetComponent<PointerEventTrigger>().OnClickHandler.Invoke();
+            start.onClick.Invoke();
+            Engine.Run(0.5f);
+            Assert.False(selecting.IsActived);
+            GamingPanel panel = Object.FindObjectOfType<GamingPanel>();
+            Assert.True(panel.IsActived);
+            Assert.True(Object.FindObjectOfType<PreparationView>().IsActived);
+            Assert.Single(panel.transform.Find("BottomBar/TrapCreateBar").GetComponentsInChildren<TrapCard>());
+
+            // The setting button pauses the level under the pause menu; Resume lets time run again.
+            panel.transform.Find("Button-Setting").GetComponent<Button>().onClick.Invoke();
+            Engine.Run(0.5f);
+            PauseMenu menu = Object.FindObjectOfType<PauseMenu>();
+            Assert.True(menu.IsActived);
+            Assert.Equal(0f, Time.timeScale);
+            Transform container = menu.transform.Find("Container");
+            container.GetChild(0).Find("Over").GetComponent<Button>().onClick.Invoke();
+            Engine.Run(0.5f);
+            Assert.False(menu.IsActived);
+            Assert.Equal(1f, Time.timeScale);
+
+            // The speed control cycles 2x, 3x, 1x.
+            Button accelerate = panel.transform.Find("Button-Accelerate").GetComponent<Button>();
+            accelerate.onClick.Invoke();
+            Assert.Equal(2f, TimeManager.Instance.ScaleFactor);
+            Assert.Equal(2f, Time.timeScale);
+            accelerate.onClick.Invoke();
+            Assert.Equal(3f, TimeManager.Instance.ScaleFactor);
+            accelerate.onClick.Invoke();
+            Assert.Equal(1f, TimeManager.Instance.ScaleFactor);
+
+            // Back to level select from the pause menu.
+            panel.transform.Find("Button-Setting").GetComponent<Button>().onClick.Invoke();
+            Engine.Run(0.5f);
+            container.GetChild(3).Find("Over").GetComponent<Button>().onClick.Invoke();
+            Engine.Run(2f);
+            Assert.True(Object.FindObjectOfType<LevelSelectingView>().IsActived);
+            Assert.False(LevelManager.Instance.IsInGame);
         }
     }
 }

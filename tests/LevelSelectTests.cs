@@ -67,12 +67,9 @@ namespace Tests
             // LoadLevel has opened the loading view (it may be closed again once the level is built).
             Assert.NotNull(levelSelect.transform.parent.parent.Find("MaskRoot/Loading"));
             Assert.Equal(LevelMode.Easy, LevelManager.Instance.CurrentLevelMode);
-            if (UIViewRegistry.Instance.viewPathInfos.Exists(i => i.viewName == UIViewName.TrapSelectingView))
-            {
-                Engine.Run(2f);
-                Assert.True(LevelManager.Instance.IsInGame);
-                Assert.NotNull(LevelManager.Instance.Logic);
-            }
+            Engine.Run(2f);
+            Assert.True(LevelManager.Instance.IsInGame);
+            Assert.NotNull(LevelManager.Instance.Logic);
         }
 
         [Fact]
@@ -97,17 +94,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// The editor scene with the game scene's camera presets, a fresh archive with level 1 open
-        /// and records in Easy and Normal, then level select as LevelManager opens it.
+        /// The game scene with a fresh archive that has level 1 open and records in Easy and
+        /// Normal, then level select as LevelManager opens it.
         /// </summary>
         private static TestScene OpenLevelSelect()
         {
-            TestScene scene = new TestScene("editor");
-            GameObject presets = new GameObject("LevelSelectorCameraPresets");
-            for (int i = 1; i <= 7; i++)
-            {
-                new GameObject("Level" + i).transform.SetParent(presets.transform);
-            }
+            TestScene scene = new TestScene("game");
             DataArchive.Instance.Clear();
             DataArchive.Instance.UnlockNewLevel(1);
             DataArchive.Instance.SetLevelScore(1, LevelMode.Easy, 5000, 8);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using StandIn;
 using UnityEngine;
 
@@ -14,11 +15,14 @@ namespace Tests
         public TestScene(string scene = null)
         {
             Engine.Reset();
-            // The event hub outlives scenes: drop what a level left registered in an earlier test,
-            // as LevelLogic.Clear does when a level is left.
-            foreach (Enum levelEvent in new Enum[] { EnemyEvent.EnterTarget, EnemyEvent.EnemyDeath, TrapEvent.FinishSelectingTraps, LevelLogicEvent.StartLevel, LevelLogicEvent.GetValue, LevelLogicEvent.AddEnemy, LevelLogicEvent.EndNewEnemyShow, LevelLogicEvent.InitEnemy })
+            // The project's plain singletons outlive scenes; each test starts as a fresh run does.
+            foreach (Type type in typeof(TSingleton<>).Assembly.GetTypes())
             {
-                EventManager.Instance.RemoveEvent(levelEvent);
+                Type singleton = type.BaseType;
+                if (singleton != null && singleton.IsGenericType && singleton.GetGenericTypeDefinition() == typeof(TSingleton<>))
+                {
+                    singleton.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                }
             }
             Settings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-tests-" + Guid.NewGuid().ToString("N"));
             Application.logMessageReceived += Record;

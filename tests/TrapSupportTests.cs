@@ -10,12 +10,12 @@ namespace Tests
         {
             using TestScene scene = new TestScene("editor");
 
-            TrapinfoConfigBase crossbow = TSingleton<TrapInfoConfigManager>.Instance.GetConfig(501);
+            TrapinfoConfigBase crossbow = TSingleton<TrapInfoConfigManager>.Instance.GetConfig(7);
             Assert.IsType<TrapInfo_Crossbow>(crossbow);
-            Assert.Equal(501, crossbow.BaseInfo.ID);
-            Assert.Same(crossbow, TSingleton<TrapInfoConfigManager>.Instance.GetConfig(501));
+            Assert.Equal(7, crossbow.BaseInfo.ID);
+            Assert.Same(crossbow, TSingleton<TrapInfoConfigManager>.Instance.GetConfig(7));
 
-            TrapinfoConfigBase spike = TSingleton<TrapInfoConfigManager>.Instance.GetConfig(102);
+            TrapinfoConfigBase spike = TSingleton<TrapInfoConfigManager>.Instance.GetConfig(2);
             Assert.Equal(2, spike.BaseInfo.Level);
             // The last level's NextLevelID is 0, which finds no config: TrapOperationVM offers no upgrade.
             Assert.Null(TSingleton<TrapInfoConfigManager>.Instance.GetConfig(spike.BaseInfo.NextLevelID));

@@ -122,12 +122,15 @@ public class SettingPanel : UIView
         TMonoSingleton<UIManager>.Instance.OpenView(UIViewName.Mask, true,
                              () =>
                              {
+                                 TSingleton<DataArchive>.Instance.Save();
                                  CommonUtilities.ExitGame();
                              });
     }
 
     private void ClosePanel()
     {
+        // The settings changed in the panel are kept in the archive once it closes.
+        TSingleton<DataArchive>.Instance.Save();
         TMonoSingleton<UIManager>.Instance.CloseCurrent(ViewType, ViewName);
     }
 

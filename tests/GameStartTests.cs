@@ -76,7 +76,10 @@ namespace Tests
             {
                 DataArchive.Instance.Master_Volume.Value = 0.3f;
                 DataArchive.Instance.UnlockNewLevel(2);
-                Assert.True(DataArchive.Instance.Save());
+                // Leaving the settings panel keeps the settings in the archive.
+                UIView panel = UIManager.Instance.OpenView(UIViewName.NewSettingPanel);
+                Engine.Run(1f);
+                panel.transform.Find("BottomPanel/Exit").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
                 string folder = Settings.PersistentDataPath;
                 Engine.Reset();

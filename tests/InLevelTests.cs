@@ -147,9 +147,25 @@ namespace Tests
             accelerate.onClick.Invoke();
             Assert.Equal(1f, TimeManager.Instance.ScaleFactor);
 
+            // Restart builds the level again from its trap selection.
+            panel.transform.Find("Button-Setting").GetComponent<Button>().onClick.Invoke();
+            Engine.Run(0.5f);
+            container.GetChild(1).Find("Over").GetComponent<Button>().onClick.Invoke();
+            Engine.Run(2f);
+            selecting = Object.FindObjectOfType<TrapSelectingView>();
+            Assert.True(selecting.IsActived);
+            Assert.True(LevelManager.Instance.IsInGame);
+            content.GetChild(0).Find("Background").GetComponent<PointerEventTrigger>().OnClickHandler.Invoke();
+            selecting.transform.Find("Button-Start").GetComponent<Button>().onClick.Invoke();
+            Engine.Run(0.5f);
+            panel = Object.FindObjectOfType<GamingPanel>();
+            Assert.True(panel.IsActived);
+
             // Back to level select from the pause menu.
             panel.transform.Find("Button-Setting").GetComponent<Button>().onClick.Invoke();
             Engine.Run(0.5f);
+            menu = Object.FindObjectOfType<PauseMenu>();
+            container = menu.transform.Find("Container");
             container.GetChild(3).Find("Over").GetComponent<Button>().onClick.Invoke();
             Engine.Run(2f);
             Assert.True(Object.FindObjectOfType<LevelSelectingView>().IsActived);

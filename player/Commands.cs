@@ -128,12 +128,22 @@ namespace Player
             return found[0];
         }
 
+        /// <summary>The object's path; among siblings of one name, each name carries its index, as in Content/TrapCard2[1].</summary>
         private static string Path(GameObject go)
         {
-            string path = go.name;
-            for (Transform t = go.transform.parent; t != null; t = t.parent)
+            string path = null;
+            for (Transform t = go.transform; t != null; t = t.parent)
             {
-                path = t.gameObject.name + "/" + path;
+                string name = t.gameObject.name;
+                if (t.parent != null)
+                {
+                    List<Transform> same = t.parent.Cast<Transform>().Where(c => c.gameObject.name == name).ToList();
+                    if (same.Count > 1)
+                    {
+                        name += "[" + same.IndexOf(t) + "]";
+                    }
+                }
+                path = path == null ? name : name + "/" + path;
             }
             return path;
         }

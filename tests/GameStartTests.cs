@@ -20,17 +20,10 @@ namespace Tests
             typeof(TSingleton<DataArchive>).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
 
-        /// <summary>
-        /// Gives the settings back their defaults, in the archive and in SettingData.Default, which a
-        /// fresh archive shares, so the tests after these start from the default settings.
-        /// </summary>
+        /// <summary>Gives the archive's settings back their defaults.</summary>
         private static void RestoreSettings()
         {
             DataArchive.Instance.ResetSettingData(new SettingData());
-            foreach (FieldInfo field in typeof(SettingData).GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                field.SetValue(SettingData.Default, field.GetValue(new SettingData()));
-            }
             ForgetArchive();
         }
 
@@ -50,7 +43,6 @@ namespace Tests
         [Fact]
         public void GameStartOpensLevelSelectWithOnlyTheFirstLevelOpen()
         {
-            ForgetArchive();
             using TestScene scene = new TestScene("game");
 
             GameObject view = GameObject.Find(LevelSelectPath);
@@ -70,7 +62,6 @@ namespace Tests
         [Fact]
         public void ASavedSettingIsThereWhenTheGameStartsAgain()
         {
-            ForgetArchive();
             using TestScene scene = new TestScene("game");
             try
             {
@@ -155,7 +146,6 @@ namespace Tests
         [Fact]
         public void LevelSelectMovesTheCameraToThePresetOfTheLevelPicked()
         {
-            ForgetArchive();
             using TestScene scene = new TestScene("game");
             Transform level3 = GameObject.Find("LevelSelectorCameraPresets/Level3").transform;
 
@@ -172,7 +162,6 @@ namespace Tests
         [Fact]
         public void TheLevelCameraRotatesZoomsPansAndResetsFromMouseAndKeys()
         {
-            ForgetArchive();
             using TestScene scene = new TestScene("game");
             UIManager.Instance.CloseView(UIViewName.LevelSelectingView);
             Bounds bounds = new Bounds(new Vector3(5f, 0f, -5f), new Vector3(10f, 1f, 10f));
@@ -230,7 +219,6 @@ namespace Tests
         [Fact]
         public void ClickingThePropMakesItBounce()
         {
-            ForgetArchive();
             using TestScene scene = new TestScene("game");
             // The mask uncovers the screen first; level select is left for the stage.
             Engine.Run(1f);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Pathfinding;
 using StandIn;
 using UnityEngine;
@@ -14,7 +13,7 @@ namespace Tests
     /// through GlobalInfos and EventManager, its pathfinding graph, an enemy of level 1 coming out
     /// at its born point, and the two map parsers on a small map the test ships.
     /// </summary>
-    public class TerrainTests : IDisposable
+    public class TerrainTests
     {
         private static readonly Vector2Int BornPoint = new Vector2Int(2, 0);
         private static readonly Vector2Int Goal = new Vector2Int(2, 11);
@@ -28,23 +27,6 @@ namespace Tests
             TerrainManager terrain = new GameObject("TerrainManager").AddComponent<TerrainManager>();
             terrain.Init("MapData/Level1.csv");
             return terrain;
-        }
-
-        /// <summary>
-        /// PathfindingGraphManager keeps the first graph a level index gets for the whole process,
-        /// and other tests hand it their own graph for the same index: level 1's graph is given
-        /// before and taken away after each test here.
-        /// </summary>
-        private static void ForgetGraphs()
-        {
-            object graphs = typeof(PathfindingGraphManager).GetField("graphs", BindingFlags.Instance | BindingFlags.NonPublic)
-                .GetValue(TSingleton<PathfindingGraphManager>.Instance);
-            ((System.Collections.IDictionary)graphs).Clear();
-        }
-
-        public void Dispose()
-        {
-            ForgetGraphs();
         }
 
         private static Vector2Int Index(Vector3 position, bool alwaysValid)
@@ -84,7 +66,6 @@ namespace Tests
         {
             using TestScene scene = new TestScene("editor");
             TerrainManager terrain = Level1();
-            ForgetGraphs();
             TSingleton<PathfindingGraphManager>.Instance.InitGraph(TMonoSingleton<LevelManager>.Instance.CurrentLevelIndex, terrain.GetPathfindingGraph());
 
             PathfindingAgent agent = new PathfindingAgent(BornPoint, Goal);
@@ -142,7 +123,6 @@ namespace Tests
             new GameObject("TerrainManager").AddComponent<TerrainManager>();
             new GameObject("EffectManager").AddComponent<EffectManager>();
             new GameObject("EnvironmentManager").AddComponent<EnvironmentManager>();
-            ForgetGraphs();
             // Level 1 as LevelManager builds it once its resources are loaded, without the views
             // of the loading and of the rounds.
             LevelLogic logic = new LevelLogic(1);

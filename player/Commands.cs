@@ -44,6 +44,10 @@ namespace Player
                     case "tree":
                         Console.Out.Write(Tree(arg.Length == 0 ? null : FindObject(arg)));
                         return true;
+                    case "transform":
+                        Transform t = FindObject(arg).transform;
+                        Console.Out.WriteLine("position " + t.position + " rotation " + t.eulerAngles + " scale " + t.localScale);
+                        return true;
                     case "mouse":
                         string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                         InputState.SetMousePosition(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
@@ -191,9 +195,25 @@ namespace Player
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
         }
 
-        /// <summary>Types into an input field: its text changes, then editing ends.</summary>
+        /// <summary>
+        /// Types into an input field: its text changes, then editing ends. On a dropdown it picks the
+        /// option of that text or index, on a slider it sets the value, as a click on the screen would.
+        /// </summary>
         private static void Type(GameObject target, string text)
         {
+            TMPro.TMP_Dropdown dropdown = target.GetComponent<TMPro.TMP_Dropdown>();
+            if (dropdown != null)
+            {
+                int option = dropdown.options.FindIndex(o => o.text == text);
+                dropdown.value = option >= 0 ? option : int.Parse(text, CultureInfo.InvariantCulture);
+                return;
+            }
+            UnityEngine.UI.Slider slider = target.GetComponent<UnityEngine.UI.Slider>();
+            if (slider != null)
+            {
+                slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+                return;
+            }
             foreach (Component c in target.GetComponents<Component>())
             {
                 PropertyInfo textProperty = c.GetType().GetProperty("text");
@@ -237,6 +257,24 @@ namespace Player
                 if (text != null && !(c is Transform))
                 {
                     sb.Append(" \"").Append(text.GetValue(c)).Append('"');
+                }
+                // What the screen shows of a control's state.
+                if (c is UnityEngine.UI.Toggle toggle)
+                {
+                    sb.Append(toggle.isOn ? " (on)" : " (off)");
+                }
+                else if (c is UnityEngine.UI.Slider slider)
+                {
+                    sb.Append(" (").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(')');
+                }
+                else if (c is TMPro.TMP_Dropdown dropdown)
+                {
+                    sb.Append(" (").Append(dropdown.value).Append(')');
+                }
+                else if (c is AudioSource audio)
+                {
+                    sb.Append(" (").Append(audio.clip != null ? audio.clip.name : "no clip").Append(", volume ")
+                        .Append(audio.volume.ToString(CultureInfo.InvariantCulture)).Append(audio.isPlaying ? ", playing)" : ")");
                 }
             }
             sb.Append('\n');

@@ -221,6 +221,8 @@ public class LevelManager : TMonoSingleton<LevelManager>
         if (Logic != null)
         {
             IsInGame = false;
+            // The preparation view is a popup, which no stack clears.
+            TMonoSingleton<UIManager>.Instance.CloseView(UIViewName.PreparationView);
             Logic.Clear();
             Logic = null;
             TSingleton<DataArchive>.Instance.Save();

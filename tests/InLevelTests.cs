@@ -154,6 +154,7 @@ namespace Tests
             Engine.Run(2f);
             selecting = Object.FindObjectOfType<TrapSelectingView>();
             Assert.True(selecting.IsActived);
+            Assert.Null(Object.FindObjectOfType<PreparationView>());
             Assert.True(LevelManager.Instance.IsInGame);
             content.GetChild(0).Find("Background").GetComponent<PointerEventTrigger>().OnClickHandler.Invoke();
             selecting.transform.Find("Button-Start").GetComponent<Button>().onClick.Invoke();
@@ -170,6 +171,25 @@ namespace Tests
             Engine.Run(2f);
             Assert.True(Object.FindObjectOfType<LevelSelectingView>().IsActived);
             Assert.False(LevelManager.Instance.IsInGame);
+            Assert.Null(Object.FindObjectOfType<PreparationView>());
+        }
+
+        [Fact]
+        public void TheHiddenTrapSelectionLetsTheRightDragReachTheLevelCamera()
+        {
+            using TestScene scene = new TestScene("game");
+            Commands commands = new Commands();
+            foreach (string line in new[] { "click LevelSelector/Level1", "click Background/Button-StartLevel", "wait 2",
+                "click Content/TrapCard2[0]/Background", "click TrapSelectingView/Button-Start", "wait 1" })
+            {
+                commands.Run(line);
+            }
+            Quaternion before = Camera.main.transform.rotation;
+            foreach (string line in new[] { "mouse 960 540", "press right", "mouse 1100 540", "wait 0.2", "release right" })
+            {
+                commands.Run(line);
+            }
+            Assert.True(Quaternion.Angle(before, Camera.main.transform.rotation) > 1f);
         }
     }
 }

@@ -53,6 +53,12 @@ namespace StandIn
             {
                 return;
             }
+            // A disabled canvas draws nothing, so nothing under it takes the pointer.
+            Canvas own = t.GetComponent<Canvas>();
+            if (own != null && !own.enabled)
+            {
+                return;
+            }
             if (t != canvas.transform && t.GetComponent<Canvas>() != null && t.GetComponent<GraphicRaycaster>() != null)
             {
                 return;

@@ -10,6 +10,12 @@ public class ResourceLoader : MonoBehaviour
     /// </summary>
     [SerializeField] private bool isGame;
 
+    /// <summary>
+    /// Set in the old terrain editor's scene, whose own canvas is the editor: nothing opens once
+    /// loaded.
+    /// </summary>
+    [SerializeField] private bool isTestBench;
+
     private void Awake()
     {
         StartCoroutine(FirstLoad());
@@ -28,6 +34,10 @@ public class ResourceLoader : MonoBehaviour
         {
             TSingleton<DataArchive>.Instance.InitSettingData();
             TMonoSingleton<LevelManager>.Instance.LoadMain();
+            yield break;
+        }
+        if (isTestBench)
+        {
             yield break;
         }
         // The editor menu opens before TileManager.Init runs, so the tile manager is set up only

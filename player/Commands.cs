@@ -47,6 +47,11 @@ namespace Player
                     case "mouse":
                         string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                         InputState.SetMousePosition(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+                        // The object a click or hover named is no longer under the pointer, even back at the same place.
+                        if (EventSystem.current != null && EventSystem.current.currentInputModule is PointerInputModule module)
+                        {
+                            module.SetPointerEventData(new PointerEventData(EventSystem.current) { position = Input.mousePosition });
+                        }
                         break;
                     case "key":
                         KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);

@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using StandIn;
 using UnityEngine;
 using Xunit;
 
@@ -153,39 +150,6 @@ namespace Tests
             editor.DeleteLine(false, 0);
 
             Assert.Equal(1, editor.Tiles.GetLength(0));
-        }
-
-        [Fact]
-        public void AnEditIsSavedAsTheLevelAndAsTheTestMapAtTheEndOfTheFrame()
-        {
-            using TestScene scene = new TestScene("editor");
-            string assets = Settings.AssetsPath;
-            string data = Path.Combine(Path.GetTempPath(), "terrainedit-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(data, "Datas", "MapData"));
-            Directory.CreateDirectory(Path.Combine(data, "Datas", "TerrainData"));
-            Directory.CreateDirectory(Path.Combine(data, "Resources", "TerrainEditTemp"));
-            File.Copy(Path.Combine(assets, "ProjectSettings.json"), Path.Combine(data, "ProjectSettings.json"));
-            Settings.AssetsPath = data;
-            try
-            {
-                new GameObject("WallUnitGroupView", typeof(RectTransform)).AddComponent<WallUnitGroupView>();
-                new GameObject("EditInputManager").AddComponent<EditInputManager>();
-                TerrainEditManager editor = Editor(2, 1);
-                editor.Level = 7;
-                Place(editor, TileMode.Road, 0, new Vector2Int(0, 0));
-                Place(editor, TileMode.Road, 0, new Vector2Int(0, 1));
-                editor.EndPoint = new Vector2Int(0, 1);
-
-                Engine.Step();
-
-                Assert.Equal("100,*100\r\n", File.ReadAllText(Path.Combine(data, "Resources", "TerrainEditTemp", "MapTemp.csv")));
-                Assert.Equal("0_0_0,0_0_0\r\n", File.ReadAllText(Path.Combine(data, "Datas", "TerrainData", "Level7.csv")));
-            }
-            finally
-            {
-                Settings.AssetsPath = assets;
-                Directory.Delete(data, true);
-            }
         }
 
         [Fact]

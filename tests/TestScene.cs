@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Tests
 {
-    /// <summary>Starts a scene of the player on a fresh engine, with a temporary persistent data folder, and records the log.</summary>
+    /// <summary>Starts a scene of the player on a fresh engine, with temporary persistent data and Application.dataPath folders, and records the log.</summary>
     public sealed class TestScene : IDisposable
     {
         public readonly List<string> Log = new List<string>();
@@ -25,6 +25,7 @@ namespace Tests
                 }
             }
             Settings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-tests-" + Guid.NewGuid().ToString("N"));
+            Settings.DataPath = Path.Combine(Settings.PersistentDataPath, "Assets");
             Application.logMessageReceived += Record;
             if (scene != null)
             {

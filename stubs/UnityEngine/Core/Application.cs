@@ -40,7 +40,7 @@ namespace UnityEngine
 
         public static string dataPath
         {
-            get { return Settings.AssetsPath; }
+            get { return Settings.DataPath; }
         }
 
         public static string persistentDataPath

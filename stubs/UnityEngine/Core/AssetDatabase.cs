@@ -24,14 +24,28 @@ namespace StandIn
             public string[] labels = new string[0];
             public JsonElement raw;
             public string folder;
+            /// <summary>For an entry of Assets/'s own catalog: its file is looked for under Application.dataPath first.</summary>
+            public bool main;
+            /// <summary>An addressable folder (under folder): each file in it is an asset of the entry's type and labels.</summary>
+            public string files;
 
             public string FilePath
             {
-                get { return file == null ? null : Path.Combine(folder, file); }
+                get
+                {
+                    if (file == null)
+                    {
+                        return null;
+                    }
+                    string written = Path.Combine(Settings.DataPath, file);
+                    return main && File.Exists(written) ? written : Path.Combine(folder, file);
+                }
             }
         }
 
         private static List<Entry> entries;
+        private static readonly List<Entry> folders = new List<Entry>();
+        private static readonly Dictionary<string, Entry> folderFiles = new Dictionary<string, Entry>();
         private static readonly List<string> extraCatalogs = new List<string>();
         private static readonly Dictionary<Entry, Object> loaded = new Dictionary<Entry, Object>();
         private static readonly List<Object> tracked = new List<Object>();
@@ -43,13 +57,44 @@ namespace StandIn
             {
                 if (entries == null)
                 {
-                    entries = ReadCatalog(Path.Combine(Settings.AssetsPath, "catalog.json"));
+                    entries = ReadCatalog(Path.Combine(Settings.AssetsPath, "catalog.json"), true);
                     foreach (string extra in extraCatalogs)
                     {
                         entries.AddRange(ReadCatalog(extra));
                     }
                 }
-                return entries;
+                return folders.Count == 0 ? entries : entries.Concat(FolderFiles()).ToList();
+            }
+        }
+
+        /// <summary>
+        /// An entry for each file now in an addressable folder, in Assets/ or under
+        /// Application.dataPath: its address is the folder's address, a slash and the file's name.
+        /// An address the catalog gives a file of its own keeps that entry.
+        /// </summary>
+        private static IEnumerable<Entry> FolderFiles()
+        {
+            HashSet<string> found = new HashSet<string>(entries.Select(e => e.address).Where(a => a != null));
+            foreach (Entry f in folders)
+            {
+                foreach (string root in new[] { f.folder, f.main ? Settings.DataPath : f.folder })
+                {
+                    string dir = Path.Combine(root, f.files);
+                    foreach (string path in Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0])
+                    {
+                        string address = f.address + "/" + Path.GetFileName(path);
+                        if (!found.Add(address))
+                        {
+                            continue;
+                        }
+                        if (!folderFiles.TryGetValue(address, out Entry entry))
+                        {
+                            entry = new Entry { address = address, type = f.type, file = f.files + "/" + Path.GetFileName(path), labels = f.labels, raw = f.raw, folder = f.folder, main = f.main };
+                            folderFiles[address] = entry;
+                        }
+                        yield return entry;
+                    }
+                }
             }
         }
 
@@ -65,7 +110,7 @@ namespace StandIn
             entries?.AddRange(ReadCatalog(catalogFile));
         }
 
-        private static List<Entry> ReadCatalog(string file)
+        private static List<Entry> ReadCatalog(string file, bool main = false)
         {
             List<Entry> list = new List<Entry>();
             if (!File.Exists(file))
@@ -85,10 +130,14 @@ namespace StandIn
                         file = Str(e, "file"),
                         labels = e.TryGetProperty("labels", out JsonElement l) ? l.EnumerateArray().Select(x => x.GetString()).ToArray() : new string[0],
                         raw = e.Clone(),
-                        folder = Path.GetDirectoryName(file)
+                        folder = Path.GetDirectoryName(file),
+                        main = main,
+                        files = Str(e, "folder")
                     });
                 }
             }
+            folders.AddRange(list.Where(e => e.files != null));
+            list.RemoveAll(e => e.files != null);
             return list;
         }
 
@@ -144,11 +193,15 @@ namespace StandIn
             return Entries.FirstOrDefault(e => e.address == address);
         }
 
-        /// <summary>Loads (once) and returns the asset of an entry.</summary>
+        /// <summary>Loads (once) and returns the asset of an entry; a text asset reads its file again, as the editor reimports a changed file.</summary>
         public static Object Load(Entry entry)
         {
             if (loaded.TryGetValue(entry, out Object existing) && existing != null)
             {
+                if (existing is TextAsset text && File.Exists(entry.FilePath))
+                {
+                    text.Reimport(File.ReadAllText(entry.FilePath));
+                }
                 return existing;
             }
             Object asset = Create(entry);

@@ -44,7 +44,7 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        private readonly string m_Text;
+        private string m_Text;
 
         public TextAsset() : this("")
         {
@@ -63,6 +63,12 @@ namespace UnityEngine
         public byte[] bytes
         {
             get { return Encoding.UTF8.GetBytes(m_Text); }
+        }
+
+        /// <summary>Not in the engine's API: the asset store reads a changed file into it, as the editor reimports one.</summary>
+        internal void Reimport(string text)
+        {
+            m_Text = text ?? "";
         }
 
         public override string ToString()

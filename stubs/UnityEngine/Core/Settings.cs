@@ -11,6 +11,7 @@ namespace StandIn
     {
         private static string assetsPath;
         private static string persistentDataPath;
+        private static string dataPath;
         private static ProjectSettings project;
 
         public class ProjectSettings
@@ -38,6 +39,32 @@ namespace StandIn
             {
                 assetsPath = value;
                 project = null;
+            }
+        }
+
+        /// <summary>
+        /// Application.dataPath: in the editor the Assets/ folder, so a file the project writes there
+        /// is read back as an asset. STANDIN_DATA_PATH (or setting this) points it at another
+        /// folder, which is given Assets/'s folders; the asset store reads each file there first,
+        /// else from Assets/. Null is Assets/ again.
+        /// </summary>
+        public static string DataPath
+        {
+            get
+            {
+                if (dataPath == null && Environment.GetEnvironmentVariable("STANDIN_DATA_PATH") is string folder)
+                {
+                    DataPath = folder;
+                }
+                return dataPath ?? AssetsPath;
+            }
+            set
+            {
+                dataPath = value == null ? null : Path.GetFullPath(value);
+                foreach (string dir in value == null ? new string[0] : Directory.GetDirectories(AssetsPath, "*", SearchOption.AllDirectories))
+                {
+                    Directory.CreateDirectory(Path.Combine(dataPath, Path.GetRelativePath(AssetsPath, dir)));
+                }
             }
         }
 

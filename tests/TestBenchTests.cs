@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Player;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>T1 to T3: the old terrain editor of the testbench scene, driven by typed commands.</summary>
+    public class TestBenchTests
+    {
+        private static readonly Vector2Int None = Vector2Int.one * -1;
+        private readonly Commands commands = new Commands();
+        /// <summary>The tips shown so far, oldest first; each fades in well under a second.</summary>
+        private readonly List<string> tips = new List<string>();
+        private readonly HashSet<GameObject> seen = new HashSet<GameObject>();
+
+        private void Run(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Assert.True(commands.Run(line));
+                foreach (Text tip in GameObject.Find("Canvas/TipManager").GetComponentsInChildren<Text>())
+                {
+                    if (seen.Add(tip.gameObject))
+                    {
+                        tips.Add(tip.text);
+                    }
+                }
+            }
+        }
+
+        /// <summary>A click on the map at a cell's ground, which the editor's ray finds through walls.</summary>
+        private void Tap(int row, int col, string button = "left")
+        {
+            Vector3 screen = Camera.main.WorldToScreenPoint(TerrainEditManager.Instance.Tiles[row, col].TilePosition + Vector3.up * 0.5f);
+            Run(FormattableString.Invariant($"mouse {screen.x} {screen.y}"), "press " + button, "release " + button);
+        }
+
+        private static string Written(string file)
+        {
+            return File.ReadAllText(Path.Combine(Application.dataPath, file));
+        }
+
+        private void NewLevel(int level, int rows, int columns)
+        {
+            // The panel's "Width" field holds the rows and its "Height" field the columns.
+            Run("type LevelInputText " + level, "type WidthInputText " + rows, "type HeightInputText " + columns, "click Button_NewLevel");
+        }
+
+        [Fact]
+        public void AMapIsSavedAsItsLevelAndAsTheTestMapAndLoadsBack()
+        {
+            using TestScene scene = new TestScene("testbench");
+            NewLevel(5, 1, 2);
+            Run("click Road", "click WallUnitGroupView/TileUnit(Clone)[1]");
+            Tap(0, 1);
+            Run("click ToolBarView/EndPoint");
+            Tap(0, 1);
+
+            Assert.Equal(",*100\r\n", Written("Datas/MapData/Level5.csv"));
+            Assert.Equal(",0_1_0\r\n", Written("Datas/TerrainData/Level5.csv"));
+            Assert.Equal(",*100\r\n", Written("Resources/TerrainEditTemp/MapTemp.csv"));
+            Assert.Equal(",0_1_0\r\n", Written("Resources/TerrainEditTemp/TerrainTemp.csv"));
+            Assert.False(File.Exists(Path.Combine(Settings.AssetsPath, "Datas/MapData/Level5.csv")));
+
+            NewLevel(6, 2, 2);
+            Run("type LevelInputText 5", "click Button_LoadLevel");
+            TerrainEditManager editor = TerrainEditManager.Instance;
+            Assert.Equal(new[] { 1, 2 }, new[] { editor.Tiles.GetLength(0), editor.Tiles.GetLength(1) });
+            Assert.Null(editor.Tiles[0, 0].BaseTile);
+            Assert.Equal("Road_1", editor.Tiles[0, 1].BaseTile.name);
+            Assert.Equal(new Vector2Int(0, 1), editor.EndPoint);
+        }
+    }
+}

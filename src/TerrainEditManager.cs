@@ -156,15 +156,15 @@ public class TerrainEditManager : TSceneSingleton<TerrainEditManager>
         Level = level;
         string terrainKey = string.Format("TerrainData/Level{0}.csv", level);
         string mapKey = string.Format("MapData/Level{0}.csv", level);
+        // The files are read anew, as saved, and stay cached for the level's play.
+        TSingleton<AssetsManager>.Instance.UnloadAssetCache(terrainKey);
+        TSingleton<AssetsManager>.Instance.UnloadAssetCache(mapKey);
         TSingleton<AssetsManager>.Instance.LoadAssetToCacheAsync<TextAsset>(terrainKey, terrainLoaded =>
         {
             TSingleton<AssetsManager>.Instance.LoadAssetToCacheAsync<TextAsset>(mapKey, mapLoaded =>
             {
                 TerrainDataParser parser = TSingleton<TerrainDataParser>.Instance;
                 bool parsed = terrainLoaded && mapLoaded && parser.Parse(root.gameObject, level, true) && TSingleton<MapDataParser>.Instance.Parse(mapKey);
-                // The files are read once here; a later ReEdit loads them again.
-                TSingleton<AssetsManager>.Instance.UnloadAssetCache(terrainKey);
-                TSingleton<AssetsManager>.Instance.UnloadAssetCache(mapKey);
                 if (!parsed)
                 {
                     Debug.LogErrorFormat("[{0}]: level {1} can not be loaded.", GetType(), level);

@@ -52,6 +52,51 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSettingsPanelMakesLoadsAndTestsALevel()
+        {
+            using TestScene scene = new TestScene("testbench");
+            foreach (string folder in new[] { "Datas/MapData", "Datas/TerrainData" })
+            {
+                File.Copy(Path.Combine(Settings.AssetsPath, folder, "Level1.csv"), Path.Combine(Application.dataPath, folder, "Level1.csv"));
+            }
+            TerrainEditManager editor = TerrainEditManager.Instance;
+
+            NewLevel(4, 3, 2);
+            Assert.Equal(new[] { 3, 2 }, new[] { editor.Tiles.GetLength(0), editor.Tiles.GetLength(1) });
+            Assert.Equal(4, editor.Level);
+
+            Run("type LevelInputText 1", "click Button_LoadLevel");
+            Assert.Equal(new[] { 5, 12 }, new[] { editor.Tiles.GetLength(0), editor.Tiles.GetLength(1) });
+            Assert.Equal(new Vector2Int(2, 11), editor.EndPoint);
+            Assert.Equal("5", GameObject.Find("WidthInputText").GetComponent<InputField>().text);
+
+            Run("click Button_TestLevel", "wait 1");
+            Assert.Equal(new[] { "设置成功", "加载成功" }, tips);
+            Assert.True(EditInfo.Instance.isTerrainEditMode);
+            Assert.True(LevelManager.Instance.IsInGame);
+            Assert.Equal(0, LevelManager.Instance.CurrentLevelIndex);
+            Assert.Empty(editor.Tiles);
+            Assert.NotNull(GameObject.Find("UIManager/UIGroup/CtrlPanelRoot/TrapSelectingView"));
+        }
+
+        [Fact]
+        public void TheSettingsPanelRefusesAMissingOrWrongLevelOrSize()
+        {
+            using TestScene scene = new TestScene("testbench");
+
+            Run("click Button_NewLevel", "type LevelInputText 2", "click Button_NewLevel");
+            NewLevel(0, 3, 3);
+            NewLevel(2, 0, 3);
+            NewLevel(2, 3, 101);
+            NewLevel(2, 3, 3);
+            Run("click Button_NewLevel", "type LevelInputText 9", "click Button_LoadLevel", "click Button_TestLevel");
+
+            Assert.Equal(new[] { "未填写关卡", "未填写Size", "关卡错误", "超出范围", "超出范围", "设置成功", "大小未变", "该关卡不纯在", "关卡 <color=red>9</color> 暂时无数据" }, tips);
+            Assert.Equal(new[] { 3, 3 }, new[] { TerrainEditManager.Instance.Tiles.GetLength(0), TerrainEditManager.Instance.Tiles.GetLength(1) });
+            Assert.False(LevelManager.Instance.IsInGame);
+        }
+
+        [Fact]
         public void AMapIsSavedAsItsLevelAndAsTheTestMapAndLoadsBack()
         {
             using TestScene scene = new TestScene("testbench");

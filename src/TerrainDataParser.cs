@@ -209,9 +209,9 @@ public class TerrainDataParser : TSingleton<TerrainDataParser>
 				// rotated multi-cell tile covers the rotated cells.
 				vec = Son.TransformVector(vec);
 				// World x maps to column and -z to row; for example, offset (1,0) rotated 90
-				// degrees gives vec of about (0,0,-1), which is one row down. The cast truncates
-				// toward zero, so rotations have to land on whole-cell offsets.
-				Vector2Int childPos = pos + new Vector2Int((int)-vec.z, (int)vec.x);
+				// degrees gives vec of about (0,0,-1), which is one row down. Rounded, since a
+				// turned offset such as 0.99999994 stands for a whole cell.
+				Vector2Int childPos = pos + new Vector2Int(Mathf.RoundToInt(-vec.z), Mathf.RoundToInt(vec.x));
 				Tiles[pos.x, pos.y].ChildPos[layer].Add(childPos);
 				if (childPos != pos)
 				{

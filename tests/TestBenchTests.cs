@@ -120,5 +120,48 @@ namespace Tests
             Assert.Equal("Road_1", editor.Tiles[0, 1].BaseTile.name);
             Assert.Equal(new Vector2Int(0, 1), editor.EndPoint);
         }
+
+        [Fact]
+        public void AMapWithAMultiCellTileAWallWaterAndTheGoalMakesTheSameMapFromItsFiles()
+        {
+            using TestScene scene = new TestScene("testbench");
+            TerrainEditManager editor = TerrainEditManager.Instance;
+            editor.Level = 8;
+            editor.SetSize(new Vector2Int(3, 2));
+            Place(TileMode.Road, 0, 0, 0);
+            Place(TileMode.Road, 0, 0, 1);
+            Place(TileMode.Road, 1, 1, 1);
+            Place(TileMode.Water, 0, 1, 0);
+            Place(TileMode.Road, 0, 0, 2);
+            editor.PreRotateAngle = 90;
+            Place(TileMode.Box, 2, 0, 0);
+            editor.PreRotateAngle = 0;
+            Place(TileMode.Box, 0, 1, 1);
+            editor.EndPoint = new Vector2Int(0, 2);
+            Engine.Step();
+
+            Assert.Equal("&101,&101,*100\r\n200,&101,\r\n", Written("Datas/MapData/Level8.csv"));
+            editor.Clear();
+            editor.ReEdit(8);
+
+            Assert.Equal(new[] { 2, 3 }, new[] { editor.Tiles.GetLength(0), editor.Tiles.GetLength(1) });
+            Assert.Equal("Box_2", editor.Tiles[0, 0].UpperTile.name);
+            Assert.Equal(90f, editor.Tiles[0, 0].UpperTile.transform.eulerAngles.y, 1);
+            Assert.Equal(new Vector2Int(0, 0), editor.Tiles[0, 1].ParentPos[(int)TileLayer.Upper]);
+            Assert.Equal("Box_0", editor.Tiles[1, 1].UpperTile.name);
+            Assert.Equal("Road_1", editor.Tiles[1, 1].BaseTile.name);
+            Assert.Equal("Water_0", editor.Tiles[1, 0].BaseTile.name);
+            Assert.Null(editor.Tiles[1, 2].BaseTile);
+            Assert.Equal(new Vector2Int(0, 2), editor.EndPoint);
+            Assert.Equal(editor.Tiles[1, 0].TilePosition, editor.Tiles[1, 0].BaseTile.transform.position);
+        }
+
+        private static void Place(TileMode mode, int id, int row, int col)
+        {
+            TerrainEditManager.Instance.currentTileMode = mode;
+            TerrainEditManager.Instance.currentTileID = id;
+            Assert.True(TerrainEditManager.Instance.isValid(new Vector2Int(row, col)));
+            TerrainEditManager.Instance.AddTile(new Vector2Int(row, col));
+        }
     }
 }

@@ -97,6 +97,71 @@ namespace Tests
         }
 
         [Fact]
+        public void TheToolsPaintRotateSetTheGoalEraseAndChangeLines()
+        {
+            using TestScene scene = new TestScene("testbench");
+            TerrainEditManager editor = TerrainEditManager.Instance;
+            NewLevel(3, 2, 3);
+
+            Tap(0, 0);
+            Run("click Road", "click WallUnitGroupView/TileUnit(Clone)[0]");
+            Tap(0, 0);
+            Run("click Brush");
+            Assert.True(Camera.main.GetComponent<Editor_CameraController>().isLockTranslate);
+            Vector3 from = Camera.main.WorldToScreenPoint(editor.Tiles[0, 1].TilePosition + Vector3.up * 0.5f);
+            Vector3 to = Camera.main.WorldToScreenPoint(editor.Tiles[0, 2].TilePosition + Vector3.up * 0.5f);
+            Run(FormattableString.Invariant($"mouse {from.x} {from.y}"), "press", FormattableString.Invariant($"mouse {to.x} {to.y}"), "wait 0.1", "release");
+            Run("click Water", "click WallUnitGroupView/TileUnit(Clone)[0]", "click Normal");
+            Tap(1, 0);
+            // Box_2 covers its cell and the next along world +z; turned by 90 that is the next column.
+            Run("click Box", "click WallUnitGroupView/TileUnit(Clone)[2]", "click PreRotateView");
+            Tap(0, 0);
+            Tap(1, 2);
+            Assert.Equal(new Vector2Int(0, 0), editor.Tiles[0, 1].ParentPos[(int)TileLayer.Upper]);
+
+            Run("click ToolBarView/EndPoint");
+            Tap(0, 0);
+            Tap(1, 0);
+            Tap(1, 2);
+            Tap(0, 2);
+            Assert.Equal(new Vector2Int(0, 2), editor.EndPoint);
+
+            // Turned to 180 the box covers the water below; turned on to 270 it would leave the grid.
+            Run("click Select");
+            Tap(0, 0);
+            Run("wait 0.1", "click Button_Rotate", "click Button_OK", "click Button_Rotate", "click Button_OK", "click Button_Rollback");
+            Assert.Equal(180f, editor.Tiles[0, 0].UpperTile.transform.eulerAngles.y, 1);
+            Assert.Equal(new Vector2Int(0, 0), editor.Tiles[1, 0].ParentPos[(int)TileLayer.Upper]);
+            Assert.Equal(None, editor.Tiles[0, 1].ParentPos[(int)TileLayer.Upper]);
+
+            Run("click Eraser");
+            Tap(0, 2);
+            Tap(0, 2);
+            Assert.Null(editor.Tiles[0, 2].BaseTile);
+            Assert.Equal(None, editor.EndPoint);
+            Assert.Equal(new[] { "设置成功", "未选取地块", "视角移动已锁定", "视角移动锁定解除", "该处无法放置", "不能设置墙体为终点", "不能设置水面为终点",
+                "该处还未设置地块", "已设置终点", "应用成功", "该处无法放置", "已移除终点" }, tips);
+
+            // A row after row 0, then (right click turns rows to columns) a column after column 1;
+            // then a row and a column go, with the box that stands on the row.
+            Run("click AddLine");
+            Tap(0, 1);
+            Tap(0, 1, "right");
+            Tap(0, 1);
+            Assert.Equal(new[] { 3, 4 }, new[] { editor.Tiles.GetLength(0), editor.Tiles.GetLength(1) });
+            Assert.Null(editor.Tiles[1, 1].BaseTile);
+            Assert.Equal("Water_0", editor.Tiles[2, 0].BaseTile.name);
+            Run("click DeleteLine");
+            Tap(1, 1);
+            Tap(0, 2, "right");
+            Tap(0, 2);
+            Assert.Equal(new[] { 2, 3 }, new[] { editor.Tiles.GetLength(0), editor.Tiles.GetLength(1) });
+            Assert.Equal("Road_0", editor.Tiles[0, 1].BaseTile.name);
+            Assert.Equal("Water_0", editor.Tiles[1, 0].BaseTile.name);
+            Assert.Null(editor.Tiles[0, 0].UpperTile);
+        }
+
+        [Fact]
         public void AMapIsSavedAsItsLevelAndAsTheTestMapAndLoadsBack()
         {
             using TestScene scene = new TestScene("testbench");

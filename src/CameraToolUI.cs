@@ -15,14 +15,14 @@ public class CameraToolUI : UIView
         {
             if (isOn)
             {
-                EventManager.Instance.DispatchEvent(ToolEvent.CameraTool_ToggleCameraMode, CameraMode.Restrictive);
+                ATool.DispatchEvent(ToolEvent.CameraTool_ToggleCameraMode, CameraMode.Restrictive);
             }
         });
         freeMode = BindEventToToggle("CameraMode/Toggle-Free", false, (isOn, toggle) =>
         {
             if (isOn)
             {
-                EventManager.Instance.DispatchEvent(ToolEvent.CameraTool_ToggleCameraMode, CameraMode.Free);
+                ATool.DispatchEvent(ToolEvent.CameraTool_ToggleCameraMode, CameraMode.Free);
             }
         });
 

@@ -51,7 +51,7 @@ public class TestLevelPanel : CommonGamingPanel
             // Only level 1 traps get cards in a test run.
             if (trapInfo.Level == 1) 
             {
-                OpenTrapCard(trapInfo.ID, transform);
+                OpenTrapCard(trapInfo.ID, trapCardsList);
             }
         }
     }

@@ -43,24 +43,24 @@ public class TileBrushToolUI : UIView
 
         penTool = BindEventToToggle("ToolGroup/Toggle-Pen", false,
             delegate (bool isOn, Toggle toggle)
-        { EventManager.Instance.DispatchEvent<TileBrushType, bool>(ToolEvent.TileBrushTool_SetBrushType, TileBrushType.Pen, isOn); });
+        { ATool.DispatchEvent(ToolEvent.TileBrushTool_SetBrushType, TileBrushType.Pen, isOn); });
 
 
         brushTool = BindEventToToggle("ToolGroup/Toggle-Brush", false,
             delegate (bool isOn, Toggle toggle)
-        { EventManager.Instance.DispatchEvent<TileBrushType, bool>(ToolEvent.TileBrushTool_SetBrushType, TileBrushType.Brush, isOn); });
+        { ATool.DispatchEvent(ToolEvent.TileBrushTool_SetBrushType, TileBrushType.Brush, isOn); });
 
         // The eraser is the only tool that starts on.
         eraserTool = BindEventToToggle("ToolGroup/Toggle-Eraser", true,
             delegate (bool isOn, Toggle toggle)
-        { EventManager.Instance.DispatchEvent<TileBrushType, bool>(ToolEvent.TileBrushTool_SetBrushType, TileBrushType.Eraser, isOn); });
+        { ATool.DispatchEvent(ToolEvent.TileBrushTool_SetBrushType, TileBrushType.Eraser, isOn); });
     }
 
     protected override void Init()
     {
         //每选择一个砖块，关闭橡皮擦状态
-        EventManager.Instance.AddEventListener(ToolEvent.TileBrushTool_SetTileBrush, new System.Action(
-            delegate ()
+        EventManager.Instance.AddEventListener(ToolEvent.TileBrushTool_SetTileBrush, new System.Action<int>(
+            delegate (int id)
             {
                 if (eraserTool.isOn)
                     eraserTool.isOn = false;
@@ -96,9 +96,9 @@ public class TileBrushToolUI : UIView
 
         //旋转砖块
         if (Input.GetKeyDown(KeyCode.LeftArrow))
-            EventManager.Instance.DispatchEvent<bool>(ToolEvent.TileBrushTool_RotateTile, true);
+            ATool.DispatchEvent(ToolEvent.TileBrushTool_RotateTile, true);
         else if (Input.GetKeyDown(KeyCode.RightArrow))
-            EventManager.Instance.DispatchEvent<bool>(ToolEvent.TileBrushTool_RotateTile, false);
+            ATool.DispatchEvent(ToolEvent.TileBrushTool_RotateTile, false);
     }
 
     private void ToggleCollapse()

@@ -20,7 +20,9 @@ public class TileCard : UIView
 
     private void Select()
     {
-        // This event also makes the brush panel switch the eraser off.
+        // The brush tool takes the tile through the tools' table; the same event on EventManager
+        // makes the brush panel switch the eraser off.
+        ATool.DispatchEvent(ToolEvent.TileBrushTool_SetTileBrush, id);
         EventManager.Instance.DispatchEvent<int>(ToolEvent.TileBrushTool_SetTileBrush, id);
     }
 }

@@ -15,9 +15,12 @@ public class TileManager : TSingleton<TileManager>
     /// </summary>
     public void Init()
     {
-        // Must run once before any lookup; a second call throws on the duplicate dictionary keys
-        // because nothing is cleared first.
+        // Must run before any lookup; a second call (the editor scene started again) reads the
+        // table afresh.
         tileInfoTable = CfgManager.Instance.GetTable<_TileInfoTable>();
+        tilePrefabs.Clear();
+        tileThumbnails.Clear();
+        tileInfos.Clear();
         foreach (_TileInfo tileInfo in tileInfoTable)
         {
             // A duplicate ID in the table throws here. A missing resource path stores null rather

@@ -69,6 +69,10 @@ namespace Player
                     case "click":
                         Click(FindObject(arg));
                         break;
+                    case "drag":
+                        string[] drag = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        Drag(FindObject(drag[0]), new Vector2(float.Parse(drag[1], CultureInfo.InvariantCulture), float.Parse(drag[2], CultureInfo.InvariantCulture)));
+                        break;
                     case "type":
                         string[] target = arg.Split(' ', 2);
                         Type(FindObject(target[0]), target.Length > 1 ? target[1] : "");
@@ -189,6 +193,30 @@ namespace Player
             Engine.Step();
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        /// <summary>
+        /// Drags the object to a screen position: begin drag where the mouse is, then the mouse moves
+        /// there with one drag, then end drag, each going to the nearest handler up its hierarchy.
+        /// </summary>
+        private void Drag(GameObject target, Vector2 to)
+        {
+            if (hovered != target)
+            {
+                Hover(target);
+            }
+            PointerEventData data = Pointer(target);
+            data.pointerDrag = target;
+            data.dragging = true;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
+            Engine.Step();
+            InputState.SetMousePosition(to.x, to.y);
+            data.delta = to - data.position;
+            data.position = to;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
+            Engine.Step();
+            data.dragging = false;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
         }
 
         /// <summary>Types into an input field: its text changes, then editing ends.</summary>

@@ -41,7 +41,7 @@ public class CameraTool : ATool
         // Leaving the tool always falls back to the level camera unlocked; the mode and pending
         // lock are kept in the temp fields for re-enable.
         CameraController.Instance.Use<LevelCamera>();
-        EventManager.Instance.DispatchEvent(CameraEvent.LevelCamera_LockMovement, false);
+        EventManager.Instance.DispatchUniqueEvent(CameraEvent.LevelCamera_LockMovement, false, out bool _);
     }
     protected override void _Refresh()
     {

@@ -24,6 +24,8 @@ namespace Tests
                     singleton.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 }
             }
+            // So is the table where the level editor's tools register their events.
+            ((System.Collections.IDictionary)typeof(ATool).GetField("eventsList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             Settings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-tests-" + Guid.NewGuid().ToString("N"));
             Application.logMessageReceived += Record;
             if (scene != null)

@@ -50,7 +50,8 @@ public class TileBrushToolUI : UIView
             delegate (bool isOn, Toggle toggle)
         { ATool.DispatchEvent(ToolEvent.TileBrushTool_SetBrushType, TileBrushType.Brush, isOn); });
 
-        // The eraser is the only tool that starts on.
+        // Only the eraser stays clickable while on, so a click switches it off; Pen and Brush
+        // switch each other off in their group.
         eraserTool = BindEventToToggle("ToolGroup/Toggle-Eraser", true,
             delegate (bool isOn, Toggle toggle)
         { ATool.DispatchEvent(ToolEvent.TileBrushTool_SetBrushType, TileBrushType.Eraser, isOn); });

@@ -34,9 +34,8 @@ public class PreparationView : UIView
         startBtn.gameObject.SetActive(!isFailedEntrance);
         if (!isFailedEntrance)
         { 
-            // Level index 0 gives (0 + 1) % 7 = 1; the cycle is 1..6, then 0 for every seventh
-            // level.
-            TMonoSingleton<AudioManager>.Instance.PlayBGM((AudioType)((TMonoSingleton<LevelManager>.Instance.CurrentLevelIndex + 1) % 7));
+            // Level index 0 gives Level1; the cycle is Level1..Level7.
+            TMonoSingleton<AudioManager>.Instance.PlayBGM((AudioType)(TMonoSingleton<LevelManager>.Instance.CurrentLevelIndex % 7 + 1));
         }
      }
 }

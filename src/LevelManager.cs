@@ -192,6 +192,8 @@ public class LevelManager : TMonoSingleton<LevelManager>
             Logic.InitAvg();
         }
         Logic.Init();
+        // The music's wave variation starts over with the level.
+        TMonoSingleton<AudioVariation>.Instance.ReStartAudio();
         IsInGame = true;
         tickRoutine = StartCoroutine(Logic.Tick());
         Progress = 1f;

@@ -148,20 +148,13 @@ namespace Tests
             bool superRoundMusic = false;
             bool finalKill = false;
             SettlementPanel panel = null;
-            for (int i = 0; i < 150 && panel == null; i++)
+            KillEnemiesUntil(() =>
             {
-                foreach (EnemyController enemy in EnemyGenerator.Instance.EnemyList.ToList())
-                {
-                    if (enemy.Info != null && enemy.CurrHP > 0)
-                    {
-                        enemy.GetDamage(10000f);
-                    }
-                }
-                Engine.Run(0.5f);
                 superRoundMusic |= AudioManager.Instance.BgmAudioSource.clip.name == "Level1_SuperRound";
                 finalKill |= Mathf.Approximately(Time.timeScale, 0.1f);
                 panel = Object.FindObjectsOfType<SettlementPanel>().FirstOrDefault(p => p.IsActived);
-            }
+                return panel != null;
+            });
             Assert.True(superRoundMusic);
             Assert.True(finalKill);
             Assert.NotNull(panel);
@@ -184,10 +177,34 @@ namespace Tests
             Assert.True(Object.FindObjectOfType<LevelSelectingView>().IsActived);
             // Level 2's story dialogue is taken as seen.
             DataArchive.Instance.DataStorage.AVGRecord.Add(1);
-            Start(commands, 2, "Easy");
+            Assert.True(commands.Run("click LevelSelector/Level2"));
+            Assert.True(commands.Run("click Background/Button-StartLevel"));
+            Engine.Run(3f);
+            Start(commands);
             Engine.Run(10.5f);
             Assert.Equal(1, LevelManager.Instance.CurrentLevelIndex);
             Assert.NotEmpty(EnemyGenerator.Instance.EnemyList);
+        }
+
+        [Fact]
+        public void TheWaveMusicStartsOverWhenTheLevelIsReplayedInTheMiddleOfItsFade()
+        {
+            using TestScene scene = Play(knownEnemies: true);
+            KillEnemiesUntil(() => GlobalInfos.Get<int>(LevelLogicAttribute.CurrentRound) == 3);
+            Engine.Run(1.5f);
+            EventManager.Instance.DispatchEvent(EnemyEvent.EnterTarget, 10);
+            Engine.Run(1f);
+            Commands commands = new Commands();
+            Assert.True(commands.Run("key Space"));
+            Engine.Run(1f);
+            Start(commands);
+            KillEnemiesUntil(() => GlobalInfos.Get<int>(LevelLogicAttribute.CurrentRound) == 3);
+
+            // The music fades for the whole 3 s again before the variation comes in.
+            Engine.Run(2.5f);
+            Assert.Equal("level7", AudioManager.Instance.BgmAudioSource.clip.name);
+            Engine.Run(1f);
+            Assert.Equal("Level1_SuperRound", AudioManager.Instance.BgmAudioSource.clip.name);
         }
 
         [Fact]
@@ -243,6 +260,26 @@ namespace Tests
         }
 
         [Fact]
+        public void LevelSevenPlaysItsOwnMusicAndCountsItsBoss()
+        {
+            using TestScene scene = new TestScene("game");
+            DataArchive.Instance.UnlockNewLevel(7);
+            LevelManager.Instance.LoadMain();
+            Engine.Run(1f);
+            Commands commands = new Commands();
+            Assert.True(commands.Run("click LevelSelector/Level7"));
+            Assert.True(commands.Run("click Background/Button-StartLevel"));
+            Engine.Run(3f);
+            Start(commands);
+            Engine.Run(0.5f);
+
+            Assert.Equal("level7", AudioManager.Instance.BgmAudioSource.clip.name);
+            TreeManController boss = Object.FindObjectOfType<TreeManController>();
+            Assert.Equal("EnemyRoot", boss.transform.parent.name);
+            Assert.Equal(1, GlobalInfos.Get<int>(LevelLogicAttribute.EnemyLeft));
+        }
+
+        [Fact]
         public void GameOverGradesTheScoreAndKeepsOnlyABetterRecord()
         {
             using TestScene scene = new TestScene("editor");
@@ -283,20 +320,38 @@ namespace Tests
             {
                 DataArchive.Instance.UnlockNewMode(1, LevelMode.Hard);
             }
-            Start(new Commands(), 1, mode);
-            return scene;
-        }
-
-        private static void Start(Commands commands, int level, string mode)
-        {
-            Assert.True(commands.Run("click LevelSelector/Level" + level));
+            Commands commands = new Commands();
+            Assert.True(commands.Run("click LevelSelector/Level1"));
             Assert.True(commands.Run("click ModeSelector/Toggle-" + mode));
             Assert.True(commands.Run("click Background/Button-StartLevel"));
             Engine.Run(3f);
+            Start(commands);
+            return scene;
+        }
+
+        /// <summary>Trap selection's first card, Start, then PreparationView's Start.</summary>
+        private static void Start(Commands commands)
+        {
             Assert.True(commands.Run("click Content/TrapCard2[0]/Background"));
             Assert.True(commands.Run("click TrapSelectingView/Button-Start"));
             Engine.Run(0.5f);
             Assert.True(commands.Run("click PreparationView/Button-Start"));
+        }
+
+        /// <summary>Kills every enemy that has come out, half a second at a time, until done says so.</summary>
+        private static void KillEnemiesUntil(System.Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+            {
+                foreach (EnemyController enemy in EnemyGenerator.Instance.EnemyList.ToList())
+                {
+                    if (enemy.Info != null && enemy.CurrHP > 0)
+                    {
+                        enemy.GetDamage(10000f);
+                    }
+                }
+                Engine.Run(0.5f);
+            }
         }
 
         private static string Text(string path)

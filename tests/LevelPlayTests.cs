@@ -86,6 +86,8 @@ namespace Tests
             Engine.Run(1f);
             Assert.True(first.transform.position.x > x + 0.5f);
             Assert.Equal("2", Text("Enemy/EnemyIconBar/EnemyIcon/Image-Num/Text (TMP)"));
+            Assert.True(new Commands().Run("hover Enemy/EnemyIconBar/EnemyIcon"));
+            Assert.Equal("小孩", Text("Enemy/EnemyIconBar/EnemyIcon/Tips/Background/Text (TMP)-Name"));
 
             // It goes round the wall on its row to the goal cell (2, 11), about ten seconds on.
             for (int i = 0; i < 150 && GlobalInfos.Get<int>(LevelLogicAttribute.CurrentHp) == 10; i++)

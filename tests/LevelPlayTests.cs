@@ -67,11 +67,12 @@ namespace Tests
             Assert.Single(EnemyGenerator.Instance.EnemyList);
 
             Assert.True(new Commands().Run("click NewEnemyView/GBackground/Button"));
-            Engine.Run(2.5f);
+            Engine.Run(0.5f);
             Assert.False(view.IsActived);
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal("EnemyRoot", kid.transform.parent.name);
             // The next kid is no news.
+            Engine.Run(2f);
             Assert.Equal(2, EnemyGenerator.Instance.EnemyList.Count);
             Assert.False(view.IsActived);
         }

@@ -26,7 +26,7 @@ namespace Tests
         }
 
         /// <summary>The editor with a 6x8 level made from its form, the camera settled.</summary>
-        private TestScene Create(int id = 5)
+        private TestScene Create(int id = 8)
         {
             TestScene scene = new TestScene("editor");
             // The editor's own levels are those under Application.dataPath, Assets/ itself.
@@ -94,7 +94,7 @@ namespace Tests
         {
             using (TestScene scene = Create())
             {
-                Assert.Equal(5, LevelEditor.Instance.LevelID);
+                Assert.Equal(8, LevelEditor.Instance.LevelID);
                 GameObject map = GameObject.Find("MapRoot");
                 Assert.Equal(LayerMask.NameToLayer("Terrain"), map.layer);
                 Assert.Equal(new Vector3(8, 1, 6), map.GetComponent<BoxCollider>().size);

@@ -165,20 +165,20 @@ namespace Tests
         public void AMapIsSavedAsItsLevelAndAsTheTestMapAndLoadsBack()
         {
             using TestScene scene = new TestScene("testbench");
-            NewLevel(5, 1, 2);
+            NewLevel(9, 1, 2);
             Run("click Road", "click WallUnitGroupView/TileUnit(Clone)[1]");
             Tap(0, 1);
             Run("click ToolBarView/EndPoint");
             Tap(0, 1);
 
-            Assert.Equal(",*100\r\n", Written("Datas/MapData/Level5.csv"));
-            Assert.Equal(",0_1_0\r\n", Written("Datas/TerrainData/Level5.csv"));
+            Assert.Equal(",*100\r\n", Written("Datas/MapData/Level9.csv"));
+            Assert.Equal(",0_1_0\r\n", Written("Datas/TerrainData/Level9.csv"));
             Assert.Equal(",*100\r\n", Written("Resources/TerrainEditTemp/MapTemp.csv"));
             Assert.Equal(",0_1_0\r\n", Written("Resources/TerrainEditTemp/TerrainTemp.csv"));
-            Assert.False(File.Exists(Path.Combine(Settings.AssetsPath, "Datas/MapData/Level5.csv")));
+            Assert.False(File.Exists(Path.Combine(Settings.AssetsPath, "Datas/MapData/Level9.csv")));
 
-            NewLevel(6, 2, 2);
-            Run("type LevelInputText 5", "click Button_LoadLevel");
+            NewLevel(10, 2, 2);
+            Run("type LevelInputText 9", "click Button_LoadLevel");
             TerrainEditManager editor = TerrainEditManager.Instance;
             Assert.Equal(new[] { 1, 2 }, new[] { editor.Tiles.GetLength(0), editor.Tiles.GetLength(1) });
             Assert.Null(editor.Tiles[0, 0].BaseTile);

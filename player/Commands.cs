@@ -300,6 +300,10 @@ namespace Player
                 {
                     sb.Append(" (").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(')');
                 }
+                else if (c is UnityEngine.UI.Image image && image.sprite != null)
+                {
+                    sb.Append(" (").Append(image.sprite.name).Append(')');
+                }
                 else if (c is TMPro.TMP_Dropdown dropdown)
                 {
                     sb.Append(" (").Append(dropdown.value).Append(')');

@@ -36,6 +36,7 @@ public class AVGDialogView : UIView
         avgDialogVM = GetComponent<AVGDialogVM>();
         BindTMPTextToValue("ContainerL/TextBG/Text (TMP)", avgDialogVM.ContentL);
         BindTMPTextToValue("ContainerR/TextBG/Text (TMP)", avgDialogVM.ContentR);
+        BindTMPTextToValue("Name", avgDialogVM.Name);
         
         BindEventToButton("Commit", Next);
         // Registered once, so switching language while the dialogue is open redraws the current

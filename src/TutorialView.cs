@@ -23,8 +23,9 @@ public class TutorialView : UIView
         dialogueRoot = GetUIComponent<GameObject>("Dialogue");
     }
     /// <summary>
-    /// A null or empty ID list closes the view at once. Otherwise the first line is shown here and
-    /// index points at the next one.
+    /// A null or empty ID list hides the dialogue, and the view closes on its first Refresh: Open
+    /// shows a view after Init, so it can't be closed here. Otherwise the first line is shown here
+    /// and index points at the next one.
     /// </summary>
     protected override void Init()
     {
@@ -47,10 +48,11 @@ public class TutorialView : UIView
 
     protected override void Refresh()
     {
-        // Each left click shows the next line. A click after the last line closes the view.
-        if (Input.GetMouseButtonDown(0))
+        // Each left click shows the next line. A click after the last line, or a hidden dialogue,
+        // closes the view.
+        if (!dialogueRoot.activeSelf || Input.GetMouseButtonDown(0))
         {
-            if (index >= data.ids.Length)
+            if (!dialogueRoot.activeSelf || index >= data.ids.Length)
             {
                 TMonoSingleton<UIManager>.Instance.CloseView(this);
                 return;

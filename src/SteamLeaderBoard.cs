@@ -79,10 +79,10 @@ public class SteamLeaderBoard : MonoBehaviour
     {
         // Runs SteamAPI.RunCallbacks every second; CallResults in this class fire only on those
         // ticks.
-        timer1 = new Timer(1f, (float time) =>
+        timer1 = TMonoSingleton<TimeManager>.Instance.AddTimer(new Timer(1f, (float time) =>
         {
             timer1_Tick();
-        }, 1000);
+        }, 1000));
 
     }
     private static void timer1_Tick()

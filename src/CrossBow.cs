@@ -31,6 +31,9 @@ public class CrossBow : ProjectileBase
     public override void Init()
     {
         base.Init();
+        // A hit adds its survivor after Destroy has cleared the list, so a pooled bolt fired again
+        // starts with an empty one.
+        HurtList.Clear();
         // Speed follows a parabola tween over 1 second, rising to Info.Speed.
         m_tween = ValueTween.To(() => 0f, v =>
         {

@@ -27,9 +27,9 @@ public class ElementCloud : MonoBehaviour
     
     private void Awake()
     {
-        // Starts hidden until Init; Awake still runs, so the container is found.
-        gameObject.SetActive(false);
+        // Starts hidden until Init; the container is found first, while the cloud is still active.
         m_elementContainer = GetComponentInChildren<ElementContainer>();
+        gameObject.SetActive(false);
     }
 
     private void Start()

@@ -718,12 +718,14 @@ public class EnemyController : MonoBehaviour, IDecelerate, IStun, ILockable, IDa
         int row = GlobalInfos.Get<Tile[,]>(TerrainAttribute.Tiles).GetLength(0);
         int col = GlobalInfos.Get<Tile[,]>(TerrainAttribute.Tiles).GetLength(1);
 
+        // Fear stores the range times the toughness, a float; the cells are whole.
+        int fearDuration = (int)behaviorTree.blackboard.Get<float>("fearDuration");
         while (failTime-- > 0)
         {
             newTargetPos = originTargetPos;
             // Random.Range with ints excludes the upper bound, hence the +1.
-            newTargetPos.x += UnityEngine.Random.Range(-(int)behaviorTree.blackboard.Get("fearDuration"), (int)behaviorTree.blackboard.Get("fearDuration") + 1 + distance.x);
-            newTargetPos.y += UnityEngine.Random.Range(-(int)behaviorTree.blackboard.Get("fearDuration"), (int)behaviorTree.blackboard.Get("fearDuration") + 1 + distance.y);
+            newTargetPos.x += UnityEngine.Random.Range(-fearDuration, fearDuration + 1 + distance.x);
+            newTargetPos.y += UnityEngine.Random.Range(-fearDuration, fearDuration + 1 + distance.y);
             if (newTargetPos.x <= row - 1 && newTargetPos.y <= col - 1 && newTargetPos.x >= 0 && newTargetPos.y >= 0 )
             {
                 if (!GlobalInfos.Get<Tile[,]>(TerrainAttribute.Tiles)[newTargetPos.x, newTargetPos.y].IsWall)

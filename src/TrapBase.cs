@@ -445,8 +445,7 @@ public abstract class TrapBase : MonoBehaviour
             OnUpgrade();
             ChemicalSystemUtility.ActiveAllElementWithFlag(transform, false);
 
-            // Destroying returns one to this level's count and frees the tiles before the
-            // next-level trap claims them.
+            // Destroying frees the tiles before the next-level trap claims them.
             DestroyTrap(false);
 
             TSceneSingleton<EffectManager>.Instance.Play(1005, transform.position, null);
@@ -462,7 +461,7 @@ public abstract class TrapBase : MonoBehaviour
             nextTarp.ReplaceCD = ReplaceCD;
             nextTarp.SetAutoAttackState(m_isAutoAttack);
 
-            // Give back a count for the old ID again, on top of the one DestroyTrap returns.
+            // The old level's placement is given back; the next level's trap has taken one of its own.
             TSingleton<TrapManager>.Instance.IncreaseTrapNum(Info.BaseInfo.ID);
 
             if (TSingleton<EditInfo>.Instance.IsTrapTestMode)
@@ -606,7 +605,12 @@ public abstract class TrapBase : MonoBehaviour
         Destroy(gameObject);
 
         // Runs after Destroy is requested; the object stays usable until the end of the frame.
-        TSingleton<TrapManager>.Instance.IncreaseTrapNum(Info.BaseInfo.ID);
+        // Only a sold trap gives its placement back: Upgrade gives it back itself, and a trap
+        // that enemies destroyed stays used up.
+        if (isSold)
+        {
+            TSingleton<TrapManager>.Instance.IncreaseTrapNum(Info.BaseInfo.ID);
+        }
     }
 
     protected virtual void OnDestroy()

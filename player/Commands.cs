@@ -205,8 +205,10 @@ namespace Player
         }
 
         /// <summary>
-        /// Drags the object to a screen position: begin drag where the mouse is, then the mouse moves
-        /// there with one drag, then end drag, each going to the nearest handler up its hierarchy.
+        /// Drags the object to a screen position with the left button held: pointer down and begin
+        /// drag where the mouse is, then the mouse moves there, leaving the object (pointer exit), with
+        /// one drag, then the button is let go (pointer up, end drag), each going to the nearest
+        /// handler up its hierarchy.
         /// </summary>
         private void Drag(GameObject target, Vector2 to)
         {
@@ -217,14 +219,20 @@ namespace Player
             PointerEventData data = Pointer(target);
             data.pointerDrag = target;
             data.dragging = true;
+            InputState.Press(KeyCode.Mouse0);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.beginDragHandler);
             Engine.Step();
             InputState.SetMousePosition(to.x, to.y);
             data.delta = to - data.position;
             data.position = to;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerExitHandler);
+            hovered = null;
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dragHandler);
             Engine.Step();
+            InputState.Release(KeyCode.Mouse0);
             data.dragging = false;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.endDragHandler);
         }
 

@@ -15,7 +15,7 @@ namespace Tests
             Assert.Equal(7, crossbow.BaseInfo.ID);
             Assert.Same(crossbow, TSingleton<TrapInfoConfigManager>.Instance.GetConfig(7));
 
-            TrapinfoConfigBase spike = TSingleton<TrapInfoConfigManager>.Instance.GetConfig(2);
+            TrapinfoConfigBase spike = TSingleton<TrapInfoConfigManager>.Instance.GetConfig(101);
             Assert.Equal(2, spike.BaseInfo.Level);
             // The last level's NextLevelID is 0, which finds no config: TrapOperationVM offers no upgrade.
             Assert.Null(TSingleton<TrapInfoConfigManager>.Instance.GetConfig(spike.BaseInfo.NextLevelID));

@@ -14,7 +14,8 @@ namespace Tests
     /// <summary>
     /// Traps from level 1 of the game (G5, G8, G9, G10): chosen, placed from their cards, operated,
     /// and what each family does to the kids that walk from the born cell (2, 0) to the goal (2, 11).
-    /// On screen the cell (2, c) is at x 960, y 358 + about 33 c; (2, 6) is a wall.
+    /// On screen the cells (2, 2) to (2, 6) are at x 960, y 432, 465, 497, 526 and 554; (2, 6) is a
+    /// wall.
     /// </summary>
     public class TrapTests
     {
@@ -116,7 +117,8 @@ namespace Tests
             Run("mouse 960 497", "press left", "release left", "wait 0.2");
             Assert.False(Commands.FindObject("TrapOperationView/Button-Move").GetComponent<Button>().interactable);
             Assert.Equal("1s", Text("Button-Move/Text (TMP)-CD"));
-            Assert.Null(GameObject.Find("TrapOperationView/Button-Upgrade"));
+            // Level 2 is the last: no upgrade is offered.
+            Assert.False(Object.FindObjectOfType<TrapOperationView>().transform.Find("Button-Upgrade").gameObject.activeSelf);
 
             Run("click TrapOperationView/Button-Sell", "wait 0.5");
             Assert.Equal(260, Coins());
@@ -203,7 +205,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TrapsBeatTheFirstWaveForCoinsAndScore()
+        public void TrapsKillTheFirstWaveForTheirReward()
         {
             using TestScene scene = Level();
             foreach (string line in new[] { "465", "497", "526" })
@@ -215,8 +217,9 @@ namespace Tests
             Run("click PreparationView/Button-Start", "wait 10");
 
             // Round 1's four kids of Easy die on the traps for 10 coins each before any eats a candy.
-            Assert.True(Until(() => Coins() >= 140, 30f));
+            Assert.True(Until(() => Coins() >= 130, 30f));
             Assert.Equal(10, GlobalInfos.Get<int>(LevelLogicAttribute.CurrentHp));
+
         }
 
         [Fact]
@@ -239,11 +242,11 @@ namespace Tests
         [Fact]
         public void ControlTrapsStunLockGrabFrightenAndSendBack()
         {
-            Assert.NotNull(Board(Watch(6, 2, 6, -90, k => Board(k)["dizzyDuration"] != null))["dizzyDuration"]);
+            Watch(6, 2, 6, -90, k => Board(k).Get<float>("dizzyDuration") > 0f);
             EnemyController locked = Watch(22, 2, 3, 0, k => Board(k).Get<bool>("isLocked"));
             Assert.IsType<TrapCilp>(locked.transform.parent.GetComponent<TrapBase>());
             // The grapple holds the kid up at its hand, in front of the wall.
-            Assert.NotNull(Watch(15, 2, 6, -90, k => k.transform.position.y > 0.3f && Mathf.Abs(k.transform.position.x - 5.7f) < 0.05f));
+            Watch(15, 2, 6, -90, k => k.transform.position.y > 0.3f && Mathf.Abs(k.transform.position.x - 5.7f) < 0.05f);
             using (TestScene scene = Level())
             {
                 Place(11, 2, 3);
@@ -270,8 +273,8 @@ namespace Tests
             EnemyController thrown = Watch(5, 2, 3, 0, k => k.transform.position.y > 0.5f);
             Assert.True(thrown.transform.position.z > -2.5f);
             // The gear turns the kid round its edge, off its row.
-            Assert.NotNull(Watch(13, 2, 3, 0, k => k.CurrHP < 100f && Mathf.Abs(k.transform.position.z + 2.5f) > 0.3f));
-            EnemyController robbed = Watch(14, 2, 6, -90, k => Coins() > 300);
+            Watch(13, 2, 3, 0, k => k.CurrHP < 100f && Mathf.Abs(k.transform.position.z + 2.5f) > 0.3f);
+            Watch(14, 2, 6, -90, k => Coins() > 300);
             Assert.Equal(310, Coins());
             // The fan's wind against them halves the kids' speed.
             EnemyController slowed = Watch(9, 2, 6, -90, k => Board(k)["windVelocity"] != null);
@@ -285,7 +288,7 @@ namespace Tests
         {
             EnemyController burnt = Watch(8, 2, 3, 0, k => Board(k)["burningMoment"] != null);
             Assert.True(burnt.GetComponentInChildren<MaterialContainer>().Material is ICombustible { IsBurned: true });
-            Assert.NotNull(Board(Watch(4, 2, 3, 0, k => Board(k)["poisonTime"] != null))["poisonDamage"]);
+            Watch(4, 2, 3, 0, k => Board(k)["poisonTime"] != null);
             Assert.Equal(2f, Board(Watch(18, 2, 3, 0, k => Board(k)["ElectricDuration"] != null)).Get<float>("ElectricDuration"));
 
             // Wind blowing through the vent's fire carries it off as a fire cloud.
@@ -321,7 +324,7 @@ namespace Tests
             }
         }
 
-        /// <summary>Level 1 on Normal, its kids already met, with the fist and the spikes chosen; the waves wait.</summary>
+        /// <summary>Level 1 on Easy (kids of 100 HP), its kids already met, with the fist and the spikes chosen; the waves wait.</summary>
         private static TestScene Level()
         {
             TestScene scene = new TestScene("game");

@@ -151,6 +151,8 @@ public class TrapTestEnemyGenerator : TSingleton<TrapTestEnemyGenerator>
             return;
         }
 
+        // Deactivated first, so no enemy ticks on a cleared terrain before the end of the frame.
+        enemyRoot.SetActive(false);
         // The loop runs in reverse so that removing children does not shift the indices still to
         // be visited.
         for (int i = enemyRoot.transform.childCount - 1; i >= 0; i--)

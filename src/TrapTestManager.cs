@@ -195,8 +195,9 @@ public class TrapTestManager : TSceneSingleton<TrapTestManager>
     {
         base.Awake();
         // The stats start at zero and must be filled in through the properties before Test passes
-        // its check. mass is 1 so that Weight reads a defined value.
-        m_enemyInfo = new EnemyInfo(ID: 0, Name: string.Empty, Note: string.Empty, Description: string.Empty, NextState: 0, Type: (int)EnemyType.Normal,
+        // its check. mass is 1 so that Weight reads a defined value. The enemy is the kind of
+        // record 1, whose prefab the generator spawns, and has no next form.
+        m_enemyInfo = new EnemyInfo(ID: 1, Name: string.Empty, Note: string.Empty, Description: string.Empty, NextState: -1, Type: (int)EnemyType.Normal,
                                     Damage_Easy: 0f, Damage_Normal: 0f, Damage_Hard: 0f,
                                     AttackInterval_Easy: 1f, AttackInterval_Normal: 1f, AttackInterval_Hard: 1f,
                                     MoveSpeed_Easy: 0f, MoveSpeed_Normal: 0f, MoveSpeed_Hard: 0f,

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>T1 to T3: the old terrain editor of the testbench scene, driven by typed commands.</summary>
+    /// <summary>T1 to T4: the old terrain editor and the trap bench of the testbench scene, driven by typed commands.</summary>
     public class TestBenchTests
     {
         private static readonly Vector2Int None = Vector2Int.one * -1;
@@ -80,7 +80,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheSettingsPanelRefusesAMissingOrWrongLevelOrSize()
+        public void TheSettingsPanelAndTheTrapBenchRefuseBadInput()
         {
             using TestScene scene = new TestScene("testbench");
 
@@ -94,6 +94,17 @@ namespace Tests
             Assert.Equal(new[] { "未填写关卡", "未填写Size", "关卡错误", "超出范围", "超出范围", "设置成功", "大小未变", "该关卡不纯在", "关卡 <color=red>9</color> 暂时无数据" }, tips);
             Assert.Equal(new[] { 3, 3 }, new[] { TerrainEditManager.Instance.Tiles.GetLength(0), TerrainEditManager.Instance.Tiles.GetLength(1) });
             Assert.False(LevelManager.Instance.IsInGame);
+
+            // The trap bench: a test before the enemy is set, a bad or unknown or repeated trap id,
+            // a bad DPS window, a bad HP and a count that is not whole.
+            tips.Clear();
+            Run("click Button_TrapTest", "click Button_Test", "type ManageTrapView/InputField x", "type ManageTrapView/InputField 99", "click ManageTrapView/Add",
+                "type ManageTrapView/InputField 1", "click ManageTrapView/Add", "click ManageTrapView/Add", "type DPS/InputField 0",
+                "type Info_HP/InputField 0", "type Info_EnemyCount/InputField 2.5");
+            Assert.Equal(new[] { "未配置血量", "陷阱ID非法", "ID错误", "该陷阱已添加", "DPS值非法", "HP不得小于等于0", "输入不合法" }, tips);
+            Assert.Single(Commands.FindObject("TrapButtonBar").GetComponentsInChildren<TrapCard>());
+            Assert.Equal("1", Commands.FindObject("DPS/InputField").GetComponent<InputField>().text);
+            Assert.False(TrapTestManager.Instance.IsTesting);
         }
 
         [Fact]
@@ -219,6 +230,48 @@ namespace Tests
             Assert.Null(editor.Tiles[1, 2].BaseTile);
             Assert.Equal(new Vector2Int(0, 2), editor.EndPoint);
             Assert.Equal(editor.Tiles[1, 0].TilePosition, editor.Tiles[1, 0].BaseTile.transform.position);
+        }
+
+        [Fact]
+        public void ATestRunShowsEachPlacedTrapsDpsAndTheControlTimeThenResetsAndGoesBack()
+        {
+            using TestScene scene = new TestScene("testbench");
+            foreach (string folder in new[] { "Datas/MapData", "Datas/TerrainData" })
+            {
+                File.Copy(Path.Combine(Settings.AssetsPath, folder, "Level1.csv"), Path.Combine(Application.dataPath, folder, "Level1.csv"));
+            }
+            Run("type LevelInputText 1", "click Button_LoadLevel", "click Button_TrapTest", "type ManageTrapView/InputField 1", "click ManageTrapView/Add",
+                "type Info_HP/InputField 100", "type Info_MoveSpeed/InputField 1", "type Info_Damage/InputField 1", "type Info_Weight/InputField 1",
+                "type Info_EnemyInterval/InputField 1", "type Info_EnemyCount/InputField 1", "type DPS/InputField 1", "click Info_EnemyBornPoint/Button");
+            Tap(2, 0);
+            Run("click Info_TargetPoint/Button");
+            Tap(2, 11);
+            // Two spikes in the kid's row, each from the card, moved to its cell and confirmed.
+            Run("click Button_Test", "click TrapButtonBar/TrapCard/Background");
+            Tap(2, 2);
+            Run("click TrapControl/Button-Confirm", "wait 0.5", "click TrapButtonBar/TrapCard/Background");
+            Tap(2, 4);
+            Run("click TrapControl/Button-Confirm", "wait 8", "click TrapInfoView(Clone)[0]/Min", "click TrapInfoView(Clone)[1]/Min");
+
+            // The first spike hit the kid for 50, the second killed it (its one-second window counted
+            // 100); hurt, the kid stood still for half a second in all.
+            Assert.Equal(Color.red, Commands.FindObject("Button_Test").GetComponent<Image>().color);
+            Assert.Equal(0, GameObject.Find("EnemyRoot").transform.childCount);
+            TrapTestInfoView[] views = Commands.FindObject("TrapTestInfoViewPanel").GetComponentsInChildren<TrapTestInfoView>();
+            Assert.Equal(new[] { "地刺", "地刺" }, Array.ConvertAll(views, v => v.transform.Find("Content/Title/Name").GetComponent<Text>().text));
+            Assert.Equal(new[] { "50", "100" }, Array.ConvertAll(views, v => v.transform.Find("Content/DPSList/DPS/Value").GetComponent<Text>().text));
+            Assert.Equal("0.5", Commands.FindObject("ControlTime/Value").GetComponent<Text>().text);
+
+            Run("click Button_Reset");
+            Assert.Equal(0, Commands.FindObject("TrapTestInfoViewPanel").transform.childCount);
+            Assert.Equal(Color.white, Commands.FindObject("Button_Test").GetComponent<Image>().color);
+            Run("click Button_Test", "wait 1.5");
+            Assert.Equal(1, GameObject.Find("EnemyRoot").transform.childCount);
+            Run("click Button_Back", "wait 0.1");
+            Assert.Null(GameObject.Find("EnemyRoot"));
+            Assert.Null(GameObject.Find("TrapTestEdit"));
+            Assert.NotNull(GameObject.Find("Canvas/TerrainEdit"));
+            Assert.DoesNotContain(scene.Log, line => line.StartsWith("Exception"));
         }
 
         private static void Place(TileMode mode, int id, int row, int col)

@@ -310,21 +310,24 @@ public class EnemyController : MonoBehaviour, IDecelerate, IStun, ILockable, IDa
     }
     /// <summary>
     /// Hurt and buff branches run every tick first; then exactly one movement mode is chosen in
-    /// priority order: controlled, fixed displacement, skill, walking.
+    /// priority order: controlled, fixed displacement, skill, walking. Being controlled or displaced
+    /// interrupts the releasing skill; a skill that releases is not interrupted by itself.
     /// </summary>
     protected virtual Node CreateBehaviorTree()
     {
         return new Sequence(
             CreateHurtTree(),
             CreateBuffTree(),
-            new Sequence(
-                new Selector(
-                    CreateControlledDisplacementTree(),
-                    CreateFixedDisplacementTree(),
-                    CreateSkillTree(),
-                    new Inverter(CreateWalkingTree())
+            new Selector(
+                new Sequence(
+                    new Selector(
+                        CreateControlledDisplacementTree(),
+                        CreateFixedDisplacementTree()
+                    ),
+                    new InterruptSkill()
                 ),
-                new InterruptSkill()
+                CreateSkillTree(),
+                new Inverter(CreateWalkingTree())
             )
         );
     }

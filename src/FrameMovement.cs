@@ -40,7 +40,8 @@ public class FrameMovement
             m_typeTotalMovement[(int)type] = Vector3.zero;
         }
         m_CurrentFrameMovement += movement;
-        m_typeTotalMovement[(int)type] += movement;
+        m_typeTotalMovement.TryGetValue((int)type, out Vector3 total);
+        m_typeTotalMovement[(int)type] = total + movement;
     }
 
     /// <summary>

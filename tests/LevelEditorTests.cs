@@ -207,8 +207,8 @@ namespace Tests
 
             // A kid from tab 1, two fat kids from tab 2; the kid counts 3, the last fat kid goes,
             // the kid is dragged behind the fat kid.
-            Run("click EditorCardToggle-1", "click EnemyCardsList/Viewport/Content/EnemyCard",
-                "click EditorCardToggle-2", "click EnemyCardsList/Viewport/Content/EnemyCard", "click EnemyCardsList/Viewport/Content/EnemyCard",
+            Run("click EditorCardToggle-1", "click EnemyCardsList/Viewport/Content/EnemyCard[0]",
+                "click EditorCardToggle-2", "click EnemyCardsList/Viewport/Content/EnemyCard[0]", "click EnemyCardsList/Viewport/Content/EnemyCard[0]",
                 "click EnemyGenInfo/Viewport/Content/EnemyCard[0]", "type EnemyGenInfo/Viewport/Content/EnemyCard[0]/InputField 3",
                 "hover EnemyGenInfo/Viewport/Content/EnemyCard[2]", "click EnemyGenInfo/Viewport/Content/EnemyCard[2]/EditorButton-Remove");
             Vector3 card = Commands.FindObject("EnemyGenInfo/Viewport/Content/EnemyCard[0]").transform.position;
@@ -286,7 +286,7 @@ namespace Tests
             Click(2, 4);
             Run("click Toggle-Enemy");
             Click(2, 1);
-            Run("click EditorButton-AddEnemyGenInfo", "wait 0.1", "click EditorCardToggle-1", "click EnemyCardsList/Viewport/Content/EnemyCard",
+            Run("click EditorButton-AddEnemyGenInfo", "wait 0.1", "click EditorCardToggle-1", "click EnemyCardsList/Viewport/Content/EnemyCard[0]",
                 "click Button-SetTarget");
             Click(2, 6);
         }

@@ -41,7 +41,7 @@ public class EnemyBullet : MonoBehaviour
     private MaterialContainer m_materialContainer;
     private void Awake()
     {
-        m_materialContainer = GetComponent<MaterialContainer>();
+        m_materialContainer = GetComponentInChildren<MaterialContainer>();
     }
     /// <summary>
     /// 初始化
@@ -128,6 +128,12 @@ public class EnemyBullet : MonoBehaviour
 
     private void Hurt(GameObject enemyOG)
     {
+        // Damage and push come from the trap that shot; an enemy's own shot (EnemySkill_Shoot)
+        // has none and passes the others by.
+        if (trap == null)
+        {
+            return;
+        }
         int id = enemyOG.GetInstanceID();
         // A unit is recorded in HurtList only after it has also been pushed, so a hit unit with no
         // IShifted is damaged again on every trigger stay.

@@ -7,6 +7,11 @@ public class EnemySkill_EatEnemy : EnemySkillBase
 
     public EnemySkill_EatEnemy()
     {
+        // Eat runs every frame until it has eaten an enemy and ended the skill.
+        skillStages = new SkillStage[]
+        {
+            new SkillStage(1, -1, null, new SkillClip(t => Eat(), -1), null)
+        };
         Config = SkillConfigManager.Instance.GetConfig<EnemySkill_EatEnemyConfig>();
     }
 

@@ -16,6 +16,11 @@ public class EnemySkill_JumpDash : EnemySkillBase
     private EnemyController controller;
     public EnemySkill_JumpDash():base()
     {
+        // Release runs every frame through the three phases until it ends the skill.
+        skillStages = new SkillStage[]
+        {
+            new SkillStage(1, -1, null, new SkillClip(t => Release(), -1), null)
+        };
         Config = TSingleton<SkillConfigManager>.Instance.GetConfig<EnemySkill_JumpDashConfig>();
     }
 
@@ -34,9 +39,6 @@ public class EnemySkill_JumpDash : EnemySkillBase
     {
         base.OnStartWork();
         Timer = 0;
-        // The movement controller is switched off so it cannot fight the scripted arc; EndWork
-        // re-enables it.
-        controller.enabled = false;
         TSingleton<EventManager>.Instance.DispatchUniqueEvent(TerrainEvent.Position2GridIndex, human.transform.position, false, out Vector2Int pos);
         // Tries Range*Range*2+1 random offsets; e.g. Range 2 gives 9 tries. If none lands on a
         // usable tile the skill ends at once.

@@ -11,6 +11,11 @@ public class EnemySkill_Sand : EnemySkillBase
 
     public EnemySkill_Sand()
     {
+        // Release runs every frame until it has silenced a trap and ended the skill.
+        skillStages = new SkillStage[]
+        {
+            new SkillStage(1, -1, null, new SkillClip(t => Release(), -1), null)
+        };
         Config = TSingleton<SkillConfigManager>.Instance.GetConfig<EnemySkill_SandConfig>();
     }
 

@@ -21,6 +21,11 @@ public class EnemySkill_Shoot : EnemySkillBase
 
     public EnemySkill_Shoot() : base()
     {
+        // Release runs every frame through both phases until it ends the skill.
+        skillStages = new SkillStage[]
+        {
+            new SkillStage(1, -1, null, new SkillClip(t => Release(), -1), null)
+        };
         Config = TSingleton<SkillConfigManager>.Instance.GetConfig<EnemySkill_ShootConfig>();
     }
 
@@ -113,9 +118,8 @@ public class EnemySkill_Shoot : EnemySkillBase
             // The collection is ended by the first null entry.
             if (one == null)
                 break;
-            if (one != self)
+            if (one == self)
                 continue;
-            one.enabled = false;
             var con = one.GetComponent<EnemyController>();
             one.Shoot(null, forward, 0f, 0f, Config.ShootDistance, 1f);
         }

@@ -312,7 +312,7 @@ namespace Tests
         /// one trap chosen, Start, then PreparationView's Start. Known enemies have been met in an
         /// earlier run, so they are not introduced.
         /// </summary>
-        private static TestScene Play(string mode = "Normal", bool knownEnemies = false)
+        internal static TestScene Play(string mode = "Normal", bool knownEnemies = false)
         {
             TestScene scene = new TestScene("game");
             if (knownEnemies)
@@ -333,7 +333,7 @@ namespace Tests
         }
 
         /// <summary>Trap selection's first card, Start, then PreparationView's Start.</summary>
-        private static void Start(Commands commands)
+        internal static void Start(Commands commands)
         {
             Assert.True(commands.Run("click Content/TrapCard2[0]/Background"));
             Assert.True(commands.Run("click TrapSelectingView/Button-Start"));
@@ -342,7 +342,7 @@ namespace Tests
         }
 
         /// <summary>Kills every enemy that has come out, half a second at a time, until done says so.</summary>
-        private static void KillEnemiesUntil(System.Func<bool> done)
+        internal static void KillEnemiesUntil(System.Func<bool> done)
         {
             for (int i = 0; i < 300 && !done(); i++)
             {

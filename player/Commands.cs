@@ -309,6 +309,11 @@ namespace Player
                     sb.Append(" (").Append(audio.clip != null ? audio.clip.name : "no clip").Append(", volume ")
                         .Append(audio.volume.ToString(CultureInfo.InvariantCulture)).Append(audio.isPlaying ? ", playing)" : ")");
                 }
+                else if (c is UnityEngine.Playables.PlayableDirector director)
+                {
+                    sb.Append(director.state == UnityEngine.Playables.PlayState.Playing
+                        ? " (playing " + director.time.ToString("0.0", CultureInfo.InvariantCulture) + " s)" : " (not playing)");
+                }
             }
             sb.Append('\n');
             foreach (Transform child in t)

@@ -65,9 +65,12 @@ namespace Tests
         public void ShotsLandOnRoadCellsAndBringKidsLowHealthShootsOverAndOverAndTheHorseLaunchesTheKidAhead()
         {
             using TestScene scene = Level();
-            // The horse stops, gets ready for 3.5 s and launches the kid just ahead of it along
-            // its way; the kid flies, then walks on.
-            Spawn(10);
+            // The horse trails smoke on its way; it stops, the smoke ends, it gets ready for 3.5 s
+            // and launches the kid just ahead of it along its way; the kid flies, then walks on.
+            EnemyController horse = Spawn(10);
+            Transform smokeRoot = horse.transform.Find("SmokeRoot");
+            bool Smoking() => Object.FindObjectsOfType<EffectBase>().Any(e => e.name.StartsWith("SmokeTrail") && e.parent == smokeRoot);
+            Assert.True(Smoking());
             EnemyController kid = Spawn(1, new Vector2Int(2, 1));
             float x = kid.transform.position.x;
             for (int i = 0; i < 200 && kid.GetComponent<EnemyBullet>() == null; i++)
@@ -75,6 +78,7 @@ namespace Tests
                 Engine.Run(0.05f);
             }
             Assert.NotNull(kid.GetComponent<EnemyBullet>());
+            Assert.False(Smoking());
             Engine.Run(1f);
             Assert.True(kid.transform.position.x > x + 0.8f);
 

@@ -74,14 +74,15 @@ public class BuffCoin : MonoBehaviour, IThrowable, IDamageable
             return;
         }
         Timer += Time.deltaTime;
-        // In the last frame percent can go slightly past 1 before End stops updates.
         float percent = Timer / duration;
         if (Timer > duration)
         {
             End();
         }
 
-        updatePos(percent);
+        // The last frame lands on the end point; a coin dropped where it is (no distance, so no
+        // duration) lands there at once.
+        updatePos(Mathf.Min(percent, 1f));
     }
 
     /// <summary>

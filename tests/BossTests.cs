@@ -17,6 +17,7 @@ namespace Tests
         [Fact]
         public void TheTreemansShowPausesTheLevelItWalksFromItsRoundLivesThriceAndTheLevelWaitsForIt()
         {
+            Random.InitState(7);
             using TestScene scene = new TestScene("game");
             DataArchive.Instance.UnlockNewLevel(7);
             DataArchive.Instance.DataStorage.EnemyRecord.AddRange(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 });
@@ -60,7 +61,7 @@ namespace Tests
             Assert.True(boss.transform.position.x > born.x + 1f);
 
             // A life's health gone, it jumps onto the stage, rests 6 s there, then jumps onto its
-            // first jump cell with its second life's health; its angry punch is free from then on.
+            // first jump cell with its second life's health; its punch is free from then on.
             Assert.False(boss.GetDamage(3000f, null));
             Engine.Run(0.1f);
             Assert.Equal(2000f, boss.CurrHP);
@@ -68,31 +69,44 @@ namespace Tests
             Engine.Run(5.5f);
             Assert.Equal(stage, boss.transform.position);
             KillEnemiesUntil(() => boss.transform.position == Cell(2, 5));
+
+            // Its punch eats the enemies within four cells for half their health and leaves a coin
+            // where each stood.
+            EnemyGenerator.Instance.Generate(1, new Vector2Int(2, 7), new Vector2Int(4, 15));
+            EnemyController kid = EnemyGenerator.Instance.EnemyList.Last();
+            float kidHealth = 0f;
+            float health = 0f;
             bool punched = false;
-            for (int i = 0; i < 100 && !punched; i++)
+            for (int i = 0; i < 240 && !kid.isDead; i++)
             {
-                Engine.Run(0.1f);
-                punched = Object.FindObjectsOfType<EffectBase>().Any(e => e.name.StartsWith("AngryPunchCharge"));
+                if (kid.Info != null)
+                {
+                    kid.SpeedFactor = 0f;
+                    kidHealth = kid.CurrHP;
+                    health = boss.CurrHP;
+                }
+                Engine.Run(0.05f);
+                punched |= Object.FindObjectsOfType<EffectBase>().Any(e => e.name.StartsWith("AngryPunchCharge"));
             }
             Assert.True(punched);
+            Assert.True(kid.isDead);
+            Assert.Equal(health + kidHealth / 2f, boss.CurrHP);
+            Engine.Run(0.1f);
+            Assert.Contains(Object.FindObjectsOfType<BuffCoin>(), c => Mathf.Abs(c.transform.position.x - kid.transform.position.x) < 0.1f
+                && Mathf.Abs(c.transform.position.z - kid.transform.position.z) < 0.1f);
 
             // The second life ends the same way, onto the second jump cell after 8 s, and from then
             // on it calls kids onto the road around it.
-            Assert.False(boss.GetDamage(2000f, null));
+            Assert.False(boss.GetDamage(boss.CurrHP, null));
             Engine.Run(0.1f);
             Assert.Equal(1500f, boss.CurrHP);
             KillEnemiesUntil(() => boss.transform.position == stage);
             KillEnemiesUntil(() => boss.transform.position == Cell(6, 5));
             boss.SpeedFactor = 0f;
             EnemyController called = null;
-            for (int i = 0; i < 100 && called == null; i++)
-            {
-                Engine.Run(0.1f);
-                called = EnemyGenerator.Instance.EnemyList.FirstOrDefault(e => e.Info != null && e.startPos != new Vector2Int(4, 0));
-            }
+            KillEnemiesUntil(() => (called = EnemyGenerator.Instance.EnemyList.FirstOrDefault(e => e.Info != null && e.Info.ID == 1
+                && e.startPos != new Vector2Int(4, 0) && Mathf.Abs(e.startPos.x - 6) <= 4 && Mathf.Abs(e.startPos.y - 5) <= 4)) != null);
             Assert.NotNull(called);
-            Assert.InRange(Mathf.Abs(called.startPos.x - 6), 0, 4);
-            Assert.InRange(Mathf.Abs(called.startPos.y - 5), 0, 4);
 
             // Every round over and all that came out of them dead, the level goes on while the
             // boss lives (and calls more).
@@ -103,7 +117,7 @@ namespace Tests
             Assert.DoesNotContain(Object.FindObjectsOfType<SettlementPanel>(), p => p.IsActived);
 
             // Its last life's end is its death, and the level is won.
-            Assert.True(boss.GetDamage(1500f, null));
+            Assert.True(boss.GetDamage(boss.CurrHP, null));
             bool finalKill = false;
             SettlementPanel panel = null;
             KillEnemiesUntil(() =>

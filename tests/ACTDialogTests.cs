@@ -17,12 +17,7 @@ namespace Tests
         public void LevelTwosDialogueShowsEachLineOnItsSideThenIsRecordedAndTheNextStartSkipsIt()
         {
             using TestScene scene = new TestScene("game");
-            DataArchive.Instance.UnlockNewLevel(2);
-            LevelManager.Instance.LoadMain();
-            Engine.Run(1f);
-            Commands commands = new Commands();
-            Assert.True(commands.Run("click LevelSelector/Level2"));
-            Assert.True(commands.Run("click Background/Button-StartLevel"));
+            Commands commands = LevelPlayTests.OpenLevel(2);
             Engine.Run(5f);
 
             AVGDialogView view = UnityEngine.Object.FindObjectOfType<AVGDialogView>();

@@ -19,13 +19,8 @@ namespace Tests
         {
             Random.InitState(7);
             using TestScene scene = new TestScene("game");
-            DataArchive.Instance.UnlockNewLevel(7);
             DataArchive.Instance.DataStorage.EnemyRecord.AddRange(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 });
-            LevelManager.Instance.LoadMain();
-            Engine.Run(1f);
-            Commands commands = new Commands();
-            Assert.True(commands.Run("click LevelSelector/Level7"));
-            Assert.True(commands.Run("click Background/Button-StartLevel"));
+            Commands commands = LevelPlayTests.OpenLevel(7);
             Engine.Run(3f);
             LevelPlayTests.Start(commands);
 

@@ -266,12 +266,7 @@ namespace Tests
         public void LevelSevenPlaysItsOwnMusicAndCountsItsBoss()
         {
             using TestScene scene = new TestScene("game");
-            DataArchive.Instance.UnlockNewLevel(7);
-            LevelManager.Instance.LoadMain();
-            Engine.Run(1f);
-            Commands commands = new Commands();
-            Assert.True(commands.Run("click LevelSelector/Level7"));
-            Assert.True(commands.Run("click Background/Button-StartLevel"));
+            Commands commands = OpenLevel(7);
             Engine.Run(3f);
             Start(commands);
             Engine.Run(0.5f);
@@ -330,6 +325,18 @@ namespace Tests
             Engine.Run(3f);
             Start(commands);
             return scene;
+        }
+
+        /// <summary>Level select again with the level opened in the archive, then the level picked and started.</summary>
+        internal static Commands OpenLevel(int id)
+        {
+            DataArchive.Instance.UnlockNewLevel(id);
+            LevelManager.Instance.LoadMain();
+            Engine.Run(1f);
+            Commands commands = new Commands();
+            Assert.True(commands.Run("click LevelSelector/Level" + id));
+            Assert.True(commands.Run("click Background/Button-StartLevel"));
+            return commands;
         }
 
         /// <summary>Trap selection's first card, Start, then PreparationView's Start.</summary>

@@ -141,6 +141,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AKidHitsTheSpikeInFrontOfIt()
+        {
+            using TestScene scene = Level();
+            TrapBase spike = TrapManager.Instance.GetTrap(1).GetComponent<TrapBase>();
+            spike.transform.position = TerrainManager.Instance.GridIndex2Position(new Vector2Int(2, 2));
+            spike.Place();
+            Engine.Run(0.5f);
+            FieldInfo health = typeof(TrapBase).GetField("currentHP", BindingFlags.Instance | BindingFlags.NonPublic);
+            EnemyGenerator.Instance.Generate(1, new Vector2Int(2, 0), new Vector2Int(2, 11));
+            for (int i = 0; i < 200 && (float)health.GetValue(spike) == spike.Info.HP; i++)
+            {
+                Engine.Run(0.05f);
+            }
+            Assert.True((float)health.GetValue(spike) < spike.Info.HP);
+        }
+
+        [Fact]
         public void TrapsAroundAreWreckedSilencedAndJumpedOn()
         {
             using TestScene scene = Level();

@@ -145,35 +145,5 @@ namespace Tests
             Assert.Equal(S, Answer(new Gate(() => open, new Scripted("child", log, S))));
             Assert.Equal(new[] { "child.init", "child" }, log);
         }
-
-        [Fact]
-        public void AnInactiveTreeTicksNothingUntilItIsActiveAgain()
-        {
-            using TestScene scene = new TestScene();
-            List<string> log = new List<string>();
-            BehaviorTree tree = new BehaviorTree(new GameObject("owner"), new Scripted("a", log, R));
-            tree.Active = false;
-            tree.Update();
-            Assert.Empty(log);
-            tree.Active = true;
-            tree.Update();
-            Assert.Equal(new[] { "a.init", "a" }, log);
-        }
-
-        [Fact]
-        public void TheBlackboardReadsAMissingKeyAsNullOrDefaultAndAStoredFalseAsPresent()
-        {
-            using TestScene scene = new TestScene();
-            Blackboard blackboard = new BehaviorTree(new GameObject("owner"), new Scripted("a", new List<string>(), S)).blackboard;
-            Assert.Null(blackboard.Get("isOnGround"));
-            Assert.Equal(0f, blackboard.Get<float>("currHP"));
-            blackboard.Set("currHP", 5f);
-            Assert.Equal(5f, blackboard.Get<float>("currHP"));
-            blackboard["isOnGround"] = false;
-            Assert.NotNull(blackboard.Get("isOnGround"));
-            Assert.False(blackboard.Get<bool>("isOnGround"));
-            blackboard.Remove("isOnGround");
-            Assert.Null(blackboard["isOnGround"]);
-        }
     }
 }

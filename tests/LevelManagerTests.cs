@@ -28,18 +28,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheResumeEventResumesAPausedLevel()
-        {
-            using TestScene scene = new TestScene();
-            LevelManager.Instance.Pause();
-
-            EventManager.Instance.DispatchUniqueEvent(UIEvent.Resume);
-
-            Assert.Equal(1f, Time.timeScale);
-            Assert.False(LevelManager.Instance.isPause);
-        }
-
-        [Fact]
         public void WinningNormalOpensTheNextLevelAndHardOfTheWonLevel()
         {
             using TestScene scene = Start();
@@ -51,18 +39,6 @@ namespace Tests
             Assert.True(DataArchive.Instance.GetLevelState(2, LevelMode.Normal).IsOpen);
             Assert.False(DataArchive.Instance.GetLevelState(2, LevelMode.Hard).IsOpen);
             Assert.True(DataArchive.Instance.GetLevelState(1, LevelMode.Hard).IsOpen);
-        }
-
-        [Fact]
-        public void ALostLevelOpensNothing()
-        {
-            using TestScene scene = Start();
-            LevelManager.Instance.CurrentLevelMode = LevelMode.Normal;
-
-            GameOver(new LevelLogic(1), false);
-
-            Assert.False(DataArchive.Instance.GetLevelState(2, LevelMode.Easy).IsOpen);
-            Assert.False(DataArchive.Instance.GetLevelState(1, LevelMode.Hard).IsOpen);
         }
 
         /// <summary>

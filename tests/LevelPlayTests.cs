@@ -124,6 +124,7 @@ namespace Tests
             Assert.Equal("Grade_F", panel.transform.Find("BG/BG/ScoreRoot/TotalScore/Grade/Grade").GetComponent<Image>().sprite.name);
             Assert.Contains(AudioManager.Instance.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "Failed");
             Assert.False(DataArchive.Instance.GetLevelState(2, LevelMode.Easy).IsOpen);
+            Assert.False(DataArchive.Instance.GetLevelState(1, LevelMode.Hard).IsOpen);
 
             Assert.True(new Commands().Run("key Space"));
             Engine.Run(2f);

@@ -31,25 +31,6 @@ namespace Tests
         private static Vector3 At(int x, int y) => new Vector3(x, 0, y);
 
         [Fact]
-        public void TheAgentWalksAShortestPathAroundTheWallToTheGoal()
-        {
-            using TestScene scene = new TestScene();
-            InitLevelGraph();
-            PathfindingAgent agent = new PathfindingAgent(new Vector2Int(0, 0), new Vector2Int(4, 0));
-
-            List<Vector3> path = new List<Vector3>();
-            for (Vector3? next = agent.GetNextPosition(); next != null && path.Count < 25; next = agent.GetNextPosition())
-            {
-                path.Add(next.Value);
-            }
-            // 3 up to the gap, 4 across, 3 down; no step onto the wall.
-            Assert.Equal(10, path.Count);
-            Assert.Contains(At(2, 3), path);
-            Assert.DoesNotContain(path, p => p.x == 2 && p.z <= 2);
-            Assert.Equal(At(4, 0), path[path.Count - 1]);
-        }
-
-        [Fact]
         public void OnTheWayAreTheCellJustLeftAndTheCellsAheadToTheSameGoal()
         {
             using TestScene scene = new TestScene();

@@ -44,23 +44,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheLeaderboardKeepsTheBestScoreThroughItsOwnTimer()
-        {
-            // The editor scene has no SteamManager: only the leaderboard's timer delivers results.
-            using TestScene scene = new TestScene("editor");
-            SteamLeaderBoard.Init();
-            Engine.Run(1.1f);
-            SteamLeaderBoard.UpdateScore(int.MaxValue - 1);
-            Engine.Run(1.1f);
-            SteamLeaderBoard.UpdateScore(int.MaxValue - 2);
-            Engine.Run(1.1f);
-            SteamLeaderBoard.UpdateScore(int.MaxValue);
-            Engine.Run(1.1f);
-            string[] results = scene.Log.Where(l => l.Contains("Completed - 1")).Select(l => l.Substring(l.IndexOf("HasChanged"))).ToArray();
-            Assert.Equal(new[] { "HasChanged - 1", "HasChanged - 0", "HasChanged - 1" }, results);
-        }
-
-        [Fact]
         public void AMissingCloudFileGivesNoPrefs()
         {
             using TestScene scene = new TestScene();

@@ -4,6 +4,9 @@ using System.IO;
 using System.Reflection;
 using StandIn;
 using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {

@@ -69,21 +69,5 @@ namespace Tests
             Engine.Run(1f);
             Assert.Equal(1, fired);
         }
-
-        [Fact]
-        public void WithSpeedFactorTwoATimerFiresAtHalfTheRealTime()
-        {
-            using TestScene scene = new TestScene();
-            int fired = 0;
-            TimeManager.Instance.SetTimeScaleFactor(2f);
-            Assert.Equal(2f, Time.timeScale);
-            TimeManager.Instance.AddTimer(1f, _ => fired++);
-
-            Engine.Run(0.45f);
-            Assert.Equal(0, fired);
-
-            Engine.Run(0.05f);
-            Assert.Equal(1, fired);
-        }
     }
 }

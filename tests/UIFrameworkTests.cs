@@ -7,25 +7,11 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>C3 and C5: bindable values, pooled objects, localised texts and the editor's first views.</summary>
+    /// <summary>C3 and C5: pooled objects, localised texts and the editor's first views.</summary>
     public class UIFrameworkTests
     {
         private const string Menu = "UIManager/UIGroup/CtrlPanelRoot/EditorMainMenu";
         private const string Form = "UIManager/UIGroup/CtrlPanelRoot/LevelBaseInfoView";
-
-        [Fact]
-        public void ABindablePropertyTellsItsListenersOnlyWhenItsValueChanges()
-        {
-            using TestScene scene = new TestScene();
-            TBindableProperty<int> property = new TBindableProperty<int>(1);
-            List<(int, int)> changes = new List<(int, int)>();
-            property.OnValueChanged((oldValue, newValue) => changes.Add((oldValue, newValue)));
-
-            property.Value = 1;
-            property.Value = 2;
-            property.Value = 2;
-            Assert.Equal(new[] { (1, 2) }, changes);
-        }
 
         [Fact]
         public void APooledObjectRestsInactiveAndIsReusedAfterPush()

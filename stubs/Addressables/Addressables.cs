@@ -248,29 +248,9 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             get { return status; }
         }
 
-        public bool IsDone
-        {
-            get { return true; }
-        }
-
-        public float PercentComplete
-        {
-            get { return 1f; }
-        }
-
-        public Exception OperationException
-        {
-            get { return exception; }
-        }
-
         public Task<TObject> Task
         {
             get { return System.Threading.Tasks.Task.FromResult(result); }
-        }
-
-        public TObject WaitForCompletion()
-        {
-            return result;
         }
 
         public event Action<AsyncOperationHandle<TObject>> Completed

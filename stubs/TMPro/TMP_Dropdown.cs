@@ -150,13 +150,6 @@ namespace TMPro
             RefreshShownValue();
         }
 
-        public void ClearOptions()
-        {
-            options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
-        }
-
         protected override void Start()
         {
             base.Start();

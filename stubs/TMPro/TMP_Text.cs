@@ -32,11 +32,6 @@ namespace TMPro
             get { return m_fontSize; }
             set { m_fontSize = value; }
         }
-
-        /// <summary>Rebuilds the text mesh in the engine; there is none here.</summary>
-        public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
-        {
-        }
     }
 
     public class TextMeshProUGUI : TMP_Text

@@ -29,8 +29,6 @@ namespace UnityEngine.EventSystems
     public abstract class PointerInputModule : BaseInputModule
     {
         public const int kMouseLeftId = -1;
-        public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
         public const int kFakeTouchesId = -4;
 
         [NonSerialized] private Dictionary<int, PointerEventData> m_PointerData = new Dictionary<int, PointerEventData>();

@@ -33,21 +33,6 @@ namespace UnityEngine.Events
             Calls.Clear();
         }
 
-        public int GetPersistentEventCount()
-        {
-            return PersistentCalls.Count;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return PersistentCalls[index].target;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return PersistentCalls[index].methodName;
-        }
-
         /// <summary>
         /// Not in the engine's API (the editor does this): adds a persistent call, as the prefab
         /// loader does for listeners set in the inspector. argument is the raw text of the optional

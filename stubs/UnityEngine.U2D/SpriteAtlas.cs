@@ -12,11 +12,6 @@ namespace UnityEngine.U2D
     {
         [SerializeField] private List<Sprite> m_Sprites = new List<Sprite>();
 
-        public int spriteCount
-        {
-            get { return m_Sprites == null ? 0 : m_Sprites.Count; }
-        }
-
         /// <summary>The sprite of that name, or null if the atlas has none.</summary>
         public Sprite GetSprite(string name)
         {
@@ -32,25 +27,6 @@ namespace UnityEngine.U2D
                 }
             }
             return null;
-        }
-
-        /// <summary>Fills sprites with the atlas's sprites (as many as fit); returns how many were written.</summary>
-        public int GetSprites(Sprite[] sprites)
-        {
-            int count = 0;
-            if (m_Sprites == null || sprites == null)
-            {
-                return 0;
-            }
-            foreach (Sprite sprite in m_Sprites)
-            {
-                if (count >= sprites.Length)
-                {
-                    break;
-                }
-                sprites[count++] = sprite;
-            }
-            return count;
         }
     }
 }

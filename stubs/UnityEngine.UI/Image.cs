@@ -14,9 +14,7 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private Sprite m_Sprite;
-        [System.NonSerialized] private Sprite m_OverrideSprite;
         [SerializeField] private Type m_Type = Type.Simple;
-        [SerializeField] private bool m_PreserveAspect;
         [SerializeField] private float m_FillAmount = 1f;
 
         protected Image()
@@ -29,23 +27,10 @@ namespace UnityEngine.UI
             set { m_Sprite = value; }
         }
 
-        /// <summary>Shown instead of sprite while set; reads back the sprite when not set.</summary>
-        public Sprite overrideSprite
-        {
-            get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; }
-            set { m_OverrideSprite = value; }
-        }
-
         public Type type
         {
             get { return m_Type; }
             set { m_Type = value; }
-        }
-
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
         }
 
         /// <summary>How much of a Filled image shows, clamped to 0..1.</summary>

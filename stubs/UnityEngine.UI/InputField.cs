@@ -79,12 +79,6 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        /// <summary>Whether the field is being edited.</summary>
-        public bool isFocused
-        {
-            get { return m_AllowInput; }
-        }
-
         private void SetText(string value, bool sendCallback)
         {
             value = value ?? string.Empty;

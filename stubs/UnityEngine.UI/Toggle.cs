@@ -228,29 +228,5 @@ namespace UnityEngine.UI
         {
             return Toggles.Find(t => t.isOn);
         }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            try
-            {
-                foreach (Toggle toggle in Toggles.ToArray())
-                {
-                    if (sendCallback)
-                    {
-                        toggle.isOn = false;
-                    }
-                    else
-                    {
-                        toggle.SetIsOnWithoutNotify(false);
-                    }
-                }
-            }
-            finally
-            {
-                m_AllowSwitchOff = oldAllowSwitchOff;
-            }
-        }
     }
 }

@@ -34,10 +34,6 @@ namespace UnityEngine
             get { return RuntimePlatform.LinuxPlayer; }
         }
 
-        public static int targetFrameRate { get; set; } = 60;
-
-        public static bool runInBackground { get; set; }
-
         public static string dataPath
         {
             get { return Settings.DataPath; }
@@ -46,11 +42,6 @@ namespace UnityEngine
         public static string persistentDataPath
         {
             get { return Settings.PersistentDataPath; }
-        }
-
-        public static string streamingAssetsPath
-        {
-            get { return System.IO.Path.Combine(Settings.AssetsPath, "StreamingAssets"); }
         }
 
         public static bool isQuitting { get; private set; }

@@ -391,32 +391,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject root in Engine.Roots())
-            {
-                foreach (Transform t in root.transform.SelfAndDescendants())
-                {
-                    if (t.gameObject.CompareTag(tag) && t.gameObject.activeInHierarchy)
-                    {
-                        found.Add(t.gameObject);
-                    }
-                }
-            }
-            return found.ToArray();
-        }
     }
 
     public enum SendMessageOptions

@@ -45,16 +45,6 @@ namespace UnityEngine
             get { return InputState.mousePosition; }
         }
 
-        public static Vector2 mouseScrollDelta
-        {
-            get { return new Vector2(0f, InputState.GetAxis("Mouse ScrollWheel")); }
-        }
-
-        public static bool anyKey
-        {
-            get { return InputState.held.Count > 0; }
-        }
-
         public static bool anyKeyDown
         {
             get { return InputState.down.Count > 0; }
@@ -91,11 +81,6 @@ namespace UnityEngine
         }
 
         public static float GetAxis(string axisName)
-        {
-            return InputState.GetAxis(axisName);
-        }
-
-        public static float GetAxisRaw(string axisName)
         {
             return InputState.GetAxis(axisName);
         }

@@ -31,18 +31,6 @@ namespace UnityEngine
             return Settings.Project.layers.TryGetValue(layerName ?? "", out int layer) ? layer : -1;
         }
 
-        public static string LayerToName(int layer)
-        {
-            foreach (KeyValuePair<string, int> pair in Settings.Project.layers)
-            {
-                if (pair.Value == layer)
-                {
-                    return pair.Key;
-                }
-            }
-            return "";
-        }
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

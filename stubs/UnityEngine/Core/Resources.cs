@@ -76,9 +76,5 @@ namespace UnityEngine
         {
             return new AsyncOperation();
         }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
     }
 }

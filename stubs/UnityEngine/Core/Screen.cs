@@ -9,13 +9,6 @@ namespace UnityEngine
         Windowed = 3
     }
 
-    public struct Resolution
-    {
-        public int width;
-        public int height;
-        public int refreshRate;
-    }
-
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
@@ -25,16 +18,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; } = true;
 
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
-        public static Resolution currentResolution
-        {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-        }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
-
         public static int frameCount { get; private set; }
 
         public static float deltaTime
@@ -47,16 +45,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup
         {
             get { return unscaledTimeNow; }
-        }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return scaledTime; }
-        }
-
-        public static bool inFixedTimeStep
-        {
-            get { return inFixedStep; }
         }
 
         internal static void Reset()

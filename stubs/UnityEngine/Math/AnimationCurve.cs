@@ -109,20 +109,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Behaviour before the first key: Loop, PingPong, otherwise the first key's value.</summary>
-        public WrapMode preWrapMode
-        {
-            get { return m_PreWrapMode; }
-            set { m_PreWrapMode = value; }
-        }
-
-        /// <summary>Behaviour after the last key: Loop, PingPong, otherwise the last key's value.</summary>
-        public WrapMode postWrapMode
-        {
-            get { return m_PostWrapMode; }
-            set { m_PostWrapMode = value; }
-        }
-
         /// <summary>The curve's value at time (0 for a curve without keys).</summary>
         public float Evaluate(float time)
         {
@@ -219,43 +205,6 @@ namespace UnityEngine
             list.Insert(index, key);
             m_Keys = list.ToArray();
             return index;
-        }
-
-        /// <summary>Replaces the key at index; returns the key's new index after re-sorting.</summary>
-        public int MoveKey(int index, Keyframe key)
-        {
-            EnsureSorted();
-            List<Keyframe> list = new List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            for (int i = 0; i < list.Count; i++)
-            {
-                if (list[i].time == key.time)
-                {
-                    // Another key already has that time: keep the old key in place.
-                    return index;
-                }
-            }
-            int newIndex = 0;
-            while (newIndex < list.Count && list[newIndex].time < key.time)
-            {
-                newIndex++;
-            }
-            list.Insert(newIndex, key);
-            m_Keys = list.ToArray();
-            return newIndex;
-        }
-
-        public void RemoveKey(int index)
-        {
-            EnsureSorted();
-            List<Keyframe> list = new List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            m_Keys = list.ToArray();
-        }
-
-        public void ClearKeys()
-        {
-            m_Keys = new Keyframe[0];
         }
 
         /// <summary>A flat curve at value from timeStart to timeEnd.</summary>

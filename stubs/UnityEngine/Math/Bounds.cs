@@ -97,22 +97,6 @@ namespace UnityEngine
                 && point.z >= lo.z && point.z <= hi.z;
         }
 
-        /// <summary>The point of the box nearest to point (point itself when inside).</summary>
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return new Vector3(
-                Math.Min(Math.Max(point.x, lo.x), hi.x),
-                Math.Min(Math.Max(point.y, lo.y), hi.y),
-                Math.Min(Math.Max(point.z, lo.z), hi.z));
-        }
-
-        /// <summary>Squared distance from point to the box (0 inside).</summary>
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
         /// <summary>Approximate equality of centers and extents (Vector3 ==).</summary>
         public static bool operator ==(Bounds lhs, Bounds rhs)
         {

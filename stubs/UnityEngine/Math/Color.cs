@@ -63,16 +63,9 @@ namespace UnityEngine
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         /// <summary>Unity's yellow is slightly orange: (1, 235/255, 4/255).</summary>
         public static Color yellow { get { return new Color(1f, 235f / 255f, 4f / 255f, 1f); } }
-        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-        public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
         public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-        /// <summary>Perceived brightness: 0.299 r + 0.587 g + 0.114 b.</summary>
-        public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
-        public float maxColorComponent { get { return Math.Max(Math.Max(r, g), b); } }
 
         /// <summary>Linear interpolation of all four components with t clamped to [0, 1].</summary>
         public static Color Lerp(Color a, Color b, float t)
@@ -115,25 +108,16 @@ namespace UnityEngine
             return new Color(a.r / d, a.g / d, a.b / d, a.a / d);
         }
 
-        /// <summary>Approximate equality, as for Vector4.</summary>
+        /// <summary>Approximate equality: the squared distance of the four channels under 1e-10.</summary>
         public static bool operator ==(Color lhs, Color rhs)
         {
-            return (Vector4)lhs == (Vector4)rhs;
+            float r = lhs.r - rhs.r, g = lhs.g - rhs.g, b = lhs.b - rhs.b, a = lhs.a - rhs.a;
+            return r * r + g * g + b * b + a * a < 0.00001f * 0.00001f;
         }
 
         public static bool operator !=(Color lhs, Color rhs)
         {
             return !(lhs == rhs);
-        }
-
-        public static implicit operator Vector4(Color c)
-        {
-            return new Vector4(c.r, c.g, c.b, c.a);
-        }
-
-        public static implicit operator Color(Vector4 v)
-        {
-            return new Color(v.x, v.y, v.z, v.w);
         }
 
         public bool Equals(Color other)

@@ -89,11 +89,6 @@ namespace UnityEngine
             return (float)Math.Log10(f);
         }
 
-        public static float Ceil(float f)
-        {
-            return (float)Math.Ceiling(f);
-        }
-
         public static float Floor(float f)
         {
             return (float)Math.Floor(f);
@@ -266,27 +261,6 @@ namespace UnityEngine
             return a + (b - a) * t;
         }
 
-        /// <summary>Lerp between angles in degrees, going the short way around.</summary>
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360f);
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            return a + delta * Clamp01(t);
-        }
-
-        /// <summary>Where value lies between a and b, clamped to [0, 1]; 0 when a == b.</summary>
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a != b)
-            {
-                return Clamp01((value - a) / (b - a));
-            }
-            return 0f;
-        }
-
         public static float MoveTowards(float current, float target, float maxDelta)
         {
             if (Math.Abs(target - current) <= maxDelta)
@@ -294,25 +268,6 @@ namespace UnityEngine
                 return target;
             }
             return current + Sign(target - current) * maxDelta;
-        }
-
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            float delta = DeltaAngle(current, target);
-            if (-maxDelta < delta && delta < maxDelta)
-            {
-                return target;
-            }
-            target = current + delta;
-            return MoveTowards(current, target, maxDelta);
-        }
-
-        /// <summary>Hermite ease between from and to, t clamped to [0, 1].</summary>
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
         }
 
         /// <summary>t wrapped into [0, length).</summary>
@@ -326,17 +281,6 @@ namespace UnityEngine
         {
             t = Repeat(t, length * 2f);
             return length - Math.Abs(t - length);
-        }
-
-        /// <summary>Shortest difference target - current in degrees, in (-180, 180].</summary>
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360f);
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            return delta;
         }
 
         /// <summary>Equal within a relative tolerance of 1e-6 (or 8 * Epsilon near zero).</summary>
@@ -384,37 +328,6 @@ namespace UnityEngine
                 currentVelocity = deltaTime > 0f ? (output - originalTarget) / deltaTime : 0f;
             }
             return output;
-        }
-
-        public static bool IsPowerOfTwo(int value)
-        {
-            return value > 0 && (value & (value - 1)) == 0;
-        }
-
-        public static int NextPowerOfTwo(int value)
-        {
-            if (value <= 0)
-            {
-                return 0;
-            }
-            value--;
-            value |= value >> 1;
-            value |= value >> 2;
-            value |= value >> 4;
-            value |= value >> 8;
-            value |= value >> 16;
-            return value + 1;
-        }
-
-        public static int ClosestPowerOfTwo(int value)
-        {
-            if (value <= 0)
-            {
-                return 0;
-            }
-            int next = NextPowerOfTwo(value);
-            int previous = next >> 1;
-            return next - value < value - previous ? next : previous;
         }
     }
 }

@@ -91,28 +91,6 @@ namespace UnityEngine
             this = LookRotation(view, up);
         }
 
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            this = FromToRotation(fromDirection, toDirection);
-        }
-
-        /// <summary>Gives the rotation as an angle in degrees (0..360) about a unit axis.</summary>
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            double cw = Math.Max(-1.0, Math.Min(1.0, q.w));
-            angle = (float)(2.0 * Math.Acos(cw) * (180.0 / Math.PI));
-            double s = Math.Sqrt(Math.Max(0.0, 1.0 - cw * cw));
-            if (s < 0.00001)
-            {
-                axis = new Vector3(1f, 0f, 0f);
-            }
-            else
-            {
-                axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-            }
-        }
-
         public static Quaternion Normalize(Quaternion q)
         {
             float length = (float)Math.Sqrt(Dot(q, q));
@@ -325,17 +303,6 @@ namespace UnityEngine
                 wa * a.y + wb * b.y,
                 wa * a.z + wb * b.z,
                 wa * a.w + wb * b.w);
-        }
-
-        /// <summary>Turns from toward to by at most maxDegreesDelta degrees (negative moves away).</summary>
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
         /// <summary>Composition: the result applies rhs first, then lhs.</summary>

@@ -52,17 +52,6 @@ namespace UnityEngine
             return (int)(minInclusive - s_Generator.NextInt64(reverseSpan));
         }
 
-        /// <summary>A random point inside or on the circle of radius 1 (uniform over the area).</summary>
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = s_Generator.NextDouble() * 2.0 * Math.PI;
-                double radius = Math.Sqrt(value);
-                return new Vector2((float)(radius * Math.Cos(angle)), (float)(radius * Math.Sin(angle)));
-            }
-        }
-
         /// <summary>A random point inside or on the sphere of radius 1 (uniform over the volume).</summary>
         public static Vector3 insideUnitSphere
         {

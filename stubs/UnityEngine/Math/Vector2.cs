@@ -118,12 +118,6 @@ namespace UnityEngine
             return new Vector2(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y));
         }
 
-        /// <summary>The vector turned 90 degrees counter-clockwise.</summary>
-        public static Vector2 Perpendicular(Vector2 inDirection)
-        {
-            return new Vector2(-inDirection.y, inDirection.x);
-        }
-
         /// <summary>Linear interpolation with t clamped to [0, 1].</summary>
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {

@@ -157,11 +157,6 @@ namespace UnityEngine
             return new Vector2(v.x, v.y);
         }
 
-        public static explicit operator Vector3Int(Vector2Int v)
-        {
-            return new Vector3Int(v.x, v.y, 0);
-        }
-
         public bool Equals(Vector2Int other)
         {
             return x == other.x && y == other.y;

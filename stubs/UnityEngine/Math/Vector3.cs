@@ -110,11 +110,6 @@ namespace UnityEngine
             return zero;
         }
 
-        public static float Magnitude(Vector3 vector)
-        {
-            return vector.magnitude;
-        }
-
         public static float SqrMagnitude(Vector3 vector)
         {
             return vector.sqrMagnitude;
@@ -266,16 +261,6 @@ namespace UnityEngine
                 return zero;
             }
             return onNormal * (Dot(vector, onNormal) / sqrLength);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            float sqrLength = Dot(planeNormal, planeNormal);
-            if (sqrLength < Mathf.Epsilon)
-            {
-                return vector;
-            }
-            return vector - planeNormal * (Dot(vector, planeNormal) / sqrLength);
         }
 
         public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)

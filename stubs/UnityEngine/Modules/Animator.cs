@@ -213,32 +213,6 @@ namespace UnityEngine
             Set(name, value ? 1f : 0f);
         }
 
-        public bool GetBool(string name)
-        {
-            return Get(name) != 0f;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            Set(name, value);
-        }
-
-        public int GetInteger(string name)
-        {
-            return (int)Get(name);
-        }
-
-        /// <summary>A trigger stays set until ResetTrigger, since no transition consumes it.</summary>
-        public void SetTrigger(string name)
-        {
-            Set(name, 1f);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            Set(name, 0f);
-        }
-
         private void Set(string name, float value)
         {
             foreach (Parameter p in m_Parameters)

@@ -30,7 +30,6 @@ namespace UnityEngine
         [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private bool m_Loop;
         [SerializeField] private bool m_Mute;
-        [SerializeField] private bool m_PlayOnAwake = true;
 
         [NonSerialized] private bool m_Playing;
         [NonSerialized] private bool m_Paused;
@@ -80,18 +79,6 @@ namespace UnityEngine
                 Settle();
                 m_Loop = value;
             }
-        }
-
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return m_PlayOnAwake; }
-            set { m_PlayOnAwake = value; }
         }
 
         /// <summary>The playback position in seconds.</summary>
@@ -157,27 +144,6 @@ namespace UnityEngine
             {
                 m_Paused = true;
             }
-        }
-
-        public void UnPause()
-        {
-            Settle();
-            m_Paused = false;
-        }
-
-        /// <summary>Plays a clip over whatever is playing; the source counts as playing until it ends.</summary>
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip == null)
-            {
-                return;
-            }
-            float speed = Math.Abs(m_Pitch);
-            if (speed <= 0f)
-            {
-                return;
-            }
-            m_OneShotEnd = Math.Max(m_OneShotEnd, Time.unscaledTime + clip.length / speed);
         }
 
         /// <summary>Brings the position up to now; a clip that ran out stops and rewinds, a looping one wraps.</summary>

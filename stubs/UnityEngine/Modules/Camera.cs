@@ -98,13 +98,6 @@ namespace UnityEngine
             set { m_TargetTexture = value; }
         }
 
-        /// <summary>The viewport rectangle in normalized screen coordinates.</summary>
-        public Rect rect
-        {
-            get { return m_Rect; }
-            set { m_Rect = value; }
-        }
-
         /// <summary>The target texture's width when it has one, else the screen's share of the viewport.</summary>
         public int pixelWidth
         {
@@ -201,12 +194,6 @@ namespace UnityEngine
             Vector2 half = HalfSizeAt(position.z);
             Vector3 local = new Vector3((position.x * 2f - 1f) * half.x, (position.y * 2f - 1f) * half.y, position.z);
             return transform.position + transform.rotation * local;
-        }
-
-        /// <summary>The world point at the screen position in pixels, z in front of the camera along its forward.</summary>
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(ScreenToViewport(position));
         }
 
         /// <summary>The screen position in pixels as a viewport position; z is kept.</summary>

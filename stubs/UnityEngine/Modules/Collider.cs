@@ -241,28 +241,4 @@ namespace UnityEngine
             return false;
         }
     }
-
-    public class BoxCollider2D : Collider2D
-    {
-        [SerializeField] private Vector2 m_Offset = Vector2.zero;
-        [SerializeField] private Vector2 m_Size = Vector2.one;
-
-        public Vector2 offset
-        {
-            get { return m_Offset; }
-            set { m_Offset = value; }
-        }
-
-        public Vector2 size
-        {
-            get { return m_Size; }
-            set { m_Size = value; }
-        }
-
-        internal override bool ContainsLocal(Vector3 local)
-        {
-            return Math.Abs(local.x - m_Offset.x) <= Math.Abs(m_Size.x) * 0.5f
-                && Math.Abs(local.y - m_Offset.y) <= Math.Abs(m_Size.y) * 0.5f;
-        }
-    }
 }

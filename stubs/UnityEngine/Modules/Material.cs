@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Material : Object
     {
         private const string ColorProperty = "_Color";
-        private const string MainTextureProperty = "_MainTex";
 
         [SerializeField] private Shader m_Shader;
         [SerializeField] private int m_CustomRenderQueue = -1;
@@ -62,12 +61,6 @@ namespace UnityEngine
             set { SetColor(ColorProperty, value); }
         }
 
-        public Texture mainTexture
-        {
-            get { return GetTexture(MainTextureProperty); }
-            set { SetTexture(MainTextureProperty, value); }
-        }
-
         /// <summary>-1 (the default) means the shader's queue, 2000 (Geometry) on the stand-in.</summary>
         public int renderQueue
         {
@@ -97,11 +90,6 @@ namespace UnityEngine
             m_Floats[name] = value;
         }
 
-        public int GetInt(string name)
-        {
-            return (int)GetFloat(name);
-        }
-
         public void SetColor(string name, Color value)
         {
             m_Colors[name] = value;
@@ -111,12 +99,6 @@ namespace UnityEngine
         {
             Color value;
             return m_Colors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f);
-        }
-
-        /// <summary>Vectors and colours share one store, as in the engine.</summary>
-        public void SetVector(string name, Vector4 value)
-        {
-            m_Colors[name] = new Color(value.x, value.y, value.z, value.w);
         }
 
         private void SetTexture(string name, Texture value)
@@ -141,11 +123,6 @@ namespace UnityEngine
         public void DisableKeyword(string keyword)
         {
             m_Keywords.Remove(keyword);
-        }
-
-        public bool IsKeywordEnabled(string keyword)
-        {
-            return m_Keywords.Contains(keyword);
         }
     }
 }

@@ -72,11 +72,6 @@ namespace UnityEngine
             }
         }
 
-        public int vertexCount
-        {
-            get { return m_Vertices.Length; }
-        }
-
         public Bounds bounds
         {
             get { return m_Bounds; }
@@ -96,27 +91,6 @@ namespace UnityEngine
                 b.Encapsulate(m_Vertices[i]);
             }
             m_Bounds = b;
-        }
-
-        /// <summary>Each vertex gets the normalized sum of the face normals of the triangles that use it.</summary>
-        public void RecalculateNormals()
-        {
-            Vector3[] sums = new Vector3[m_Vertices.Length];
-            for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-            {
-                int a = m_Triangles[i];
-                int b = m_Triangles[i + 1];
-                int c = m_Triangles[i + 2];
-                Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                sums[a] += face;
-                sums[b] += face;
-                sums[c] += face;
-            }
-            for (int i = 0; i < sums.Length; i++)
-            {
-                sums[i] = sums[i].normalized;
-            }
-            m_Normals = sums;
         }
     }
 

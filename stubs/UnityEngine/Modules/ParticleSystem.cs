@@ -125,20 +125,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isPaused
-        {
-            get { return m_Paused; }
-        }
-
-        public bool isStopped
-        {
-            get
-            {
-                Settle();
-                return !m_Playing && !m_Paused;
-            }
-        }
-
         /// <summary>Starts (or resumes after Pause) this system, and its child systems unless told not to.</summary>
         public void Play(bool withChildren = true)
         {

@@ -282,7 +282,10 @@ public class EnemyTool : ATool
     private object ClearTargetPoint(params object[] args)
     {
         Vector2Int index = (Vector2Int)args[0];
-        rounds.RoundInfos[currRound - 1].ClearTarget(index);
+        foreach (var roundInfo in rounds.RoundInfos)
+        {
+            roundInfo.ClearTarget(index);
+        }
         return null;
     }
 

@@ -213,6 +213,6 @@ public class MapTool : ATool
         if (!terrain.VerifyGridIndex(index))
             return false;
 
-        return terrain.Grids[index.x, index.y].TileTypes.Contains(type);
+        return terrain.Grids[index.x, index.y].TileTypes.GetTypeInLayer(type.GetLayer()) == type;
     }
 }

@@ -305,6 +305,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AnErasedGoalIsNoRoundsTargetAndAWallIsNoStartPoint()
+        {
+            using TestScene scene = Create();
+            PaintAndSpawnAKid();
+            Assert.False((bool)ATool.DispatchEvent(ToolEvent.MapTool_CheckGridContainType, new Vector2Int(2, 4), _TileType.StartPoint));
+            // The goal is erased while round 2 is on; round 1's kid loses it as its target.
+            Run("click Button-InsertAfter", "click Toggle-Tile", "key Alpha3");
+            Click(2, 6);
+            Run("click Toggle-Enemy", "type TopLeft/Slider 1", "wait 0.1");
+            Assert.Equal(Vector2IntExt.Null, Spawn(2, 1).Target);
+        }
+
+        [Fact]
         public void TestPlayBuildsTheTestTerrainWithTrapCardsPausesSpeedsUpAndExitsBackToTheEditor()
         {
             using TestScene scene = Create();

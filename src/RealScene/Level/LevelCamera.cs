@@ -405,7 +405,7 @@ namespace RealScene.Level
         }
         /// <summary>
         /// Returns 0 on success, 1 if the camera is less than 10° above the top plane, 2 if more
-        /// than 80°, and 3 if it is within scaleMin of the pivot. Any nonzero result leaves the
+        /// than 80°, and 3 if it is within scaleMin of the new pivot. Any nonzero result leaves the
         /// pivot and backups unchanged.
         /// </summary>
         private int InitOrigin()
@@ -422,7 +422,7 @@ namespace RealScene.Level
             if (disTemp > Mathf.Sin(80f * Mathf.Deg2Rad))
                 return 2;
 
-            if (Vector3.Distance(Self.transform.position, center.position) <= scaleMin)
+            if (Vector3.Distance(Self.transform.position, adjustVec) <= scaleMin)
                 return 3;
 
             center.position = adjustVec;

@@ -61,5 +61,7 @@ public class TestLevelPanel : CommonGamingPanel
         base.Clear();
         // The terrain built in Init is destroyed when the panel is cleared.
         _TerrainManager.Instance.Destroy();
+        // The editor gets its normal time back, even when test play was left paused.
+        TMonoSingleton<TimeManager>.Instance.SetBaseTimeScale(1f);
     }
 }

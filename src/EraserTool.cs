@@ -80,7 +80,7 @@ public class EraserTool : EditToolBase
         {
             // The goal is removed through RemoveEndPoint instead of DeleteTile, so EndPoint and
             // EndSign are reset together.
-            if (index == TSceneSingleton<TerrainEditManager>.Instance.EndPoint && layer == TileLayer.Upper)
+            if (selectTile.gameObject == TSceneSingleton<TerrainEditManager>.Instance.EndSign)
             {
                 TSceneSingleton<TerrainEditManager>.Instance.RemoveEndPoint();
                 TSceneSingleton<TipManager>.Instance.AddTip("已移除终点");

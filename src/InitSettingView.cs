@@ -41,13 +41,12 @@ public class InitSettingView : MonoBehaviour
             TSceneSingleton<TipManager>.Instance.AddTip("关卡错误");
             return;
         }
-        // Level is stored before SetSize runs, so it changes even when the size is rejected. Codes
-        // 0, 1 and 2 mean set, out of range and unchanged; any other code shows no tip.
-        TSceneSingleton<TerrainEditManager>.Instance.Level = Level;
-
+        // Only a new grid takes the level. Codes 0, 1 and 2 mean set, out of range and unchanged;
+        // any other code shows no tip.
         int rechErrorCode = TSceneSingleton<TerrainEditManager>.Instance.SetSize(new Vector2Int(Width, Height));
         if (rechErrorCode == 0)
         {
+            TSceneSingleton<TerrainEditManager>.Instance.Level = Level;
             TSceneSingleton<TipManager>.Instance.AddTip("设置成功");
         }
         else if (rechErrorCode == 1)

@@ -114,6 +114,12 @@ public class TerrainEditManager : TSceneSingleton<TerrainEditManager>
         isDirty = false;
         TSingleton<TerrainDataManager>.Instance.Save(Tiles, EndPoint, Level);
         TSingleton<TerrainDataManager>.Instance.Save2Temp(Tiles, EndPoint);
+        // The level's files are cached anew as saved, for a test plays them from the cache.
+        foreach (string key in new[] { string.Format("TerrainData/Level{0}.csv", Level), string.Format("MapData/Level{0}.csv", Level) })
+        {
+            TSingleton<AssetsManager>.Instance.UnloadAssetCache(key);
+            TSingleton<AssetsManager>.Instance.LoadAssetToCacheAsync<TextAsset>(key, null);
+        }
     }
 
     #region grid
@@ -156,7 +162,7 @@ public class TerrainEditManager : TSceneSingleton<TerrainEditManager>
         Level = level;
         string terrainKey = string.Format("TerrainData/Level{0}.csv", level);
         string mapKey = string.Format("MapData/Level{0}.csv", level);
-        // The files are read anew, as saved, and stay cached for the level's play.
+        // The files are read anew, as saved.
         TSingleton<AssetsManager>.Instance.UnloadAssetCache(terrainKey);
         TSingleton<AssetsManager>.Instance.UnloadAssetCache(mapKey);
         TSingleton<AssetsManager>.Instance.LoadAssetToCacheAsync<TextAsset>(terrainKey, terrainLoaded =>

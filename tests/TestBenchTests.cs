@@ -70,7 +70,11 @@ namespace Tests
             Assert.Equal(new Vector2Int(2, 11), editor.EndPoint);
             Assert.Equal("5", GameObject.Find("WidthInputText").GetComponent<InputField>().text);
 
+            // Test plays the map as saved since the load: without the box the eraser took.
+            Run("wait 1", "click Eraser");
+            Tap(1, 4);
             Run("click Button_TestLevel", "wait 1");
+            Assert.Null(TerrainDataParser.Instance.Tiles[1, 4].UpperTile);
             Assert.Equal(new[] { "设置成功", "加载成功" }, tips);
             Assert.True(EditInfo.Instance.isTerrainEditMode);
             Assert.True(LevelManager.Instance.IsInGame);
@@ -88,6 +92,8 @@ namespace Tests
             NewLevel(0, 3, 3);
             NewLevel(2, 0, 3);
             NewLevel(2, 3, 101);
+            // A refused New leaves the level, which the next edit is saved as.
+            Assert.Equal(0, TerrainEditManager.Instance.Level);
             NewLevel(2, 3, 3);
             Run("click Button_NewLevel", "type LevelInputText 9", "click Button_LoadLevel", "click Button_TestLevel");
 

@@ -12,7 +12,9 @@ public class TrapTestEnemyGenerator : TSingleton<TrapTestEnemyGenerator>
     {
         if(enemyRoot == null)
         {
-            enemyRoot = new GameObject("EnemyRoot");
+            // The kids' root is the game's, which the traps put a kid back under.
+            TSingleton<EnemyGenerator>.Instance.Init();
+            enemyRoot = TSingleton<EnemyGenerator>.Instance.enemyRoot;
         }
     }
 

@@ -12,6 +12,7 @@ public class VirtualLevelLogic : LevelLogic {
         TSingleton<TrapManager>.Instance.Init();
         TSingleton<EnemyShow>.Instance.Init();
         TSceneSingleton<EffectManager>.Instance.Init();
+        TSingleton<ComboViewManager>.Instance.Init();
 
         TMonoSingleton<UIManager>.Instance.ClearStack(UIViewType.CtrlPanel);
 

@@ -280,6 +280,38 @@ namespace Tests
             Assert.DoesNotContain(scene.Log, line => line.StartsWith("Exception"));
         }
 
+        [Fact]
+        public void TwoTrapsHittingAKidInARowShowAComboAndTheClampLetsItGo()
+        {
+            using TestScene scene = new TestScene("testbench");
+            foreach (string folder in new[] { "Datas/MapData", "Datas/TerrainData" })
+            {
+                File.Copy(Path.Combine(Settings.AssetsPath, folder, "Level1.csv"), Path.Combine(Application.dataPath, folder, "Level1.csv"));
+            }
+            Run("type LevelInputText 1", "click Button_LoadLevel", "click Button_TrapTest", "type ManageTrapView/InputField 1", "click ManageTrapView/Add",
+                "type ManageTrapView/InputField 22", "click ManageTrapView/Add", "type Info_HP/InputField 1000", "type Info_MoveSpeed/InputField 1",
+                "type Info_Damage/InputField 1", "type Info_Weight/InputField 1", "type Info_EnemyInterval/InputField 1", "type Info_EnemyCount/InputField 1",
+                "type DPS/InputField 1", "click Info_EnemyBornPoint/Button");
+            Tap(2, 0);
+            Run("click Info_TargetPoint/Button");
+            Tap(2, 11);
+            // The spikes, then the clamp two cells on.
+            Run("click Button_Test", "click TrapButtonBar/TrapCard[0]/Background");
+            Tap(2, 2);
+            Run("click TrapControl/Button-Confirm", "wait 0.5", "click TrapButtonBar/TrapCard[1]/Background");
+            Tap(2, 4);
+            Run("click TrapControl/Button-Confirm", "wait 5");
+
+            // Hit by both in a row, the kid shows a combo of two while the clamp holds it; let go,
+            // it is back under the enemy root.
+            ComboView view = UnityEngine.Object.FindObjectOfType<ComboView>();
+            Assert.Equal("hit_2", view.transform.Find("Combo/Count/NumGroup/Image").GetComponent<Image>().sprite.name);
+            Assert.Equal(0, GameObject.Find("EnemyRoot").transform.childCount);
+            Run("wait 2");
+            Assert.Equal(1, GameObject.Find("EnemyRoot").transform.childCount);
+            Assert.DoesNotContain(scene.Log, line => line.StartsWith("Exception"));
+        }
+
         private static void Place(TileMode mode, int id, int row, int col)
         {
             TerrainEditManager.Instance.currentTileMode = mode;

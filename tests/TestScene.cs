@@ -26,6 +26,8 @@ namespace Tests
             }
             // So is the table where the level editor's tools register their events.
             ((System.Collections.IDictionary)typeof(ATool).GetField("eventsList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            // And the combo's digits, which a level loads.
+            ComboViewManager.NumberSprites.Clear();
             Settings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-tests-" + Guid.NewGuid().ToString("N"));
             Settings.DataPath = Path.Combine(Settings.PersistentDataPath, "Assets");
             Application.logMessageReceived += Record;

@@ -70,7 +70,11 @@ namespace Tests
             Assert.Equal(new Vector2Int(2, 11), editor.EndPoint);
             Assert.Equal("5", GameObject.Find("WidthInputText").GetComponent<InputField>().text);
 
+            // Test plays the map as saved since the load: without the box the eraser took.
+            Run("wait 1", "click Eraser");
+            Tap(1, 4);
             Run("click Button_TestLevel", "wait 1");
+            Assert.Null(TerrainDataParser.Instance.Tiles[1, 4].UpperTile);
             Assert.Equal(new[] { "设置成功", "加载成功" }, tips);
             Assert.True(EditInfo.Instance.isTerrainEditMode);
             Assert.True(LevelManager.Instance.IsInGame);
@@ -88,6 +92,8 @@ namespace Tests
             NewLevel(0, 3, 3);
             NewLevel(2, 0, 3);
             NewLevel(2, 3, 101);
+            // A refused New leaves the level, which the next edit is saved as.
+            Assert.Equal(0, TerrainEditManager.Instance.Level);
             NewLevel(2, 3, 3);
             Run("click Button_NewLevel", "type LevelInputText 9", "click Button_LoadLevel", "click Button_TestLevel");
 
@@ -271,6 +277,38 @@ namespace Tests
             Assert.Null(GameObject.Find("EnemyRoot"));
             Assert.Null(GameObject.Find("TrapTestEdit"));
             Assert.NotNull(GameObject.Find("Canvas/TerrainEdit"));
+            Assert.DoesNotContain(scene.Log, line => line.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void TwoTrapsHittingAKidInARowShowAComboAndTheClampLetsItGo()
+        {
+            using TestScene scene = new TestScene("testbench");
+            foreach (string folder in new[] { "Datas/MapData", "Datas/TerrainData" })
+            {
+                File.Copy(Path.Combine(Settings.AssetsPath, folder, "Level1.csv"), Path.Combine(Application.dataPath, folder, "Level1.csv"));
+            }
+            Run("type LevelInputText 1", "click Button_LoadLevel", "click Button_TrapTest", "type ManageTrapView/InputField 1", "click ManageTrapView/Add",
+                "type ManageTrapView/InputField 22", "click ManageTrapView/Add", "type Info_HP/InputField 1000", "type Info_MoveSpeed/InputField 1",
+                "type Info_Damage/InputField 1", "type Info_Weight/InputField 1", "type Info_EnemyInterval/InputField 1", "type Info_EnemyCount/InputField 1",
+                "type DPS/InputField 1", "click Info_EnemyBornPoint/Button");
+            Tap(2, 0);
+            Run("click Info_TargetPoint/Button");
+            Tap(2, 11);
+            // The spikes, then the clamp two cells on.
+            Run("click Button_Test", "click TrapButtonBar/TrapCard[0]/Background");
+            Tap(2, 2);
+            Run("click TrapControl/Button-Confirm", "wait 0.5", "click TrapButtonBar/TrapCard[1]/Background");
+            Tap(2, 4);
+            Run("click TrapControl/Button-Confirm", "wait 5");
+
+            // Hit by both in a row, the kid shows a combo of two while the clamp holds it; let go,
+            // it is back under the enemy root.
+            ComboView view = UnityEngine.Object.FindObjectOfType<ComboView>();
+            Assert.Equal("hit_2", view.transform.Find("Combo/Count/NumGroup/Image").GetComponent<Image>().sprite.name);
+            Assert.Equal(0, GameObject.Find("EnemyRoot").transform.childCount);
+            Run("wait 2");
+            Assert.Equal(1, GameObject.Find("EnemyRoot").transform.childCount);
             Assert.DoesNotContain(scene.Log, line => line.StartsWith("Exception"));
         }
 

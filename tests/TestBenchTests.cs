@@ -90,14 +90,18 @@ namespace Tests
 
             Run("click Button_NewLevel", "type LevelInputText 2", "click Button_NewLevel");
             NewLevel(0, 3, 3);
-            NewLevel(2, 0, 3);
-            NewLevel(2, 3, 101);
-            // A refused New leaves the level, which the next edit is saved as.
-            Assert.Equal(0, TerrainEditManager.Instance.Level);
             NewLevel(2, 3, 3);
-            Run("click Button_NewLevel", "type LevelInputText 9", "click Button_LoadLevel", "click Button_TestLevel");
+            Run("click Road", "click WallUnitGroupView/TileUnit(Clone)[0]");
+            Tap(0, 0);
+            NewLevel(7, 0, 3);
+            NewLevel(7, 3, 101);
+            NewLevel(7, 3, 3);
+            // A refused New leaves the map and the level, which the next edit is saved as.
+            Assert.Equal(2, TerrainEditManager.Instance.Level);
+            Assert.NotNull(TerrainEditManager.Instance.Tiles[0, 0].BaseTile);
+            Run("type LevelInputText 9", "click Button_LoadLevel", "click Button_TestLevel");
 
-            Assert.Equal(new[] { "未填写关卡", "未填写Size", "关卡错误", "超出范围", "超出范围", "设置成功", "大小未变", "该关卡不纯在", "关卡 <color=red>9</color> 暂时无数据" }, tips);
+            Assert.Equal(new[] { "未填写关卡", "未填写Size", "关卡错误", "设置成功", "超出范围", "超出范围", "大小未变", "该关卡不纯在", "关卡 <color=red>9</color> 暂时无数据" }, tips);
             Assert.Equal(new[] { 3, 3 }, new[] { TerrainEditManager.Instance.Tiles.GetLength(0), TerrainEditManager.Instance.Tiles.GetLength(1) });
             Assert.False(LevelManager.Instance.IsInGame);
 
@@ -159,13 +163,19 @@ namespace Tests
             Assert.Equal(new[] { "设置成功", "未选取地块", "视角移动已锁定", "视角移动锁定解除", "该处无法放置", "不能设置墙体为终点", "不能设置水面为终点",
                 "该处还未设置地块", "已设置终点", "应用成功", "该处无法放置", "已移除终点" }, tips);
 
-            // A row after row 0, then (right click turns rows to columns) a column after column 1;
-            // then a row and a column go, with the box that stands on the row.
+            // A row after row 0, which moves the goal on row 1 with it, then (right click turns rows
+            // to columns) a column after column 1; then a row and a column go, with the box that
+            // stands on the row.
+            Run("click Road", "click WallUnitGroupView/TileUnit(Clone)[0]", "click Normal");
+            Tap(1, 1);
+            Run("click ToolBarView/EndPoint");
+            Tap(1, 1);
             Run("click AddLine");
             Tap(0, 1);
             Tap(0, 1, "right");
             Tap(0, 1);
             Assert.Equal(new[] { 3, 4 }, new[] { editor.Tiles.GetLength(0), editor.Tiles.GetLength(1) });
+            Assert.Equal(new Vector2Int(2, 1), editor.EndPoint);
             Assert.Null(editor.Tiles[1, 1].BaseTile);
             Assert.Equal("Water_0", editor.Tiles[2, 0].BaseTile.name);
             Run("click DeleteLine");

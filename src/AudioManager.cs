@@ -158,8 +158,8 @@ public class AudioManager : TMonoSingleton<AudioManager>
         }
 
         audio.clip = GetAudioClip(type);
-        // Example: volume 1, GlobalVolume 1, SfxVolume 0.5 gives 0.5.
-        audio.volume = volume * GlobalVolume * SfxVolume;
+        // SfxVolume already holds the master volume: volume 1 and SfxVolume 0.5 give 0.5.
+        audio.volume = volume * SfxVolume;
         audio.loop = loop;
         audio.Play();
         
@@ -212,7 +212,7 @@ public class AudioManager : TMonoSingleton<AudioManager>
     public void PlayBGM(AudioType type, float volume = 1)
     {
         BgmAudioSource.clip = GetAudioClip(type);
-        BgmAudioSource.volume = volume * GlobalVolume * BgmVolume;
+        BgmAudioSource.volume = volume * BgmVolume;
         BgmAudioSource.loop = true;
         BgmAudioSource.Play();
     }
@@ -223,7 +223,7 @@ public class AudioManager : TMonoSingleton<AudioManager>
     public void PloyBgmVariation(string path, float volume = 1)
     {
         BgmAudioSource.clip = TSingleton<AssetsManager>.Instance.GetAssetFromCache<UnityEngine.AudioClip>($"BGMVariations/{path}");
-        BgmAudioSource.volume = volume * GlobalVolume * BgmVolume;
+        BgmAudioSource.volume = volume * BgmVolume;
         BgmAudioSource.loop = true;
         BgmAudioSource.Play();
     }

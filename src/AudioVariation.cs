@@ -12,8 +12,6 @@ public class AudioVariation : TMonoSingleton<AudioVariation>
     int NowCurrentRound = -1;
     int NowCurrentLevelIndex = -1;
 
-    private float MaxBgmVolume;
-        
     bool markStart = true;
     bool markVariation = true;
 
@@ -27,8 +25,6 @@ public class AudioVariation : TMonoSingleton<AudioVariation>
     void Start()
     {
         BgmAudioSource = TMonoSingleton<AudioManager>.Instance.BgmAudioSource;
-        // Volume captured at start and restored when a fade finishes.
-        MaxBgmVolume = BgmAudioSource.volume;
     }
 
 
@@ -192,10 +188,10 @@ public class AudioVariation : TMonoSingleton<AudioVariation>
             markOther = false;
             markVariation = true;
 
-            if(BgmAudioSource.volume != MaxBgmVolume)
+            if(BgmAudioSource.volume != AudioManager.Instance.BgmVolume)
             {
-                // Snaps to the starting volume, whatever the per-second steps reached.
-                BgmAudioSource.volume = MaxBgmVolume;
+                // Snaps back to the player's music volume, whatever the per-second steps reached.
+                BgmAudioSource.volume = AudioManager.Instance.BgmVolume;
             }
         }
     }

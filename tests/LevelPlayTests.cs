@@ -211,6 +211,31 @@ namespace Tests
         }
 
         [Fact]
+        public void MusicAndSoundsPlayAtTheSettingsVolumesAndTheWaveMusicComesBackToIt()
+        {
+            // Master 0.5, music 0.4 and game sounds 0.8, as the settings panel sets them.
+            using TestScene scene = new TestScene("game");
+            DataArchive.Instance.DataStorage.EnemyRecord.AddRange(new[] { 1, 2 });
+            DataArchive.Instance.Master_Volume.Value = 0.5f;
+            DataArchive.Instance.BGM_Volume.Value = 0.4f;
+            DataArchive.Instance.Game_Effect_Volume.Value = 0.8f;
+            Commands commands = new Commands();
+            Assert.True(commands.Run("click LevelSelector/Level1"));
+            Assert.True(commands.Run("click Background/Button-StartLevel"));
+            Engine.Run(3f);
+            Start(commands);
+            Assert.Equal(0.2f, AudioManager.Instance.BgmAudioSource.volume, 3);
+            EventManager.Instance.DispatchEvent(EnemyEvent.EnterTarget, 1);
+            Assert.Contains(AudioManager.Instance.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name.StartsWith("EatCandy") && Mathf.Approximately(s.volume, 0.4f));
+
+            // Round 3's variation fades down and up again, back to the music's 0.2.
+            KillEnemiesUntil(() => GlobalInfos.Get<int>(LevelLogicAttribute.CurrentRound) == 3);
+            Engine.Run(7f);
+            Assert.Equal("Level1_SuperRound", AudioManager.Instance.BgmAudioSource.clip.name);
+            Assert.Equal(0.2f, AudioManager.Instance.BgmAudioSource.volume, 3);
+        }
+
+        [Fact]
         public void AnEnemysStatsAreThoseOfTheModeTimesTheBuffsOfTheRoundsSoFar()
         {
             using TestScene scene = Play(mode: "Hard", knownEnemies: true);

@@ -138,9 +138,13 @@ public class GravityNet : TrapBase
         {
             if (throughHuman[i].villainTime < 0f)
             {
-                BoxCollider boxCollider = throughHuman[i].villainObj.GetComponent<BoxCollider>();
-                Vector3 size = boxCollider.size;
-                boxCollider.size = new Vector3(size.x,ColliderSize,size.z);
+                // A target destroyed while caught has no collider left to restore.
+                if (throughHuman[i].villainObj)
+                {
+                    BoxCollider boxCollider = throughHuman[i].villainObj.GetComponent<BoxCollider>();
+                    Vector3 size = boxCollider.size;
+                    boxCollider.size = new Vector3(size.x,ColliderSize,size.z);
+                }
                 throughHuman.Remove(throughHuman[i]);
             }
             else

@@ -279,11 +279,12 @@ namespace Tests
             Assert.Equal(2.5f, kid.BodySize);
             Assert.True(rotator.enabled);
 
-            // The witch's four powers spin for 3 s, one stays, and 2 s later it gives its power:
+            // The witch, out of reach of the kids the dance called: its four powers spin for 3 s,
+            // one stays, and 2 s later it gives its power:
             // blue speeds the witch up, green heals it, black hurts all close by, pink does nothing.
-            EnemyController witch = Spawn(9, new Vector2Int(3, 1));
+            EnemyController witch = Spawn(9, new Vector2Int(3, 9));
             float witchHealth = witch.CurrHP = witch.Info.Health / 2f;
-            EnemyController near = Spawn(2, new Vector2Int(3, 2));
+            EnemyController near = Spawn(2, new Vector2Int(3, 10));
             Transform markers = witch.transform.Find("Buffs(Clone)");
             for (int i = 0; i < 40 && !markers.gameObject.activeSelf; i++)
             {
@@ -302,7 +303,7 @@ namespace Tests
             Assert.Equal(chosen.name == "Black" ? nearHealth - 100f : nearHealth, near.CurrHP, 2);
 
             // Then it mutates a kid beside it: half as much health again, and half as big again.
-            EnemyController small = Spawn(1, new Vector2Int(3, 1));
+            EnemyController small = Spawn(1, new Vector2Int(3, 9));
             float smallHealth = small.CurrHP;
             Engine.Run(2.5f);
             Assert.Equal(1.5f * smallHealth, small.CurrHP, 2);

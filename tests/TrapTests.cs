@@ -240,9 +240,20 @@ namespace Tests
         }
 
         [Fact]
-        public void ControlTrapsStunLockGrabFrightenAndSendBack()
+        public void ControlTrapsStunNetLockGrabFrightenAndSendBack()
         {
             Watch(6, 2, 6, -90, k => Board(k).Get<float>("dizzyDuration") > 0f);
+            using (TestScene scene = Level())
+            {
+                // The gravity net catches the kid by its box, which stands 1.5 high while caught;
+                // a kid killed while caught is let go like the others.
+                Place(10, 2, 3);
+                EnemyController caught = Spawn();
+                Assert.True(Until(() => caught.GetComponent<BoxCollider>().size.y == 1.5f));
+                caught.GetDamage(10000f);
+                Engine.Run(4f);
+                Assert.DoesNotContain(scene.Log, l => l.StartsWith("Exception"));
+            }
             EnemyController locked = Watch(22, 2, 3, 0, k => Board(k).Get<bool>("isLocked"));
             Assert.IsType<TrapCilp>(locked.transform.parent.GetComponent<TrapBase>());
             // The grapple holds the kid up at its hand, in front of the wall.

@@ -128,17 +128,36 @@ namespace Tests
             Assert.True(panel.transform.Find("BG/BG/Emoji/Pass").gameObject.activeSelf);
         }
 
+        [Fact]
+        public void LeftAloneTheTreemanWalksIntoTheGoalAndEatsItsDamageInCandy()
+        {
+            Random.InitState(7);
+            using TestScene scene = new TestScene("game");
+            DataArchive.Instance.DataStorage.EnemyRecord.AddRange(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 });
+            Commands commands = LevelPlayTests.OpenLevel(7);
+            Engine.Run(3f);
+            LevelPlayTests.Start(commands);
+            Engine.Run(0.1f);
+
+            // The others die as they come; from round 3 the boss walks to the goal cell (4, 15),
+            // goes in and eats its 3 candies.
+            TreeManController boss = Object.FindObjectOfType<TreeManController>();
+            KillEnemiesUntil(() => boss == null, boss);
+            Assert.Equal(17, GlobalInfos.Get<int>(LevelLogicAttribute.CurrentHp));
+            Assert.DoesNotContain(scene.Log, l => l.StartsWith("Exception"));
+        }
+
         /// <summary>
-        /// Kills every enemy that has come out, half a second at a time, until done says so; each
-        /// takes just its health, as the boss's punch eats what the dead have left.
+        /// Kills every enemy that has come out but the spared one, half a second at a time, until
+        /// done says so; each takes just its health, as the boss's punch eats what the dead have left.
         /// </summary>
-        private static void KillEnemiesUntil(System.Func<bool> done)
+        private static void KillEnemiesUntil(System.Func<bool> done, EnemyController spared = null)
         {
             for (int i = 0; i < 300 && !done(); i++)
             {
                 foreach (EnemyController enemy in EnemyGenerator.Instance.EnemyList.ToList())
                 {
-                    if (enemy.Info != null && enemy.CurrHP > 0)
+                    if (enemy != spared && enemy.Info != null && enemy.CurrHP > 0)
                     {
                         enemy.GetDamage(enemy.CurrHP);
                     }

@@ -9,7 +9,7 @@ namespace Pathfinding
     /// with D* Lite: g and rhs are costs to the goal, searched backwards from the goal, so a new
     /// start (RefreshPath) or changed cell costs (SetVirtualObstacle) reuse the earlier search.
     /// Stepping onto a cell costs that cell's cost, so a blocked (infinite) cell is never entered
-    /// but can still be left. Start and goal index the graph of the agent's grid size.
+    /// but can still be left. Start and goal are cells, each taken as its node (StateAt).
     /// </summary>
     public class PathfindingAgent : ICloneable
     {
@@ -67,8 +67,8 @@ namespace Pathfinding
             LinkNeighbors();
 
             open = new PriorityQueue<State>();
-            this.goal = states[goal.x, goal.y];
-            this.start = last = states[start.x, start.y];
+            this.goal = StateAt(goal);
+            this.start = last = StateAt(start);
             km = 0;
             this.goal.rhs = 0;
             this.goal.k = CalculateKey(this.goal);
@@ -81,7 +81,7 @@ namespace Pathfinding
         /// </summary>
         public void RefreshPath(Vector2Int start)
         {
-            this.start = states[start.x, start.y];
+            this.start = StateAt(start);
             previous = null;
             UpdateStart();
             ComputeShortestPath();
@@ -129,11 +129,11 @@ namespace Pathfinding
         /// </summary>
         public bool IsOnTheWay(Vector2Int position, Vector2Int goal)
         {
-            if (goal != this.goal.MapPos)
+            if (StateAt(goal) != this.goal)
             {
                 return false;
             }
-            if (previous != null && previous.MapPos == position)
+            if (previous == StateAt(position))
             {
                 return true;
             }
@@ -141,7 +141,7 @@ namespace Pathfinding
             State state = start;
             for (int steps = states.Length; state != null && steps > 0; steps--)
             {
-                if (state.MapPos == position)
+                if (state == StateAt(position))
                 {
                     return true;
                 }
@@ -187,6 +187,15 @@ namespace Pathfinding
             clone.previous = clone.StateOf(previous);
             clone.last = clone.StateOf(last);
             return clone;
+        }
+
+        /// <summary>
+        /// The node of a cell: the one whose block of cells starts at it, or along the far edges,
+        /// where the graph of a larger grid size has no node starting, the last one over it.
+        /// </summary>
+        private State StateAt(Vector2Int cell)
+        {
+            return states[Mathf.Min(cell.x, states.GetLength(0) - 1), Mathf.Min(cell.y, states.GetLength(1) - 1)];
         }
 
         /// <summary>

@@ -445,7 +445,8 @@ public abstract class TrapBase : MonoBehaviour
             OnUpgrade();
             ChemicalSystemUtility.ActiveAllElementWithFlag(transform, false);
 
-            // Destroying frees the tiles before the next-level trap claims them.
+            // Destroying returns one to this level's count and frees the tiles before the
+            // next-level trap claims them.
             DestroyTrap(false);
 
             TSceneSingleton<EffectManager>.Instance.Play(1005, transform.position, null);
@@ -460,9 +461,6 @@ public abstract class TrapBase : MonoBehaviour
             nextTarp._Place();
             nextTarp.ReplaceCD = ReplaceCD;
             nextTarp.SetAutoAttackState(m_isAutoAttack);
-
-            // The old level's placement is given back; the next level's trap has taken one of its own.
-            TSingleton<TrapManager>.Instance.IncreaseTrapNum(Info.BaseInfo.ID);
 
             if (TSingleton<EditInfo>.Instance.IsTrapTestMode)
             {
@@ -605,12 +603,7 @@ public abstract class TrapBase : MonoBehaviour
         Destroy(gameObject);
 
         // Runs after Destroy is requested; the object stays usable until the end of the frame.
-        // Only a sold trap gives its placement back: Upgrade gives it back itself, and a trap
-        // that enemies destroyed stays used up.
-        if (isSold)
-        {
-            TSingleton<TrapManager>.Instance.IncreaseTrapNum(Info.BaseInfo.ID);
-        }
+        TSingleton<TrapManager>.Instance.IncreaseTrapNum(Info.BaseInfo.ID);
     }
 
     protected virtual void OnDestroy()

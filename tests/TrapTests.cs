@@ -127,7 +127,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UpgradeCostsTheDifferenceSaleRefundsAShareAndOnlyASaleGivesThePlacementBack()
+        public void UpgradeCostsTheDifferenceSaleRefundsAShareAndEveryRemovedTrapGivesItsPlacementBack()
         {
             using TestScene scene = Level();
             TrapBase spike = Place(1, 2, 3);
@@ -144,13 +144,13 @@ namespace Tests
             Assert.Equal((0, 60, false), (vm.UpgradePrice.Value, vm.SellPrice.Value, vm.HasNextLevel));
             Assert.Equal((250, 6), (Coins(), TrapManager.Instance.GetTrapRemainder(1)));
 
-            // A trap the enemies destroy stays used up; a sold one comes back.
+            // A trap the enemies destroy gives its placement back, as a sold one does.
             TrapBase other = Place(1, 2, 4);
             other.DestroyTrap(false);
             TrapBase third = Place(1, 2, 5);
             third.Sell(30);
             Engine.Run(0.5f);
-            Assert.Equal(5, TrapManager.Instance.GetTrapRemainder(1));
+            Assert.Equal(6, TrapManager.Instance.GetTrapRemainder(1));
             Assert.Equal(280, Coins());
         }
 

@@ -180,8 +180,23 @@ namespace Player
             return data;
         }
 
+        /// <summary>
+        /// Whether the pointer can reach the object: no enabled CanvasGroup on it or above it blocks
+        /// raycasts, and a Selectable on it is interactable.
+        /// </summary>
+        private static bool Reachable(GameObject target)
+        {
+            UnityEngine.UI.Selectable selectable = target.GetComponent<UnityEngine.UI.Selectable>();
+            return target.GetComponentsInParent<CanvasGroup>().All(g => !g.enabled || g.blocksRaycasts)
+                && (selectable == null || selectable.IsInteractable());
+        }
+
         private void Hover(GameObject target)
         {
+            if (!Reachable(target))
+            {
+                return;
+            }
             if (hovered != null && hovered != target)
             {
                 ExecuteEvents.ExecuteHierarchy(hovered, Pointer(hovered), ExecuteEvents.pointerExitHandler);
@@ -193,6 +208,10 @@ namespace Player
         /// <summary>Pointer down, up and click on the object, each going to the nearest handler up its hierarchy.</summary>
         private void Click(GameObject target)
         {
+            if (!Reachable(target))
+            {
+                return;
+            }
             if (hovered != target)
             {
                 Hover(target);

@@ -127,7 +127,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UpgradeCostsTheDifferenceSaleRefundsAShareAndOnlyASaleGivesThePlacementBack()
+        public void UpgradeCostsTheDifferenceSaleRefundsAShareAndEveryRemovedTrapGivesItsPlacementBack()
         {
             using TestScene scene = Level();
             TrapBase spike = Place(1, 2, 3);
@@ -144,13 +144,13 @@ namespace Tests
             Assert.Equal((0, 60, false), (vm.UpgradePrice.Value, vm.SellPrice.Value, vm.HasNextLevel));
             Assert.Equal((250, 6), (Coins(), TrapManager.Instance.GetTrapRemainder(1)));
 
-            // A trap the enemies destroy stays used up; a sold one comes back.
+            // A trap the enemies destroy gives its placement back, as a sold one does.
             TrapBase other = Place(1, 2, 4);
             other.DestroyTrap(false);
             TrapBase third = Place(1, 2, 5);
             third.Sell(30);
             Engine.Run(0.5f);
-            Assert.Equal(5, TrapManager.Instance.GetTrapRemainder(1));
+            Assert.Equal(6, TrapManager.Instance.GetTrapRemainder(1));
             Assert.Equal(280, Coins());
         }
 
@@ -240,9 +240,20 @@ namespace Tests
         }
 
         [Fact]
-        public void ControlTrapsStunLockGrabFrightenAndSendBack()
+        public void ControlTrapsStunNetLockGrabFrightenAndSendBack()
         {
             Watch(6, 2, 6, -90, k => Board(k).Get<float>("dizzyDuration") > 0f);
+            using (TestScene scene = Level())
+            {
+                // The gravity net catches the kid by its box, which stands 1.5 high while caught;
+                // a kid killed while caught is let go like the others.
+                Place(10, 2, 3);
+                EnemyController caught = Spawn();
+                Assert.True(Until(() => caught.GetComponent<BoxCollider>().size.y == 1.5f));
+                caught.GetDamage(10000f);
+                Engine.Run(4f);
+                Assert.DoesNotContain(scene.Log, l => l.StartsWith("Exception"));
+            }
             EnemyController locked = Watch(22, 2, 3, 0, k => Board(k).Get<bool>("isLocked"));
             Assert.IsType<TrapCilp>(locked.transform.parent.GetComponent<TrapBase>());
             // The grapple holds the kid up at its hand, in front of the wall.

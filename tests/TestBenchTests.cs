@@ -305,11 +305,11 @@ namespace Tests
             Tap(2, 0);
             Run("click Info_TargetPoint/Button");
             Tap(2, 11);
-            // The spikes, then the clamp two cells on.
+            // The spikes, then the clamp on the next cell.
             Run("click Button_Test", "click TrapButtonBar/TrapCard[0]/Background");
             Tap(2, 2);
             Run("click TrapControl/Button-Confirm", "wait 0.5", "click TrapButtonBar/TrapCard[1]/Background");
-            Tap(2, 4);
+            Tap(2, 3);
             Run("click TrapControl/Button-Confirm", "wait 5");
 
             // Hit by both in a row, the kid shows a combo of two while the clamp holds it; let go,

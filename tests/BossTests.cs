@@ -17,12 +17,7 @@ namespace Tests
         [Fact]
         public void TheTreemansShowPausesTheLevelItWalksFromItsRoundLivesThriceAndTheLevelWaitsForIt()
         {
-            Random.InitState(7);
-            using TestScene scene = new TestScene("game");
-            DataArchive.Instance.DataStorage.EnemyRecord.AddRange(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 });
-            Commands commands = LevelPlayTests.OpenLevel(7);
-            Engine.Run(3f);
-            LevelPlayTests.Start(commands);
+            using TestScene scene = Level7();
 
             // The show plays for its 4 s while the level stands still, bound to the boss's and
             // the camera's animators; then the level goes on and the boss waits on the stage.
@@ -131,12 +126,7 @@ namespace Tests
         [Fact]
         public void LeftAloneTheTreemanWalksIntoTheGoalAndEatsItsDamageInCandy()
         {
-            Random.InitState(7);
-            using TestScene scene = new TestScene("game");
-            DataArchive.Instance.DataStorage.EnemyRecord.AddRange(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 });
-            Commands commands = LevelPlayTests.OpenLevel(7);
-            Engine.Run(3f);
-            LevelPlayTests.Start(commands);
+            using TestScene scene = Level7();
             Engine.Run(0.1f);
 
             // The others die as they come; from round 3 the boss walks to the goal cell (4, 15),
@@ -145,6 +135,18 @@ namespace Tests
             KillEnemiesUntil(() => boss == null, boss);
             Assert.Equal(17, GlobalInfos.Get<int>(LevelLogicAttribute.CurrentHp));
             Assert.DoesNotContain(scene.Log, l => l.StartsWith("Exception"));
+        }
+
+        /// <summary>Level 7 in the game, started with every enemy met before, so none is introduced.</summary>
+        private static TestScene Level7()
+        {
+            Random.InitState(7);
+            TestScene scene = new TestScene("game");
+            DataArchive.Instance.DataStorage.EnemyRecord.AddRange(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 });
+            Commands commands = LevelPlayTests.OpenLevel(7);
+            Engine.Run(3f);
+            LevelPlayTests.Start(commands);
+            return scene;
         }
 
         /// <summary>

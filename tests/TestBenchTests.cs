@@ -45,6 +45,15 @@ namespace Tests
             return File.ReadAllText(Path.Combine(Application.dataPath, file));
         }
 
+        /// <summary>Gives Application.dataPath the shipped level 1's two files, for Load and Test.</summary>
+        private static void CopyLevel1()
+        {
+            foreach (string folder in new[] { "Datas/MapData", "Datas/TerrainData" })
+            {
+                File.Copy(Path.Combine(Settings.AssetsPath, folder, "Level1.csv"), Path.Combine(Application.dataPath, folder, "Level1.csv"));
+            }
+        }
+
         private void NewLevel(int level, int rows, int columns)
         {
             // The panel's "Width" field holds the rows and its "Height" field the columns.
@@ -55,10 +64,7 @@ namespace Tests
         public void TheSettingsPanelMakesLoadsAndTestsALevel()
         {
             using TestScene scene = new TestScene("testbench");
-            foreach (string folder in new[] { "Datas/MapData", "Datas/TerrainData" })
-            {
-                File.Copy(Path.Combine(Settings.AssetsPath, folder, "Level1.csv"), Path.Combine(Application.dataPath, folder, "Level1.csv"));
-            }
+            CopyLevel1();
             TerrainEditManager editor = TerrainEditManager.Instance;
 
             NewLevel(4, 3, 2);
@@ -252,10 +258,7 @@ namespace Tests
         public void ATestRunShowsEachPlacedTrapsDpsAndTheControlTimeThenResetsAndGoesBack()
         {
             using TestScene scene = new TestScene("testbench");
-            foreach (string folder in new[] { "Datas/MapData", "Datas/TerrainData" })
-            {
-                File.Copy(Path.Combine(Settings.AssetsPath, folder, "Level1.csv"), Path.Combine(Application.dataPath, folder, "Level1.csv"));
-            }
+            CopyLevel1();
             Run("type LevelInputText 1", "click Button_LoadLevel", "click Button_TrapTest", "type ManageTrapView/InputField 1", "click ManageTrapView/Add",
                 "type Info_HP/InputField 100", "type Info_MoveSpeed/InputField 1", "type Info_Damage/InputField 1", "type Info_Weight/InputField 1",
                 "type Info_EnemyInterval/InputField 1", "type Info_EnemyCount/InputField 1", "type DPS/InputField 1", "click Info_EnemyBornPoint/Button");
@@ -294,10 +297,7 @@ namespace Tests
         public void TwoTrapsHittingAKidInARowShowAComboAndTheClampLetsItGo()
         {
             using TestScene scene = new TestScene("testbench");
-            foreach (string folder in new[] { "Datas/MapData", "Datas/TerrainData" })
-            {
-                File.Copy(Path.Combine(Settings.AssetsPath, folder, "Level1.csv"), Path.Combine(Application.dataPath, folder, "Level1.csv"));
-            }
+            CopyLevel1();
             Run("type LevelInputText 1", "click Button_LoadLevel", "click Button_TrapTest", "type ManageTrapView/InputField 1", "click ManageTrapView/Add",
                 "type ManageTrapView/InputField 22", "click ManageTrapView/Add", "type Info_HP/InputField 1000", "type Info_MoveSpeed/InputField 1",
                 "type Info_Damage/InputField 1", "type Info_Weight/InputField 1", "type Info_EnemyInterval/InputField 1", "type Info_EnemyCount/InputField 1",

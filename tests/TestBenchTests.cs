@@ -54,6 +54,25 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Level 1 loaded and the bench opened with a card for each trap, one kid of that HP (speed,
+        /// damage, weight, interval and DPS window 1) born at (2, 0) for the goal at (2, 11).
+        /// </summary>
+        private void SetUpRun(int hp, params int[] traps)
+        {
+            CopyLevel1();
+            Run("type LevelInputText 1", "click Button_LoadLevel", "click Button_TrapTest");
+            foreach (int trap in traps)
+            {
+                Run("type ManageTrapView/InputField " + trap, "click ManageTrapView/Add");
+            }
+            Run("type Info_HP/InputField " + hp, "type Info_MoveSpeed/InputField 1", "type Info_Damage/InputField 1", "type Info_Weight/InputField 1",
+                "type Info_EnemyInterval/InputField 1", "type Info_EnemyCount/InputField 1", "type DPS/InputField 1", "click Info_EnemyBornPoint/Button");
+            Tap(2, 0);
+            Run("click Info_TargetPoint/Button");
+            Tap(2, 11);
+        }
+
         private void NewLevel(int level, int rows, int columns)
         {
             // The panel's "Width" field holds the rows and its "Height" field the columns.
@@ -258,13 +277,7 @@ namespace Tests
         public void ATestRunShowsEachPlacedTrapsDpsAndTheControlTimeThenResetsAndGoesBack()
         {
             using TestScene scene = new TestScene("testbench");
-            CopyLevel1();
-            Run("type LevelInputText 1", "click Button_LoadLevel", "click Button_TrapTest", "type ManageTrapView/InputField 1", "click ManageTrapView/Add",
-                "type Info_HP/InputField 100", "type Info_MoveSpeed/InputField 1", "type Info_Damage/InputField 1", "type Info_Weight/InputField 1",
-                "type Info_EnemyInterval/InputField 1", "type Info_EnemyCount/InputField 1", "type DPS/InputField 1", "click Info_EnemyBornPoint/Button");
-            Tap(2, 0);
-            Run("click Info_TargetPoint/Button");
-            Tap(2, 11);
+            SetUpRun(100, 1);
             // Two spikes in the kid's row, each from the card, moved to its cell and confirmed.
             Run("click Button_Test", "click TrapButtonBar/TrapCard/Background");
             Tap(2, 2);
@@ -297,14 +310,7 @@ namespace Tests
         public void TwoTrapsHittingAKidInARowShowAComboAndTheClampLetsItGo()
         {
             using TestScene scene = new TestScene("testbench");
-            CopyLevel1();
-            Run("type LevelInputText 1", "click Button_LoadLevel", "click Button_TrapTest", "type ManageTrapView/InputField 1", "click ManageTrapView/Add",
-                "type ManageTrapView/InputField 22", "click ManageTrapView/Add", "type Info_HP/InputField 1000", "type Info_MoveSpeed/InputField 1",
-                "type Info_Damage/InputField 1", "type Info_Weight/InputField 1", "type Info_EnemyInterval/InputField 1", "type Info_EnemyCount/InputField 1",
-                "type DPS/InputField 1", "click Info_EnemyBornPoint/Button");
-            Tap(2, 0);
-            Run("click Info_TargetPoint/Button");
-            Tap(2, 11);
+            SetUpRun(1000, 1, 22);
             // The spikes, then the clamp on the next cell.
             Run("click Button_Test", "click TrapButtonBar/TrapCard[0]/Background");
             Tap(2, 2);

@@ -45,6 +45,14 @@ public abstract class ATool
         SetActive(false);
         foreach (var eventType in events)
             TSingleton<EventManager>.Instance.RemoveEvent(eventType);
+        foreach (var (eventType, handler) in ownHandlers)
+        {
+            if (!eventsList.TryGetValue(eventType, out var eventHadler)) continue;
+            var rest = eventHadler - handler;
+            if (rest == null) eventsList.Remove(eventType);
+            else eventsList[eventType] = rest;
+        }
+        ownHandlers.Clear();
         events.Clear();
         _Clear();
     }
@@ -75,6 +83,7 @@ public abstract class ATool
         if (eventsList.TryGetValue(eventType, out var eventHadler))
             eventsList[eventType] = eventHadler + handler;
         else eventsList.Add(eventType, handler);
+        ownHandlers.Add((eventType, handler));
         if (!events.Contains(eventType)) events.Add(eventType);
     }
 
@@ -82,6 +91,7 @@ public abstract class ATool
     {
         // Drops the handlers of every tool for this event, not only this tool's.
         eventsList.Remove(eventType);
+        ownHandlers.RemoveAll(h => h.eventType == eventType);
         events.Remove(eventType);
     }
 
@@ -116,6 +126,7 @@ public abstract class ATool
 
 
     List<ToolEvent> events = new();
+    readonly List<(ToolEvent eventType, EventHandler handler)> ownHandlers = new();
 
     Status status;
 

@@ -38,9 +38,10 @@ public class ArrayComparer : IComparer<Array>
             {
                 comparer = ComparerFactory.GetComparer<object>();
             }
-            if (comparer.Compare(a.GetValue(i), b.GetValue(i)) != 0)
+            int result = comparer.Compare(a.GetValue(i), b.GetValue(i));
+            if (result != 0)
             {
-                return -1;
+                return result;
             }
         }
         return 0;

@@ -64,10 +64,14 @@ public class AssetsManager : TSingleton<AssetsManager>
         int resCount = 0;
         int successCount = 0;
         int failCount = 0;
-        // If the location lookup fails, result is null and result.Count throws, so no callback
-        // ever fires.
+        // If the location lookup fails, result is null and completion reports false.
         GetAssetsLocation<T>(key, mergeMode, result =>
         {
+            if (result == null)
+            {
+                OnAssetLoadCompleted?.Invoke(false);
+                return;
+            }
             resCount = result.Count;
 
             List<object> keys = null;
@@ -156,10 +160,12 @@ public class AssetsManager : TSingleton<AssetsManager>
     }
     public void LoadAssetsGroupToCacheAsync<T>(string key, List<object> location, Addressables.MergeMode mergeMode, Action<bool> callback) where T : Object
     {
-        // An existing group key returns without invoking the callback, unlike
-        // LoadAssetToCacheAsync, which reports true.
+        // An existing group key reports true without loading, like LoadAssetToCacheAsync.
         if (assetGroupCache.ContainsKey(key))
+        {
+            callback?.Invoke(true);
             return;
+        }
         Addressables.LoadAssetsAsync<T>(location, null, mergeMode).Completed += handle =>
         {
             if (handle.Status == AsyncOperationStatus.Succeeded)

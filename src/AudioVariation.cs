@@ -90,6 +90,17 @@ public class AudioVariation : TMonoSingleton<AudioVariation>
 
         if (LevelIndexTemp != NowCurrentLevelIndex || RoundTemp != NowCurrentRound)
         {
+            if (markOther == true)
+            {
+                // A fade still running when the round or level changes ends at the player's music volume.
+                BgmAudioSource.volume = AudioManager.Instance.BgmVolume;
+                markStart = true;
+                markOther = false;
+                markVariation = true;
+                OneScond = 1.0f;
+                ReduceTime = 0f;
+                IncreaseTime = 0f;
+            }
             audioVarition = null;
             //音效数据
             audioVarition = CfgManager.Instance.GetTable<AudioVariationsTable>().GetRecord(NowCurrentLevelIndex + 1, NowCurrentRound);

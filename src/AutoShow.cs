@@ -42,7 +42,11 @@ public void Show(GameObject enemy, System.Action callback)
 		// was just added or Count was checked.
 		GameobjectAndCallback gameobjectAndCallback = enemyQueue.Dequeue();
 		EnemyController controller = gameobjectAndCallback.go.GetComponent<EnemyController>();
-		if (controller == null) Show(null, null);
+		if (controller == null)
+		{
+			if (enemyQueue.Count > 0) Show(null, null);
+			return;
+		}
 		controller.StartCoroutine(Show(gameobjectAndCallback.go, Vector3.zero, gameobjectAndCallback.callback));
 	}
 }

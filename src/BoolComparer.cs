@@ -5,7 +5,7 @@ public class BoolComparer : IComparer<bool>
     {
         if (x != y)
         {
-            return 1;
+            return x ? 1 : -1;
         }
         return 0;
     }

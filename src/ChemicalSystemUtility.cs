@@ -47,10 +47,10 @@ public static class ChemicalSystemUtility
         var windDir = wind.velocity.normalized;
         var windCenter = wind.collider.bounds.center;
         var targetPos = Pos;
-        // Projecting the offset onto the wind direction gives the distance along the wind's
-        // travel, not a perpendicular one.
+        // Removing the offset's component along the wind direction leaves the perpendicular
+        // distance to the wind's center axis.
         var v = windCenter - targetPos;
-        return Mathf.Abs(Vector3.Dot(windDir, v));
+        return (v - Vector3.Dot(v, windDir) * windDir).magnitude;
     }
 
     public static float GetWindZoneLength(this Wind wind)

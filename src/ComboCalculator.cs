@@ -225,13 +225,12 @@ public class DamageCombo : ComboBase
     void AddBuff(ref int BuffCount)
     {
         int count = TSingleton<CfgManager>.Instance.GetTable<StalemateTable>().GetRecord(11).MinCombo;
-        // A buff is granted only when the counter crosses a multiple of MinCombo. Because the
-        // counter is then divided by count, with count 3 it goes 0→1→2→1, and so it never reaches
-        // 3.
+        // A buff is granted only when the counter crosses a multiple of MinCombo. The counter
+        // keeps its raw count, so with count 3 a buff comes on every third hit.
         int x = ComboBuffCount / count;
         ComboBuffCount++;
-        ComboBuffCount = ComboBuffCount / count;
-        if (x != ComboBuffCount)
+        int y = ComboBuffCount / count;
+        if (x != y)
         {
             BuffCount += 1;
         }
@@ -566,11 +565,11 @@ public class StatementDatas
                     int minCount = TSingleton<CfgManager>.Instance.GetTable<StalemateTable>().GetRecord(13).MinCombo;
                     int x = (int)statementDatas[i, 1] / minCount;
                     statementDatas[i, 1] = statementDatas[i, 1] + 1;
-                    // Same crossing rule as DamageCombo. The counter is divided back each step, so
-                    // with MinCombo 2 it only toggles between 0 and 1.
-                    statementDatas[i, 1] = statementDatas[i, 1] / minCount;
+                    // Same crossing rule as DamageCombo. The counter keeps its raw count, so
+                    // with MinCombo 2 a buff comes on every second hit.
+                    int y = (int)statementDatas[i, 1] / minCount;
 
-                    if (x != statementDatas[i, 1])
+                    if (x != y)
                     {
                         BuffCount += 1;
                         BuffNum += 1;

@@ -195,9 +195,9 @@ public class ComboView : Track3DObjectView
         {
             ComboChangeCallback?.Invoke(transform);
             currentCount = newValue;
-            CountGroup.transform.localScale = Vector3.one;
+            CountGroup.transform.localScale = Vector3.one + (Vector3.right * 0.4f);
             UpdateComboNum(newValue);
-            CountGroup.transform.DoScale(Vector3.one + (Vector3.right * 0.4f), 0.12f, TweenMode.Normal);
+            CountGroup.transform.DoScale(Vector3.one, 0.12f, TweenMode.Normal);
             float scaleDelta = TSingleton<CfgManager>.Instance.GetTable<ComboViewGlobalSettingTable>().GetRecord("Global").ScaleDelta;
             int maxChange = TSingleton<CfgManager>.Instance.GetTable<ComboViewGlobalSettingTable>().GetRecord("Global").MaxChangeCount;
             var scaleIndex = newValue <= maxChange ? newValue : maxChange;

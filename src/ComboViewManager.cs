@@ -64,9 +64,14 @@ public class ComboViewManager : TSingleton<ComboViewManager>
     public void Back(ComboView view)
     {
         view.Close();
-        // The view's own transform is used as the key here, while ShowCombo keys by the enemy
+        // The entry is found by its view, since ShowCombo keys by the enemy
         // transform passed in.
-        Dic_ComboView.Remove(view.transform);
+        object key = null;
+        foreach (var pair in Dic_ComboView)
+        {
+            if (pair.Value == view) { key = pair.Key; break; }
+        }
+        if (key != null) Dic_ComboView.Remove(key);
         DisplayQue.Remove(view);
     }
 

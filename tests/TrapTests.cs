@@ -205,6 +205,27 @@ namespace Tests
         }
 
         [Fact]
+        public void AKidsComboShowsAgainAfterItsFirstComboRanOut()
+        {
+            using TestScene scene = Level();
+            TrapBase spike = Place(1, 1, 1);
+            TrapBase fist = Place(3, 0, 1, 180);
+            EnemyController kid = Spawn();
+            kid.GetDamage(1f, spike);
+            kid.GetDamage(1f, fist);
+            Engine.Run(0.2f);
+            ComboView view = Object.FindObjectOfType<ComboView>();
+            Assert.True(view.IsActived);
+            // The combo runs out and its view closes; a new combo on the same kid shows again.
+            Engine.Run(3.5f);
+            Assert.False(view.IsActived);
+            kid.GetDamage(1f, spike);
+            kid.GetDamage(1f, fist);
+            Engine.Run(0.2f);
+            Assert.Contains(Object.FindObjectsOfType<ComboView>(), v => v.IsActived);
+        }
+
+        [Fact]
         public void TrapsKillTheFirstWaveForTheirReward()
         {
             using TestScene scene = Level();

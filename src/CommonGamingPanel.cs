@@ -157,6 +157,7 @@ public abstract class CommonGamingPanel : UIView
             OperatingTrap = operatingTrap,
             IsDragCreate = false
         });
+        this.operatingTrap = operatingTrap;
         isOperatingTrap = true;
     }
 

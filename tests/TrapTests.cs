@@ -127,6 +127,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TakingACardWhileMovingATrapPutsTheMovedTrapBack()
+        {
+            using TestScene scene = Level();
+            Run("click TrapCreateBar/TrapCard[1]/Background", "mouse 960 465", "press left", "release left", "click TrapControl/Button-Confirm", "wait 0.5");
+            TrapBase spike = Object.FindObjectOfType<TrapBase>();
+            Run("click TrapCreateBar/TrapCard[1]/Background", "mouse 960 526", "press left", "release left", "click TrapControl/Button-Confirm", "wait 0.5");
+            // The first spike is moved, not the one placed last; a card is taken before the move ends.
+            Run("mouse 960 465", "press left", "release left", "wait 0.2", "click TrapOperationView/Button-Move");
+            Run("mouse 960 497", "press left", "release left", "click TrapCreateBar/TrapCard[1]/Background", "wait 0.2");
+            Assert.False(spike.IsMoving);
+            Assert.Equal(Cell(2, 3), spike.transform.position);
+            Assert.Same(spike, TrapManager.Instance.TrapMap[2, 3].GroundTrap);
+        }
+
+        [Fact]
         public void UpgradeCostsTheDifferenceSaleRefundsAShareAndEveryRemovedTrapGivesItsPlacementBack()
         {
             using TestScene scene = Level();

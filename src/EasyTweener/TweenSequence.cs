@@ -98,7 +98,18 @@ namespace EasyTweener
                 Callback = callback,
                 Index = m_sequence.Count - 1
             };
-            m_callbackQueue.Enqueue(info);
+            // Keeps the queue ordered by index so an earlier callback never waits behind a later one.
+            var callbacks = new List<CallbackInfo>(m_callbackQueue);
+            int pos = callbacks.FindIndex(c => c.Index > info.Index);
+            if (pos < 0)
+            {
+                callbacks.Add(info);
+            }
+            else
+            {
+                callbacks.Insert(pos, info);
+            }
+            m_callbackQueue = new Queue<CallbackInfo>(callbacks);
             return this;
         }
 
@@ -204,11 +215,12 @@ namespace EasyTweener
         /// </summary>
         public void Stop()
         {
-            if (m_curIndex < m_sequence.Count)
+            if (m_curIndex >= 0 && m_curIndex < m_sequence.Count)
             {
                 m_sequence[m_curIndex].StopImmediately();
             }
 
+            stopInsertTweens();
             m_insertSeq?.StopImmediately();
             // Unlike StopImmediately, this fires the completion callbacks before clearing.
             m_onCompleted?.Invoke();
@@ -217,11 +229,12 @@ namespace EasyTweener
 
         public void StopImmediately()
         {
-            if (m_curIndex < m_sequence.Count)
+            if (m_curIndex >= 0 && m_curIndex < m_sequence.Count)
             {
                 m_sequence[m_curIndex].StopImmediately();
             }
 
+            stopInsertTweens();
             m_insertSeq?.StopImmediately();
             clear();
         }
@@ -318,8 +331,16 @@ namespace EasyTweener
             }
 
             endTween.OnCompleted.AddListener(() => {
-                m_insertSeq.m_isPlaying = false;
-                m_insertSeq.onCompleted();
+                var insertSeq = m_insertSeq;
+                if (insertSeq == null)
+                {
+                    return;
+                }
+
+                // The child recycles itself on completion, so it is released here first.
+                m_insertSeq = null;
+                insertSeq.m_isPlaying = false;
+                insertSeq.onCompleted();
             });
 
             if (m_isSetTimeScaleMode)
@@ -341,6 +362,19 @@ namespace EasyTweener
 
             m_onCompleted?.Invoke();
             clear();
+        }
+
+        private void stopInsertTweens()
+        {
+            if (m_insertSeq == null)
+            {
+                return;
+            }
+
+            foreach (var info in m_insertSequence)
+            {
+                info.Tween.StopImmediately();
+            }
         }
 
         private bool isPlay()

@@ -23,7 +23,7 @@ public class EditInputManager : TSceneSingleton<EditInputManager>
 			Pos_PressDown = Input.mousePosition;
 		}
 
-		if (Input.GetMouseButtonUp(button))
+		if (Input.GetMouseButtonUp(button) && isPressDown)
 		{
 			isPressDown = false;
 			if (Timer_PressDown < 0.3f)

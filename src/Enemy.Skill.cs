@@ -117,7 +117,10 @@ public void Update(float deltaTime)
 					{
 						isWorking = true;
 						OnStartWork();
-						Work();
+						if (isWorking)
+						{
+							Work();
+						}
 					}
 					else
 					{
@@ -132,9 +135,10 @@ public void Update(float deltaTime)
 public virtual void OnStartWork()
 {
 	// Stage[1] throws on a missing key rather than returning null.
-	if (skillStages == null || Stage[1] == null)
+	if (skillStages == null || !Stage.ContainsKey(1) || Stage[1] == null)
 	{
 		EndWork();
+		return;
 	}
 	CurrentIndex = 1;
 	CurrentClip = 0;
@@ -152,6 +156,11 @@ public virtual void OnStartWork()
 			break;
 		}
 		CurrentClip++;
+	}
+	if (firstClip == null)
+	{
+		EndWork();
+		return;
 	}
 	string animationName = firstClip.AnimationName;
 	if (animationName != null)

@@ -46,6 +46,11 @@ namespace Enemy.Behaviors
             // "ElectricDuration" by itself.
             if (m_timer > m_duration)
             {
+                if (m_isStun)
+                {
+                    m_isStun = false;
+                    endStun();
+                }
                 return Status.FAILURE;
             }
             else if (m_isStun)

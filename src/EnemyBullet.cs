@@ -135,8 +135,7 @@ public class EnemyBullet : MonoBehaviour
             return;
         }
         int id = enemyOG.GetInstanceID();
-        // A unit is recorded in HurtList only after it has also been pushed, so a hit unit with no
-        // IShifted is damaged again on every trigger stay.
+        // A unit is recorded in HurtList once it has been damaged, whether or not it can be pushed.
         if (HurtList.Contains(id))
         {
             return;
@@ -158,6 +157,7 @@ public class EnemyBullet : MonoBehaviour
 
         if (shifted == null)
         {
+            HurtList.Add(id);
             return;
         }
 

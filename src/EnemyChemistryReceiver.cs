@@ -102,7 +102,7 @@ public class EnemyChemistryReceiver
         m_materialContainer.ResetMaterial();
     }
     /// <summary>
-    /// OnMove and the enemy buff-end handlers are left subscribed here.
+    /// OnMove and the enemy buff-end handlers are removed here as well.
     /// </summary>
     public void Clear()
     {
@@ -113,6 +113,10 @@ public class EnemyChemistryReceiver
         m_materialContainer.Material.OnPoison -= onPoison;
         m_materialContainer.Material.OnFrozen -= onFrozen;
         m_materialContainer.Material.OnMelt -= onMelt;
+        m_materialContainer.Material.OnMove -= m_enemyController.Move;
+
+        m_enemyController.OnBurnBuffEnd -= extinguish;
+        m_enemyController.OnFrozenBuffEnd -= melt;
     }
 
     private void extinguish()

@@ -59,6 +59,13 @@ public class EnemyGenInfoVM : ViewModelBase
             if (!ReferenceEquals(info, _info))
                 EnemyGenQueue.Value = _info.EnemyGenQueue.ToArray();
         }
+        else
+        {
+            info = null;
+            TargetIndexStr.Value = "";
+            GenSpeed.Value       = 0f;
+            EnemyGenQueue.Value  = null;
+        }
 
         info = _info;
     }

@@ -90,6 +90,9 @@ public class EnemySkillController
         {
             item.End();
         }
+        skillList.Clear();
+        passiveSkillList.Clear();
+        m_skillMask.Clear();
         m_isEnable = false;
     }
 

@@ -45,7 +45,11 @@ public class EnemySkill_CrazyShoot : EnemySkillBase
     {
         base.Start();
         if (Gun == null)
-            Gun = LY.GameFunction.GetGameObjectInChildrenByName(human.gameObject, "Gun").transform;
+        {
+            var gunObj = LY.GameFunction.GetGameObjectInChildrenByName(human.gameObject, "Gun");
+            if (gunObj != null)
+                Gun = gunObj.transform;
+        }
         if (Gun == null)
             Gun = human.transform;
     }
@@ -132,7 +136,7 @@ public class EnemySkill_CrazyShoot : EnemySkillBase
         int layerMask = 1 << LayerMask.NameToLayer("Wall");
         // Hitting a wall stops the shot just past the hit point; otherwise the full random
         // distance is used.
-        var endPos = Physics.Raycast(pos, horizon.normalized, out hit, dis, layerMask) ? hit.point + horizon.normalized * 0.01f : human.transform.position + horizon * dis;
+        var endPos = Physics.Raycast(pos, horizon.normalized, out hit, dis, layerMask) ? hit.point + horizon.normalized * 0.01f : human.transform.position + horizon.normalized * dis;
 
         Vector2Int targetIndex;
         EventManager.Instance.DispatchUniqueEvent(TerrainEvent.Position2GridIndex, endPos, false, out targetIndex);

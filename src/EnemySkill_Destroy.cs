@@ -111,6 +111,8 @@ public class EnemySkill_Destroy : EnemySkillBase
         {
             if (item == null)
                 break;
+            if (object.ReferenceEquals(item, human))
+                continue;
             item.GetDamage(Config.Damage);
         }
     }

@@ -180,6 +180,7 @@ namespace Tests
             Engine.Run(1.5f);
             Assert.Equal(400f, (float)health.GetValue(hurt));
             Assert.Equal(kid.Info.Health - 100f, kid.CurrHP);
+            Assert.Equal(wrecker.Info.Health, wrecker.CurrHP);
 
             // Its jump lands on a cell down and to the right within three cells and crushes the
             // trap there, then it jumps back.

@@ -38,7 +38,11 @@ public class EnemySkill_ShootEnemy : EnemySkillBase
         // value.
         human.SpeedFactor = 0;
         if (Gun == null)
-            Gun = LY.GameFunction.GetGameObjectInChildrenByName(human.gameObject, "Gun").transform;
+        {
+            var gunObject = LY.GameFunction.GetGameObjectInChildrenByName(human.gameObject, "Gun");
+            if (gunObject != null)
+                Gun = gunObject.transform;
+        }
         if (Gun == null)
             Gun = human.transform;
     }
@@ -109,7 +113,7 @@ public class EnemySkill_ShootEnemy : EnemySkillBase
         }
         else
         {
-            res = human.transform.position + dir * distance;
+            res = human.transform.position + dir.normalized * distance;
         }
         TSingleton<EventManager>.Instance.DispatchUniqueEvent(TerrainEvent.Position2GridIndex, res, false, out Vector2Int p);
         // Off-map or non-road points count as a failed try.

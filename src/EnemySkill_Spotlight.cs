@@ -189,9 +189,8 @@ public class EnemySkill_Spotlight : EnemySkillBase
             {
                 if (info.Times >= config.MaxTimes)
                 {
-                    // Reaching MaxTimes on one enemy stops the whole pass for this frame, not just
-                    // that enemy.
-                    return;
+                    // Reaching MaxTimes on one enemy skips only that enemy.
+                    continue;
                 }
             }
             // Heals a share of max health, e.g. 0.1 on 300 adds 30.

@@ -72,6 +72,10 @@ public class GoldThief: TrapBase
         // Orders the first num hits by distance, nearest first, so the loop below reads them in
         // order.
         sort(num);
+        if (num < 2)
+        {
+            return false;
+        }
         bool isFirst = true;
         // Skips the nearest hit and decides on the second one alone: the trap fires only if that
         // hit is the target itself.

@@ -37,7 +37,7 @@ public class GridTipsTool : ATool
     {
         gridQuad.gameObject.SetActive(false);
 
-        lineRoot.SetActive(false);
+        lineRoot?.SetActive(false);
     }
 
     protected override void _Refresh()
@@ -96,8 +96,8 @@ public class GridTipsTool : ATool
 
     private void DrawLine(Vector3[] points, bool loop)
     {
-        // Created lazily, so _OnEnable's null-conditional copes with grids not yet drawn, while
-        // _OnDisable assumes they exist.
+        // Created lazily, so _OnEnable's and _OnDisable's null-conditionals cope with grids not
+        // yet drawn.
         if (lineRoot == null)
         {
             lineRoot = new GameObject("LineRoot");

@@ -48,23 +48,37 @@ public class I18NVM : ViewModelBase
     {
         if (!textRegistry.ContainsKey(textID))
         {
+            I18N i18n = null;
             try
             {
-                I18N i18n = table.GetRecord(textID);
+                i18n = table.GetRecord(textID);
+                if (i18n == null)
+                {
+                    throw new KeyNotFoundException(textID);
+                }
                 textRegistry.Add(textID,
                     new TBindableProperty<(string, TMP_FontAsset)>(
                         (i18n.ContentSet[I18NType.Value], FontRegistry.Instance.GetFontAsset(i18n.FontAssetIDSet[I18NType.Value]))
                     ));
             }
-            catch (System.ArgumentNullException)
+            catch (System.Exception e) when (e is System.ArgumentNullException || e is KeyNotFoundException)
             {
                 Debug.LogErrorFormat("Can not find ID-'{0}' in I18N-{1}. Use default, please check.", textID, I18NType.Value);
 
-                I18N i18n = table.GetRecord(textID);
-                return
-                    new TBindableProperty<(string, TMP_FontAsset)>(
-                        (i18n.ContentSet[SettingData.Default.Language.ToString()], FontRegistry.Instance.GetFontAsset(i18n.FontAssetIDSet[SettingData.Default.Language.ToString()]))
-                    );
+                if (i18n != null)
+                {
+                    try
+                    {
+                        return
+                            new TBindableProperty<(string, TMP_FontAsset)>(
+                                (i18n.ContentSet[SettingData.Default.Language.ToString()], FontRegistry.Instance.GetFontAsset(i18n.FontAssetIDSet[SettingData.Default.Language.ToString()]))
+                            );
+                    }
+                    catch (KeyNotFoundException)
+                    {
+                    }
+                }
+                return new TBindableProperty<(string, TMP_FontAsset)>((textID, null));
             }
         }
         return textRegistry[textID];

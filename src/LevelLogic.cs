@@ -237,7 +237,7 @@ public class LevelLogic
             {
                 yield return null;
             }
-            Boss.OnLevelStartTimeline();
+            Boss?.OnLevelStartTimeline();
         }
 
         do
@@ -286,7 +286,7 @@ public class LevelLogic
             {
                 if (BossConfig.DisplayRound == CurrentRound)
                 {
-                    Boss.OnDisplayTimeline();
+                    Boss?.OnDisplayTimeline();
                 }
             }
             // Each pass spawns at most one enemy per born point, then waits BornSpeed. Each entry

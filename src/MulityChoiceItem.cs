@@ -47,9 +47,8 @@ public class MulityChoiceItem : UIView
 
     private void LastOnClick()
     {
-        // int.Parse throws if the field text is not an integer, unlike the tolerant parse in
-        // ChangeShowValue.
-        int i = int.Parse(ValueRec.text);
+        // Text that is not an integer is read as index 0, as in ChangeShowValue.
+        int.TryParse(ValueRec.text, out int i);
         if (i > 0)
         {
             i--;
@@ -66,7 +65,7 @@ public class MulityChoiceItem : UIView
 
     private void NextOnClick()
     {
-        int i = int.Parse(ValueRec.text);
+        int.TryParse(ValueRec.text, out int i);
         if (i + 1 < AlternateList.Count)
         {
             i++;

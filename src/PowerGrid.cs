@@ -29,9 +29,9 @@ public class PowerGrid: TrapBase
         PingtongPosition[1] =  transform.Find("Backward");
         attackArea = transform.Find("AttackArea");
         m_elementContainer = attackArea.Find("ElementContainer").GetComponent<ElementContainer>();
-        // Starts at Forward, so the first cooldown moves it toward Backward (index 1 + 1, mod 2 =
-        // 0... after increment index becomes 0? no: starts at 1, increments to 2, mod 2 gives 0).
-        locIndex = 1;
+        // Starts at Forward, so the first cooldown moves it toward Backward (index 0 + 1, mod 2 =
+        // 1: starts at 0, increments to 1, mod 2 gives 1).
+        locIndex = 0;
         attackArea.position = PingtongPosition[0].position;
         TrapInfo_PowerGrid cInfo = Info as TrapInfo_PowerGrid;
         m_elementContainer.Element.BuffDataPack = cInfo.ElectricBuff;

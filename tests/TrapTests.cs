@@ -337,6 +337,13 @@ namespace Tests
             Assert.True(burnt.GetComponentInChildren<MaterialContainer>().Material is ICombustible { IsBurned: true });
             Watch(4, 2, 3, 0, k => Board(k)["poisonTime"] != null);
             Assert.Equal(2f, Board(Watch(18, 2, 3, 0, k => Board(k)["ElectricDuration"] != null)).Get<float>("ElectricDuration"));
+            using (TestScene gridScene = Level())
+            {
+                // The power grid's first sweep leaves the forward point for the backward one.
+                TrapBase grid = Place(18, 2, 3);
+                Engine.Run(1.2f);
+                Assert.True(grid.transform.Find("AttackArea").localPosition.z < 0f);
+            }
 
             // Wind blowing through the vent's fire carries it off as a fire cloud.
             using TestScene scene = Level();

@@ -77,7 +77,7 @@ namespace RealScene
             {
                 collider.transform.position = bounds.center;
                 Vector3 temp = collider.transform.localScale;
-                Vector3 b = collider.bounds.size.Divide(bounds.size);
+                Vector3 b = bounds.size.Divide(collider.bounds.size);
                 temp.x *= b.x;
                 temp.y *= b.y;
                 temp.z *= b.z;

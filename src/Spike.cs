@@ -34,6 +34,10 @@ public class Spike: TrapBase
                         TrapManager.Instance.PlayEffect(activationEffectPool, transform.position);
                         HurtList.Add(value);
                     }
+                    else
+                    {
+                        HurtList.Add(value);
+                    }
                 }
             }
         }

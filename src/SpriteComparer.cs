@@ -8,11 +8,13 @@ public class SpriteComparer : IComparer<Sprite>
         Sprite b = y as Sprite;
         if (a == null && b == null)
         { return 0; }
-        if (a == null || b == null)
+        if (a == null)
+        { return -1; }
+        if (b == null)
         { return 1; }
         if (a.name == b.name)
         { return 0; }
         else
-        { return 1; }
+        { return string.CompareOrdinal(a.name, b.name); }
     }
 }

@@ -9,7 +9,7 @@ public class StringComparer : IComparer<string>
         }
         else if (x == null || y == null)
         {
-            return 1;
+            return x == null ? -1 : 1;
         }
         else { return x.CompareTo(y); }
     }

@@ -248,6 +248,11 @@ public class Terrain
 
         tileOccupancies.Remove(tile);
 
+        if (tilesRecord != null && tilesRecord.TryGetValue(tile.OriginCenterGridIndex, out var recorded))
+        {
+            recorded.Remove(tile);
+        }
+
         UnityEngine.Object.Destroy(tile.gameObject);
 
         return true;
@@ -326,6 +331,8 @@ public class Terrain
         // The new position is set only after the check passes; the occupancy comes from rotation
         // alone, so the order is safe.
         tile.transform.position = GridIndex2Position(newCenterIndex, false);
+
+        tile.RotateRec = newRotateRec;
 
         var newOccupancies = new List<Vector2Int>();
 

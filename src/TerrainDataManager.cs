@@ -223,9 +223,9 @@ public class TerrainDataManager : TSingleton<TerrainDataManager>
 			string[] info = Tile.BaseTile.name.Split('_');
 			TileMode mode = (TileMode)System.Enum.Parse(typeof(TileMode), info[0]);
 			int id = int.Parse(info[1]);
-			// Rotation is written as a truncated world yaw in the range 0 to 360, which Parse
+			// Rotation is written as a rounded world yaw in the range 0 to 360, which Parse
 			// applies again around the up axis.
-			int rotation = (int)Tile.BaseTile.transform.rotation.eulerAngles.y;
+			int rotation = Mathf.RoundToInt(Tile.BaseTile.transform.rotation.eulerAngles.y);
 			res += $"{(int)mode}_{id}_{rotation}";
 		}
 		if (Tile.UpperTile != null && Tile.ChildPos[(int)TileLayer.Upper].Count > 0)
@@ -234,7 +234,7 @@ public class TerrainDataManager : TSingleton<TerrainDataManager>
 			string[] info = Tile.UpperTile.name.Split('_');
 			TileMode mode = (TileMode)System.Enum.Parse(typeof(TileMode), info[0]);
 			int id = int.Parse(info[1]);
-			int rotation = (int)Tile.UpperTile.transform.rotation.eulerAngles.y;
+			int rotation = Mathf.RoundToInt(Tile.UpperTile.transform.rotation.eulerAngles.y);
 			res += $"{(int)mode}_{id}_{rotation}";
 		}
 		if (Tile.moveTile != null)
@@ -245,7 +245,7 @@ public class TerrainDataManager : TSingleton<TerrainDataManager>
 			string[] info = Tile.moveTile.name.Split('_');
 			TileMode mode = (TileMode)System.Enum.Parse(typeof(TileMode), info[0]);
 			int id = int.Parse(info[1]);
-			int rotation = (int)Tile.moveTile.transform.rotation.eulerAngles.y;
+			int rotation = Mathf.RoundToInt(Tile.moveTile.transform.rotation.eulerAngles.y);
 			res += $"{(int)mode}_{id}_{rotation}";
 		}
 

@@ -34,6 +34,7 @@ public class Thunder : MonoBehaviour
     public void Init(TrapBase parent, Vector3 target, float speed, float damage, float range)
     {
         Clear();
+        gameObject.SetActive(true);
         m_isActive = true;
         m_parent = parent;
         m_damage = damage;

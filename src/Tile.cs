@@ -145,9 +145,9 @@ public class Tile
     }
     public void SetIsHold_Wall(int side, bool b)
     {
-        // Writes are forwarded to the moving block only on DecorativeWall tiles; other tile types
-        // keep writing their own array even when a block is present, and reads then ignore it.
-        if (moveTile != null && type == TileType.DecorativeWall)
+        // Writes are forwarded to the moving block whenever one is linked, matching how reads
+        // resolve; otherwise the tile's own array is written.
+        if (moveTile != null)
         {
             moveTile.SetIsHold_Wall(side ,b);
             return;

@@ -134,9 +134,9 @@ public class TileBrushTool : ATool
                 DispatchEvent(ToolEvent.MapTool_SetTile, currTile, rotateRec);
                 return;
             }
-            else if (brushType.Contains(TileBrushType.Eraser))
+            else if (brushType.Contains(TileBrushType.Eraser) && position.HasValue)
             {
-                // The eraser path reads position.Value without checking HasValue.
+                // The eraser path reads position.Value only when the cursor has a grid position.
                 DispatchEvent(ToolEvent.MapTool_ClearTile, position.Value);
                 return;
             }
@@ -164,7 +164,7 @@ public class TileBrushTool : ATool
                     DispatchEvent(ToolEvent.MapTool_SetTile, currTile, rotateRec);
                     return;
                 }
-                else if (brushType.Contains(TileBrushType.Eraser))
+                else if (brushType.Contains(TileBrushType.Eraser) && position.HasValue)
                 {
                     DispatchEvent(ToolEvent.MapTool_ClearTile, position.Value);
                     return;

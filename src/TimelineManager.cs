@@ -81,6 +81,7 @@ public class TimelineManager : TMonoSingleton<TimelineManager>
             {
                 onStop?.Invoke(p);
                 target.stopped -= t_onStop;
+                Recycle(target);
             };
 
             target.played += t_onStart;
@@ -94,10 +95,11 @@ public class TimelineManager : TMonoSingleton<TimelineManager>
         //ÓÐ»º´æ
         if (m_TimelineCache.TryGetValue(name, out timelineCache))
         {
-            // A cached director is taken from index 0 but not removed from the list.
+            // A cached director is taken from index 0 and removed from the list until it is recycled.
             if (timelineCache.Count > 0)
             {
                 target = timelineCache[0];
+                timelineCache.RemoveAt(0);
                 target.gameObject.SetActive(true);
                 callback();
 

@@ -70,6 +70,8 @@ public class TrapCilp : TrapBase
     {
         foreach (var item in m_enemyList)
         {
+            if (item == null)
+                continue;
             // Controllers are turned off while the trap is being moved, so the carried enemies do
             // not try to walk away.
             item.enabled = false;
@@ -81,6 +83,8 @@ public class TrapCilp : TrapBase
     {
         foreach (var item in m_enemyList)
         {
+            if (item == null)
+                continue;
             item.enabled = true;
             item.transform.SetParent(TSingleton<EnemyGenerator>.Instance.enemyRoot.transform, true);
         }

@@ -146,10 +146,9 @@ public class TrapCombo : ComboBase
         // of 0 would divide by zero.
         int mark = ComboBuffCount / minCombo;
         ++ComboBuffCount;
-        // The stored count is replaced by the quotient, so with minCombo 3 a count of 2 becomes 1
-        // and the raw count is not kept.
-        ComboBuffCount = ComboBuffCount / minCombo;
-        if( mark != ComboBuffCount )
+        // The stored count keeps the raw value; only the quotient is compared with the previous one.
+        int newMark = ComboBuffCount / minCombo;
+        if( mark != newMark )
             BuffCount += 1;
     }
 }

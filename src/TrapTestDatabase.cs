@@ -35,9 +35,13 @@ public class TrapTestDatabase
         {
             return;
         }
-        // The dictionary indexer throws KeyNotFoundException when the trap was never registered;
+        // A trap that was never registered is skipped;
         // the ?. only covers a null callback.
-        m_damageRegistry[trap]?.Invoke(damage);
+        Action<float> cb;
+        if (m_damageRegistry.TryGetValue(trap, out cb))
+        {
+            cb?.Invoke(damage);
+        }
     }
 
 

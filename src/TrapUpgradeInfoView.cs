@@ -30,10 +30,10 @@ public class TrapUpgradeInfoView : UIView
     protected override void Init()
     {
         var trapBase = (TrapinfoConfigBase)Datapacket;
-        TSingleton<TrapInfoConfigManager>.Instance.GetConfig(trapBase.BaseInfo.NextLevelID);
+        var nextLevel = TSingleton<TrapInfoConfigManager>.Instance.GetConfig(trapBase.BaseInfo.NextLevelID);
         
 
-        trapBaseInfoVM.UpdateInfo(trapBase);
+        trapBaseInfoVM.UpdateInfo(nextLevel);
 
         // The view is reused, so old detail rows are closed before the new ones open.
         foreach (var detailView in detailViews)

@@ -97,13 +97,16 @@ public class UIManager : TMonoSingleton<UIManager>
                         viewStacks.Add(view.ViewType, new Stack<UIView>());
                     }
                     // 弹出之前的界面
-                    if (viewStacks[view.ViewType].Count != 0)
+                    if (viewStacks[view.ViewType].Count != 0 && viewStacks[view.ViewType].Peek() != view)
                     {
                         // The view below is only hidden, not closed, so CloseCurrent can show it
                         // again when the new top is popped.
                         viewStacks[view.ViewType].Peek().Hide();
                     }
-                    viewStacks[view.ViewType].Push(view);
+                    if (viewStacks[view.ViewType].Count == 0 || viewStacks[view.ViewType].Peek() != view)
+                    {
+                        viewStacks[view.ViewType].Push(view);
+                    }
                 }
                 break;
             default: break;
@@ -150,7 +153,7 @@ public class UIManager : TMonoSingleton<UIManager>
             case UIControlType.Single:
                 // Only the view currently recorded for the layer is closed; an older or different
                 // instance is left untouched.
-                if (singleViews[view.ViewType] == view)
+                if (singleViews.TryGetValue(view.ViewType, out UIView current) && current == view)
                 {
                     singleViews[view.ViewType] = null;
 

@@ -58,6 +58,8 @@ namespace Tests
             UIView menu = GameObject.Find("EditorMainMenu").GetComponent<UIView>();
             UIView top = UIManager.Instance.OpenView(UIViewName.RoundBuffView);
             Assert.False(menu.gameObject.activeSelf);
+            // Opened again while on top, it is not pushed a second time.
+            UIManager.Instance.OpenView(UIViewName.RoundBuffView);
 
             UIManager.Instance.CloseView(top);
             Assert.False(top.IsActived);

@@ -607,7 +607,7 @@ public abstract class UIView : MonoBehaviour
             });
             // This overload pushes the current value once at bind time. The Text, slider, dropdown
             // and image bindings do not, and only show a value after it changes.
-            inputField.text = bindableProperty.Value.ToString();
+            inputField.text = bindableProperty.Value?.ToString() ?? string.Empty;
         }
     }
 

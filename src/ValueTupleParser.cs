@@ -22,10 +22,10 @@ public class ValueTupleParser : ParserBase
 
         switch (datas.Count)
         {
-            case 1: return ValueTuple.Create(datas[0]);
-            case 2: return ValueTuple.Create(datas[0], datas[1]);
-            case 3: return ValueTuple.Create(datas[0], datas[1], datas[2]);
-            case 4: return ValueTuple.Create(datas[0], datas[1], datas[2], datas[3]);
+            case 1: return Activator.CreateInstance(typeof(ValueTuple<>).MakeGenericType(type.ToArray()), datas.ToArray());
+            case 2: return Activator.CreateInstance(typeof(ValueTuple<,>).MakeGenericType(type.ToArray()), datas.ToArray());
+            case 3: return Activator.CreateInstance(typeof(ValueTuple<,,>).MakeGenericType(type.ToArray()), datas.ToArray());
+            case 4: return Activator.CreateInstance(typeof(ValueTuple<,,,>).MakeGenericType(type.ToArray()), datas.ToArray());
             default: return null;
         }
     }

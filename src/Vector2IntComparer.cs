@@ -8,6 +8,7 @@ public class Vector2IntComparer : IComparer<Vector2Int>
         {
             return 0;
         }
-        return 1;
+        int c = x.x.CompareTo(y.x);
+        return c != 0 ? c : x.y.CompareTo(y.y);
     }
 }

@@ -8,6 +8,16 @@ public class Vector3Comparer : IComparer<Vector3>
         {
             return 0;
         }
-        return 1;
+        int c = x.x.CompareTo(y.x);
+        if (c != 0)
+        {
+            return c;
+        }
+        c = x.y.CompareTo(y.y);
+        if (c != 0)
+        {
+            return c;
+        }
+        return x.z.CompareTo(y.z);
     }
 }

@@ -7,17 +7,18 @@ public static  EnemyController[] Collect(Vector3 pos, float radius, float distan
 	int layer = 1 << LayerMask.NameToLayer("Player");
 	// The sphere sweeps from pos along dir for distance units, forming a capsule.
 	int hitCount = Physics.SphereCastNonAlloc(pos, radius, dir, collectionHit, distance, layer);
+	int count = 0;
 	for (int i = 0; i < hitCount; i++)
 	{
 		EnemyController enemy= collectionHit[i].transform.GetComponent<EnemyController>();
 		if (enemy)
 		{
-			collection[i] = enemy;
+			collection[count++] = enemy;
 		}
 	}
-	if (hitCount < MAX_COLLECTION_COUNT)
+	if (count < MAX_COLLECTION_COUNT)
 	{
-		collection[hitCount] = null;
+		collection[count] = null;
 	}
 	return collection;
 }
@@ -30,6 +31,7 @@ static public TrapBase[] CollectTrap(Vector3 pos, float radius, float distance, 
 	// collider map to its trap.
 	int layer = 1 << LayerMask.NameToLayer("TrapGetDamage");
 	int hitCount = Physics.SphereCastNonAlloc(pos, radius, dir, collectionHit, distance, layer);
+	int count = 0;
 	for (int i = 0; i < hitCount; i++)
 	{
 		TrapBase trap = collectionHit[i].transform.GetComponentInParent<TrapBase>();
@@ -37,12 +39,12 @@ static public TrapBase[] CollectTrap(Vector3 pos, float radius, float distance, 
 		{
 			// Several colliders of one trap each fill a slot, so the same trap can appear more
 			// than once.
-			collection_trap[i] = trap;
+			collection_trap[count++] = trap;
 		}
 	}
-	if (hitCount < MAX_COLLECTION_COUNT)
+	if (count < MAX_COLLECTION_COUNT)
 	{
-		collection_trap[hitCount] = null;
+		collection_trap[count] = null;
 	}
 	return collection_trap;
 }

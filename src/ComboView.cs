@@ -193,7 +193,7 @@ public class ComboView : Track3DObjectView
         }
         if (currentCount != newValue)
         {
-            ComboChangeCallback?.Invoke(transform);
+            ComboChangeCallback?.Invoke(target);
             currentCount = newValue;
             CountGroup.transform.localScale = Vector3.one + (Vector3.right * 0.4f);
             UpdateComboNum(newValue);

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>G4: a level's story dialogue runs from its start node through its lines to its end node.</summary>
+    /// <summary>A level's story dialogue runs from its start node through its lines to its end node.</summary>
     public class ACTDialogTests
     {
         [Fact]

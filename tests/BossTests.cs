@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Level 7's boss (G12): its show timeline, its walk from its round on, its lives, and the
+    /// Level 7's boss: its show timeline, its walk from its round on, its lives, and the
     /// level that is not won while it lives.
     /// </summary>
     public class BossTests

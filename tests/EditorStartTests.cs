@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>E1 and C1: the editor scene as the player starts it, and the config tables it loads.</summary>
+    /// <summary>The editor scene as the player starts it, and the config tables it loads.</summary>
     public class EditorStartTests
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>G1, G16, G19, G20: the game scene as the player starts it, its archive on disk, its cameras and its props.</summary>
+    /// <summary>The game scene as the player starts it, its archive on disk, its cameras and its props.</summary>
     public class GameStartTests
     {
         private const string LevelSelectPath = "UIManager/UIGroup/CtrlPanelRoot/LevelSelectingView";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The in-level menus: the pause menu and the settings panel (G13, G15).</summary>
+    /// <summary>The in-level menus: the pause menu and the settings panel.</summary>
     public class InLevelTests
     {
         [Fact]

@@ -9,8 +9,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The new level editor past its level form (E2 to E8): a 6x8 level 5 is created, painted,
-    /// given waves and buffs, saved and test-played with typed commands; then the rules the jobs
+    /// The new level editor past its level form: a 6x8 level 5 is created, painted,
+    /// given waves and buffs, saved and test-played with typed commands; then the rules its steps
     /// rest on (layering, a turned tile's cells, rounds at the ends, the logged round data).
     /// </summary>
     public class LevelEditorTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// A level's play from the game's start (G6, G7, G11, G14, G17): the waves start, the rounds
+    /// A level's play from the game's start: the waves start, the rounds
     /// spawn their enemies, enemies walk to the goal and eat the candy, a new enemy is introduced
     /// once, and the level ends in the settlement.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>C10: saveable data written by _DataArchive and read back, upgraded from an older version, or rebuilt.</summary>
+    /// <summary>Saveable data written by _DataArchive and read back, upgraded from an older version, or rebuilt.</summary>
     public class SaveDataTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>G21: the game's Steam calls on the offline platform.</summary>
+    /// <summary>The game's Steam calls on the offline platform.</summary>
     public class SteamTests
     {
         [Fact]
@@ -18,12 +18,12 @@ namespace Tests
             Assert.Contains(SteamFriends.GetPersonaName(), scene.Log);
 
             // Unlocking or locking twice: only the second call finds it done and says so.
-            SteamAchievement.Instance.UnlockAchievement("G21");
+            SteamAchievement.Instance.UnlockAchievement("FirstLevelWon");
             Assert.DoesNotContain("该成就已解锁", scene.Log);
-            SteamAchievement.Instance.UnlockAchievement("G21");
-            SteamAchievement.Instance.LockAchievement("G21");
+            SteamAchievement.Instance.UnlockAchievement("FirstLevelWon");
+            SteamAchievement.Instance.LockAchievement("FirstLevelWon");
             Assert.DoesNotContain("该成就已锁定", scene.Log);
-            SteamAchievement.Instance.LockAchievement("G21");
+            SteamAchievement.Instance.LockAchievement("FirstLevelWon");
             Assert.Equal(new[] { "该成就已解锁", "该成就已锁定" }, scene.Log.Where(l => l.StartsWith("该成就")));
 
             SteamLeaderBoard.Init();

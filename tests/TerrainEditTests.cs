@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>C1 to C3: the old terrain editor's grid rules, driven through TerrainEditManager.</summary>
+    /// <summary>The old terrain editor's grid rules, driven through TerrainEditManager.</summary>
     public class TerrainEditTests
     {
         private static readonly Vector2Int None = Vector2Int.one * -1;

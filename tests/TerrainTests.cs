@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// G5: the terrain of a level (TerrainManager) built from level 1's map files, what it answers
+    /// The terrain of a level (TerrainManager) built from level 1's map files, what it answers
     /// through GlobalInfos and EventManager, its pathfinding graph, an enemy of level 1 coming out
     /// at its born point, and the two map parsers on a small map the test ships.
     /// </summary>

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>G5, G8, G9: a trap's config found by its ID (TrapInfoConfigManager through TrapReadInfo).</summary>
+    /// <summary>A trap's config found by its ID (TrapInfoConfigManager through TrapReadInfo).</summary>
     public class TrapSupportTests
     {
         [Fact]

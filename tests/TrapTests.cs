@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Traps from level 1 of the game (G5, G8, G9, G10): chosen, placed from their cards, operated,
+    /// Traps from level 1 of the game: chosen, placed from their cards, operated,
     /// and what each family does to the kids that walk from the born cell (2, 0) to the goal (2, 11).
     /// On screen the cells (2, 2) to (2, 6) are at x 960, y 432, 465, 497, 526 and 554; (2, 6) is a
     /// wall.

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>G18: the tutorial view a caller opens with the ids of Tutorial rows.</summary>
+    /// <summary>The tutorial view a caller opens with the ids of Tutorial rows.</summary>
     public class TutorialTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>C3 and C5: pooled objects, localised texts and the editor's first views.</summary>
+    /// <summary>Pooled objects, localised texts and the editor's first views.</summary>
     public class UIFrameworkTests
     {
         private const string Menu = "UIManager/UIGroup/CtrlPanelRoot/EditorMainMenu";

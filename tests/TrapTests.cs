@@ -217,27 +217,17 @@ namespace Tests
             Engine.Run(3.5f);
             next.GetDamage(1f, fist);
             Assert.Equal(1, next.GetComponent<ComboCalculator>().BuffCount);
-        }
 
-        [Fact]
-        public void AKidsComboShowsAgainAfterItsFirstComboRanOut()
-        {
-            using TestScene scene = Level();
-            TrapBase spike = Place(1, 1, 1);
-            TrapBase fist = Place(3, 0, 1, 180);
-            EnemyController kid = Spawn();
-            kid.GetDamage(1f, spike);
-            kid.GetDamage(1f, fist);
-            Engine.Run(0.2f);
-            ComboView view = Object.FindObjectOfType<ComboView>();
-            Assert.True(view.IsActived);
-            // The combo runs out and its view closes; a new combo on the same kid shows again.
-            Engine.Run(3.5f);
-            Assert.False(view.IsActived);
-            kid.GetDamage(1f, spike);
-            kid.GetDamage(1f, fist);
-            Engine.Run(0.2f);
-            Assert.Contains(Object.FindObjectsOfType<ComboView>(), v => v.IsActived);
+            // Each of its combos shows a view, which closes when the combo runs out.
+            for (int i = 0; i < 2; i++)
+            {
+                Engine.Run(3.5f);
+                Assert.DoesNotContain(Object.FindObjectsOfType<ComboView>(), v => v.IsActived);
+                next.GetDamage(1f, spike);
+                next.GetDamage(1f, fist);
+                Engine.Run(0.2f);
+                Assert.Contains(Object.FindObjectsOfType<ComboView>(), v => v.IsActived);
+            }
         }
 
         [Fact]

@@ -94,12 +94,7 @@ public class AudioVariation : TMonoSingleton<AudioVariation>
             {
                 // A fade still running when the round or level changes ends at the player's music volume.
                 BgmAudioSource.volume = AudioManager.Instance.BgmVolume;
-                markStart = true;
-                markOther = false;
-                markVariation = true;
-                OneScond = 1.0f;
-                ReduceTime = 0f;
-                IncreaseTime = 0f;
+                ResetFade();
             }
             audioVarition = null;
             //音效数据
@@ -215,6 +210,14 @@ public class AudioVariation : TMonoSingleton<AudioVariation>
     {
         NowCurrentRound = -1;
         NowCurrentLevelIndex = -1;
+        ResetFade();
+    }
+
+    /// <summary>
+    /// Ends any fade, so the next record starts from its fade-down.
+    /// </summary>
+    private void ResetFade()
+    {
         markStart = true;
         markOther = false;
         markVariation = true;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using UnityEngine;
 
@@ -99,17 +100,7 @@ namespace EasyTweener
                 Index = m_sequence.Count - 1
             };
             // Keeps the queue ordered by index so an earlier callback never waits behind a later one.
-            var callbacks = new List<CallbackInfo>(m_callbackQueue);
-            int pos = callbacks.FindIndex(c => c.Index > info.Index);
-            if (pos < 0)
-            {
-                callbacks.Add(info);
-            }
-            else
-            {
-                callbacks.Insert(pos, info);
-            }
-            m_callbackQueue = new Queue<CallbackInfo>(callbacks);
+            m_callbackQueue = new Queue<CallbackInfo>(m_callbackQueue.Append(info).OrderBy(c => c.Index));
             return this;
         }
 

@@ -61,7 +61,6 @@ public class EnemyGenInfoVM : ViewModelBase
         }
         else
         {
-            info = null;
             TargetIndexStr.Value = "";
             GenSpeed.Value       = 0f;
             EnemyGenQueue.Value  = null;

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
@@ -38,6 +40,7 @@ public class _DataArchive : TSingleton<_DataArchive>
             using (FileStream stream = new FileStream(path, FileMode.Open))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new SaveableDataBinder(typeof(T));
                 data = (T)formatter.Deserialize(stream);
                 data.DataPath = path;
             }
@@ -59,5 +62,48 @@ public class _DataArchive : TSingleton<_DataArchive>
             Save(data);
         }
         return data;
+    }
+}
+
+/// <summary>
+/// Lets the file name only the data class and the types its fields are declared with (their
+/// element and generic argument types too); any other type throws, and Load rebuilds the data.
+/// </summary>
+sealed class SaveableDataBinder : SerializationBinder
+{
+    private readonly HashSet<string> allowedTypes = new HashSet<string>();
+
+    public SaveableDataBinder(Type dataType)
+    {
+        allowedTypes.Add(dataType.FullName);
+        foreach (FieldInfo field in dataType.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+        {
+            Allow(field.FieldType);
+        }
+    }
+
+    private void Allow(Type type)
+    {
+        if (type.IsArray)
+        {
+            Allow(type.GetElementType());
+            return;
+        }
+        allowedTypes.Add(type.IsGenericType ? type.GetGenericTypeDefinition().FullName : type.FullName);
+        foreach (Type argument in type.GetGenericArguments())
+        {
+            Allow(argument);
+        }
+    }
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        // Generic arguments and array ranks are cut off; the formatter binds each element's own
+        // type as it reads it.
+        int bracket = typeName.IndexOf('[');
+        string baseName = bracket >= 0 ? typeName.Substring(0, bracket) : typeName;
+        // Returning null lets the formatter resolve the allowed type in the usual way.
+        if (allowedTypes.Contains(baseName)) return null;
+        throw new SerializationException("Unexpected type in save file: " + typeName);
     }
 }

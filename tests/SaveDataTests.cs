@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -60,6 +62,16 @@ namespace Tests
             Assert.Equal(path, rebuilt.DataPath);
             Assert.Equal(ArchiveStatus.Normal, again.Status);
             Assert.Empty(again.tileInfos);
+
+            // A file that names a type the data does not hold is rebuilt without building it.
+            using (FileStream file = new FileStream(path, FileMode.Create))
+            {
+                new BinaryFormatter().Serialize(file, new OtherData());
+            }
+            MapData replaced = _DataArchive.Instance.Load<MapData>(path);
+
+            Assert.False(OtherData.Built);
+            Assert.Empty(replaced.tileInfos);
         }
 
         [Fact]
@@ -75,6 +87,18 @@ namespace Tests
 
             Assert.Equal(0, rebuilt.coins);
             Assert.Contains(scene.Log, l => l.StartsWith("Error: [Tests.SaveDataTests+VersionedData] Data version error"));
+        }
+
+        [Serializable]
+        private class OtherData : ISerializable
+        {
+            public static bool Built;
+
+            public OtherData() { }
+
+            private OtherData(SerializationInfo info, StreamingContext context) { Built = true; }
+
+            public void GetObjectData(SerializationInfo info, StreamingContext context) { }
         }
 
         /// <summary>Version 0 keeps a coin count; version 1 keeps a list of counts, the old count first.</summary>

@@ -173,8 +173,8 @@ public class AssetsManager : TSingleton<AssetsManager>
                 if (!assetGroupCache.ContainsKey(key))
                 {
                     // The whole group is stored under the caller's key, not under each asset's
-                    // key, and the result is cast to IList<Object>.
-                    assetGroupCache.Add(key,new AssetInfo(){Assets = handle.Result as IList<Object>, Type = typeof(T)});
+                    // key, as the IList<T> the load gave.
+                    assetGroupCache.Add(key,new AssetInfo(){Assets = (System.Collections.IList)handle.Result, Type = typeof(T)});
                 }
                 callback.Invoke(true);
             }
@@ -199,8 +199,8 @@ public class AssetsManager : TSingleton<AssetsManager>
     {
         if (assetGroupCache.TryGetValue(key, out var a))
         {
-            // Returns null when the stored list cannot be cast to IList<T>, which can happen even
-            // when the key exists.
+            // Returns null when T is not the type the group was loaded as, even when the key
+            // exists.
             return a.Assets as IList<T>;
         }
 
@@ -348,7 +348,7 @@ public class AssetsManager : TSingleton<AssetsManager>
     struct AssetInfo
     {
         public Object Asset { get; set; }
-        public IList<Object> Assets { get; set; }
+        public System.Collections.IList Assets { get; set; }
         public Type Type { get; set; }
     }
 }

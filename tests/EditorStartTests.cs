@@ -1,12 +1,14 @@
+using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>The editor scene as the player starts it, and the config tables it loads.</summary>
+    /// <summary>The editor scene as the player starts it, and the config tables and assets it loads.</summary>
     public class EditorStartTests
     {
         [Fact]
@@ -37,6 +39,18 @@ namespace Tests
 
             Assert.Null(CfgManager.Instance.GetTable<UnregisteredTable>());
             Assert.Contains(scene.Log, l => l.StartsWith("Error: [ConfigTable]") && l.Contains("UnregisteredTable"));
+        }
+
+        [Fact]
+        public void AGroupOfPrefabsIsCachedUnderItsKey()
+        {
+            using TestScene scene = new TestScene("editor");
+            bool loaded = false;
+
+            AssetsManager.Instance.LoadAssetsGroupToCacheAsync<GameObject>("Signs", new List<object> { "TerrainSign" }, Addressables.MergeMode.Union, ok => loaded = ok);
+
+            Assert.True(loaded);
+            Assert.Equal(6, AssetsManager.Instance.GetAssetGroupFromCache<GameObject>("Signs").Count);
         }
 
         private class UnregisteredTable : ASubTable, ITable

@@ -109,6 +109,7 @@ public class ComboView : Track3DObjectView
         comboInfo = GetComponent<ComboInfoVM>();
         comboInfo.ComboCount.OnValueChanged(UpdateCombo);
         comboInfo.IsDead.OnValueChanged(Kill);
+        comboInfo.IsCrit.OnValueChanged(SetCritEnable);
         CountGroupList.Clear();
         // Child 0 is the digit template; extra digit images are cloned from it as needed and kept
         // for reuse.

@@ -94,6 +94,10 @@ public class EnemySkill_Shoot : EnemySkillBase
     public override void EndWork(bool isInterrupt = false)
     {
         base.EndWork(isInterrupt);
+        // An interrupted cast resets too, so the next one starts with phase 0's wait.
+        timer = 0;
+        curStage = 0;
+        isWait = true;
         human.GetComponent<EnemyController>().Unlocked();
     }
 

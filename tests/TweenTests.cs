@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Tweens reach their end value at their duration and complete once; named curves come from the asset.</summary>
+    /// <summary>Tweens reach their end value at their duration and complete once; a paused sequence holds its inserted tweens; named curves come from the asset.</summary>
     public class TweenTests
     {
         [Fact]
@@ -26,6 +26,32 @@ namespace Tests
 
             Engine.Run(0.5f);
             Assert.Equal(1, completed);
+        }
+
+        [Fact]
+        public void APausedSequenceHoldsItsStartedInsertedTweenUntilItContinues()
+        {
+            using TestScene scene = new TestScene();
+            Transform mover = new GameObject("Mover").transform;
+            Transform later = new GameObject("Later").transform;
+            TweenSequence sequence = EasyTween.Instance.Sequence()
+                .Wait(2f)
+                .Insert(0.25f, mover.DoTranslate(new Vector3(3f, 0f, 0f), 0.5f, TweenMode.Normal))
+                .Insert(1.5f, later.DoTranslate(new Vector3(3f, 0f, 0f), 0.5f, TweenMode.Normal))
+                .Play();
+
+            Engine.Run(0.5f);
+            sequence.Pause();
+            float x = mover.position.x;
+            Engine.Run(0.5f);
+            Assert.InRange(x, 1f, 2f);
+            Assert.Equal(x, mover.position.x);
+
+            // The one not started yet waits for its turn.
+            sequence.Continue();
+            Engine.Run(0.5f);
+            Assert.Equal(new Vector3(3f, 0f, 0f), mover.position);
+            Assert.Equal(Vector3.zero, later.position);
         }
 
         [Fact]

@@ -183,6 +183,14 @@ namespace EasyTweener
             // Needs a started sequence with at least one appended tween.
             m_sequence[m_curIndex].Pause();
             m_insertSeq?.Pause();
+            // Inserted tweens run on their own once started, so they pause here too.
+            if (m_insertSeq != null)
+            {
+                foreach (var info in m_insertSequence)
+                {
+                    info.Tween.Pause();
+                }
+            }
 
             m_onPause?.Invoke();
         }
@@ -197,6 +205,11 @@ namespace EasyTweener
             m_isPause = false;
             m_sequence[m_curIndex].Continue();
             m_insertSeq?.Continue();
+            // Only the inserted tweens the child has started go on; the rest wait for their turn.
+            for (int i = 0; m_insertSeq != null && i < m_insertSeq.m_curCallbackIndex; i++)
+            {
+                m_insertSequence[i].Tween.Continue();
+            }
 
             m_onContinue?.Invoke();
         }

@@ -183,13 +183,11 @@ namespace EasyTweener
             // Needs a started sequence with at least one appended tween.
             m_sequence[m_curIndex].Pause();
             m_insertSeq?.Pause();
-            // Inserted tweens run on their own once started, so they pause here too.
-            if (m_insertSeq != null)
+            // Inserted tweens run on their own once the child has started them, so they pause
+            // here too; the rest are still held paused.
+            for (int i = 0; m_insertSeq != null && i < m_insertSeq.m_curCallbackIndex; i++)
             {
-                foreach (var info in m_insertSequence)
-                {
-                    info.Tween.Pause();
-                }
+                m_insertSequence[i].Tween.Pause();
             }
 
             m_onPause?.Invoke();
